@@ -1,0 +1,7 @@
+namespace Servo.Application.Main.Properties {
+    
+#nullable enable
+    
+    internal sealed partial class Settings : global::System.Configuration.ApplicationSettingsBase {
+    }
+}

@@ -1,0 +1,34 @@
+using Servo.ServoPara;
+using System.Windows.Forms;
+using CommonLib;
+using System.Xml.Serialization;
+using SFCModule;
+using Zallanex.Messaging;
+using DifuPage.MyControl;
+using ZedGraph;
+using Servo.DalControlModule;
+
+namespace Servo.AutomaticTuning
+{
+    /// <summary>
+    /// One Modbus register address paired with the 16-bit values to write at it.
+    /// </summary>
+    public class ServoGearRatioPara 
+    { 
+        public ushort SerialNumberModbus;
+        /// <summary>
+        /// Left null by the parameterless constructor, which exists for XML serialization.
+        /// </summary>
+        public short[] Value;  
+
+        public ServoGearRatioPara()
+        {
+        }
+
+        public ServoGearRatioPara(ushort serialNumber, short[] val)
+        {
+            SerialNumberModbus = serialNumber;
+            Value = val;
+        }
+    }
+}

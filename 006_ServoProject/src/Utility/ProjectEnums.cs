@@ -1,0 +1,5 @@
+namespace Servo.Project.Utility;
+
+public class ProjectEnums
+{
+}

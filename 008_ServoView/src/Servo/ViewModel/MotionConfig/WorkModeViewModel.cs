@@ -1,0 +1,11 @@
+using MotorSelection;
+
+namespace Servo.ViewModel.MotionConfig
+{
+    /// <summary>
+    /// Has no members of its own; it relies only on BaseViewModel.
+    /// </summary>
+    public class WorkModeViewModel : BaseViewModel
+    {
+    }
+}

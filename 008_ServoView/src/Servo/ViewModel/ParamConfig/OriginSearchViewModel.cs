@@ -1,0 +1,22 @@
+using Servo.BaseTool;
+using Servo.BaseTool.Events;
+using Servo.Model;
+using Servo.Project.Utility;
+
+using ServoView.BaseTool;
+using ServoView.Model;
+using ServoView.ViewModel.Base;
+
+namespace Servo.ViewModel.ParamConfig;
+
+public class OriginSearchViewModel : BaseViewModel
+{
+    /// <summary>
+    /// Nothing is initialised; the base view model carries all behaviour.
+    /// </summary>
+    public OriginSearchViewModel()
+    {
+
+    }
+
+}

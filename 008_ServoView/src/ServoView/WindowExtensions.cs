@@ -1,0 +1,16 @@
+namespace ServoView
+{
+    using System.Windows;
+    using Servo.BaseTool.ViewHelpers;
+    internal static class WindowExtensions
+    {
+        /// <summary>
+        /// Sets the main window as owner so the modal dialog stays on top of it and centers on it.
+        /// </summary>
+        public static bool? ShowDialogWithOwner(this Window dialog)
+        {
+            dialog.Owner = ViewHelper.MainWindow;
+            return dialog.ShowDialog();
+        }
+    }
+}
