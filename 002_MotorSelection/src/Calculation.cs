@@ -28,15 +28,14 @@ namespace MotorSelection
         }
 
         /// <summary>
-        /// The loop count comes from the current project's MotionInfos, not from the argument, so
-        /// the argument must be that same list or at least as long.
+        /// Load speed over time: two points per segment in speed mode, four (a trapezoid) otherwise.
         /// </summary>
         public static ValuePair GetSpeedList(List<MotionInfo> motionInfos)
         {
             ValuePair points = new ValuePair();
 
             double startTime = 0, startSpeed = 0;
-            for (int i = 0; i < MotorProject.CurProject.MotionInfos.Count; i++)
+            for (int i = 0; i < motionInfos.Count; i++)
             {
                 // In speed mode each segment is a straight ramp from the previous end speed to
                 // this segment's speed. Otherwise it is a trapezoid that starts and ends at zero.

@@ -16,7 +16,7 @@ using Servo.Resources.Properties;
 /// <summary>
 /// 当前型号图片
 /// </summary>
-public class MotorUtility
+public static class MotorUtility
 {
 	/// <summary>
 	/// 选型输出数据（输出界面）
@@ -149,7 +149,7 @@ public class MotorUtility
 	/// <param name="data"></param>
 	/// <param name="type"></param>
 	/// <returns></returns>
-	public static string GetImage(double data, MotorSelectionToolType type)
+	public static string GetImage(this double data, MotorSelectionToolType type)
 	{
 		// data is a fraction, not a percent. With LinearMomentum, 0.80 shows OK, 0.90 shows Alarm
 		// and 1.05 shows Err; other types switch at 0.85. Both boundaries are inclusive toward the
@@ -171,7 +171,7 @@ public class MotorUtility
 	/// <param name="rate"></param>
 	/// <param name="max"></param>
 	/// <returns></returns>
-	public static string GetImage(double data, double rate, double max)
+	public static string GetImage(this double data, double rate, double max)
 	{
 		// If max is below rate, no value ever shows Alarm: anything above rate goes straight to
 		// Err.
@@ -189,13 +189,21 @@ public class MotorUtility
 	/// <param name="data"></param>
 	/// <param name="rate"></param>
 	/// <returns></returns>
-	public static string GetImage(double data, double rate)
+	public static string GetImage(this double data, double rate)
 	{
 		// This two-level version never returns ErrImage.
 		if (data <= rate)
 			return OkImage;
 
 		return AlarmImage;
+	}
+
+	/// <summary>
+	/// 按当前选型类型获取相应图片
+	/// </summary>
+	public static string GetImage(this double data)
+	{
+		return GetImage(data, MotorProject.Type);
 	}
 
 	/// <summary>

@@ -556,10 +556,10 @@ public partial class Project : IDisposable
     {
     }
 
-    public List<RealParaItem> GetParamsByName(List<string> names, bool isContain = true)
+    public List<RealParaItem> GetParamsByName(List<string> names, bool dowithoutput = true)
     {
         //通过名称查询当前参数
-        return Params.LoadFormParams(names, CurrentAxis, isContain);
+        return Params.LoadFormParams(names, CurrentAxis, dowithoutput);
     }
 
     public List<RealParaItem> GetParamsByFitMode(int fitMode)
@@ -672,7 +672,29 @@ public partial class Project : IDisposable
 
     }
 
-    public void LoadParams(SaveSevroPgroupData p, bool isDownload = false)
+    /// <summary>
+    /// 当前轴参数的存储结构（LoadParams的逆过程）
+    /// </summary>
+    public SaveSevroPgroupData GetSaveData()
+    {
+        var motors = DeviceInfo?.MotorBaiscInfos?.OrderBy(m => m.Key).Select(m => m.Value).ToList() ?? new List<MotorBasicInfo>();
+        return new SaveSevroPgroupData
+        {
+            SevroSerial = DeviceInfo?.Servotype,
+            ServoSerialNum = DeviceInfo?.Servoseries ?? 0,
+            ServoSerialNo = DeviceInfo?.SerialNo ?? 0,
+            FileVersion = DeviceInfo?.Firmversion,
+            LineMode = DeviceInfo?.PA_Value ?? 0,
+            Ver = (int)ServoAxisType,
+            MotorCode = string.Join("；", motors.Select(m => m.Motorcode)),
+            MotorType = string.Join("；", motors.Select(m => m.Motormodel)),
+            AdminType = (int)ProjectManager.Instance.AuthorityLevel,
+            Group = Params.LoadAllFormParams(CurrentAxis),
+            UParaVals = Params[CurrentAxis]?.LoadFormParams(new List<string> { "U" }) ?? new List<ServoParaVal>()
+        };
+    }
+
+    public void LoadParams(SaveSevroPgroupData p, bool request = false)
     {
         if (p == null)
         {
@@ -773,7 +795,7 @@ public partial class Project : IDisposable
 
                 // Online, or when downloading, values go through UpdatePara and are recorded as
                 // pending modifications. Offline, they overwrite the stored values directly.
-                if (isDownload || IsRunning) //软件界面打开的时候 并且处于连接状态时 将参数写进驱动器ram
+                if (request || IsRunning) //软件界面打开的时候 并且处于连接状态时 将参数写进驱动器ram
                 {
                     UpdatePara(v);
                 }
@@ -861,7 +883,7 @@ public partial class Project : IDisposable
             var realData = Array.Empty<short>();
             try
             {
-                ConnManager.ReadPdo(slaveAdd, item.Address, PdoInfo.GetDataSize(item.Type), ref realData);
+                ConnManager.ReadPdo(slaveAdd, item.Address, PdoInfo.GetDataSize(item.Type), out realData);
             }
             catch (TimeoutException)
             {
@@ -955,11 +977,11 @@ public partial class Project : IDisposable
         return inputs;
     }
 
-    public short[] ReadVals(ushort startAddress, ushort numberOfPoints, out ErrorCode code)
+    public short[] ReadVals(ushort startAddress, ushort numberOfPoints, ref ErrorCode code)
     {
-        return ReadVals((byte)CurrentAxis, startAddress, numberOfPoints, out code);
+        return ReadVals((byte)CurrentAxis, startAddress, numberOfPoints, ref code);
     }
-    public short[] ReadVals(byte slave, ushort startAddress, ushort numberOfPoints, out ErrorCode code)
+    public short[] ReadVals(byte slave, ushort startAddress, ushort numberOfPoints, ref ErrorCode code)
     {
         var inputs = new short[numberOfPoints];
         code = ConnManager.ReadWords(slave, startAddress, inputs);

@@ -6,7 +6,6 @@ using System.Linq;
 using Servo.Project.Utility;
 using Servo.Project.Config;
 using Servo.BaseTool;
-using Servo.BaseTool.ReadWriteDevice;
 using Servo.BaseTool.Tools;
 using Servo.Resources.Properties;
 using ServoView;
@@ -40,6 +39,7 @@ namespace Servo.Project
                 }
             }
             AllServoAlarm.Instance.ReadFromXml();
+            CanOpenParams.ReadFile();
         }
         /// <summary>
         /// 初始化指定串口信息

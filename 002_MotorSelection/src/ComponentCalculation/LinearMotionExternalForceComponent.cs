@@ -20,7 +20,7 @@ internal class LinearMotionExternalForceComponent : IDataProcess
         var input = (LinearMotionData)accept;
         var output = new LinearMotionData();
         // Adds to both U and H, so the force enters the driving and holding torques downstream.
-        var f = p.GetVal("外力");
+        var f = p.GetVal("外力") / DataInteraction.G; // N -> kgf, the unit of U, H and F
 
         // All other fields are copied, so the part adds force without changing mass or speed.
         output.WA = input.WA;

@@ -14,7 +14,7 @@ internal class LinearMotionFrictionComponent : IDataProcess
         var input = (LinearMotionData)accept;
         var output = new LinearMotionData();
 
-        var ff = p.GetVal("摩擦力");
+        var ff = p.GetVal("摩擦力") / DataInteraction.G; // N -> kgf, the unit of F
 
         output.WA = input.WA;
         output.WJ = input.WJ;

@@ -13,7 +13,7 @@ using SFCModule.Utility;
 
 namespace CommonLib
 {
-    public class Utility
+    public partial class Utility
     {
         #region 精度
         /// <summary>

@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using System.Xml.Serialization;
-using Ionic.Utils.Zip;
+using Ionic.Zip;
 using System.Windows.Forms;
 
 namespace CommonLib
@@ -63,7 +63,7 @@ namespace CommonLib
                 XmlSerializer mySerializer = new XmlSerializer(objectType);
                 // The entry is extracted into memory and rewound, because the serializer reads
                 // from the current position.
-                zip.Extract(fileName, s);
+                zip[fileName].Extract(s);
                 s.Seek(0, SeekOrigin.Begin);
                 myReader = new StreamReader(s);
                 //読み込んだXMLファイルをデシリアライズしてリストに格納
@@ -88,7 +88,7 @@ namespace CommonLib
             {
                 ZipFile zip = new ZipFile(FilePath);
                 System.IO.Stream s = new MemoryStream();
-                zip.Extract("pGroup.xml", s);
+                zip["pGroup.xml"].Extract(s);
                 s.Seek(0, SeekOrigin.Begin);
                 myReader = new StreamReader(s);
                 zip.Dispose();
@@ -158,7 +158,7 @@ namespace CommonLib
         public static bool WriteZip(object o, string FilePath, string filename)
         {
             MemoryStream myWriter = new MemoryStream();
-            ZipFile zip =new Ionic.Utils.Zip.ZipFile(FilePath);
+            ZipFile zip =new ZipFile(FilePath);
             
             try
             {
@@ -171,7 +171,7 @@ namespace CommonLib
                 // empty entry.
                 myWriter.Seek(0, SeekOrigin.Begin);
 
-                zip.AddFileStream(filename, "", myWriter);
+                zip.AddEntry(filename, myWriter);
                 zip.Save();
             }
             catch (System.Exception)

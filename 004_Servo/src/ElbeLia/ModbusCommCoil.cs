@@ -3,6 +3,7 @@ using System.Linq;
 using System.Text;
 using System.IO.Ports;
 using System.IO;
+using CommonLib;
 using System.Windows.Forms;
 using System.Security.Cryptography.X509Certificates;
 using System.Security.Permissions;

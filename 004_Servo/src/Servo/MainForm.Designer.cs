@@ -504,7 +504,7 @@ namespace Servo
             dockPaneStripToolWindowGradient1.InactiveTabGradient = tabGradient7;
             dockPaneStripSkin1.ToolWindowGradient = dockPaneStripToolWindowGradient1;
             dockPanelSkin1.DockPaneStripSkin = dockPaneStripSkin1;
-            this.dockPanel1.Skin = dockPanelSkin1;
+            this.dockPanel1.Theme = new WeifenLuo.WinFormsUI.Docking.VS2005Theme(dockPanelSkin1);
             // 
             // statusStrip2
             // 

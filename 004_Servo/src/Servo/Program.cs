@@ -5,7 +5,7 @@ using System.IO;
 using SFCModule.Utility;
 using CommonLib;
 using System.Threading;
-using ElbeLia.ModbusComm;
+using static ElbeLia.ModbusComm;
 namespace Servo
 {
     static class Program

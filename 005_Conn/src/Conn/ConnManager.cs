@@ -75,13 +75,10 @@ namespace Conn
             connManager.AutoConnect(axisType, getInfo, setFlag);
         }
 
-        /// <summary>
-        /// This sets ForceBreak to false, not true.
-        /// </summary>
         public void ForceStopAuto()
         {
             if (connManager != null)
-                connManager.ForceBreak = false;
+                connManager.ForceBreak = true;
         }
 
         public void DisConnect()

@@ -120,8 +120,9 @@ namespace USBConn
 
             if (_serialPort.IsOpen)
             {
-                // RTS is dropped before closing so the line is left deasserted.
-                _serialPort.RtsEnable = false;
+                // RTS is dropped before closing so the line is left deasserted; a pseudo-terminal
+                // has no RTS line and refuses it.
+                try { _serialPort.RtsEnable = false; } catch (System.IO.IOException) { }
                 _serialPort.Close();
             }
             _serialPort = null;

@@ -368,7 +368,7 @@ namespace Servo.Project.Common
             short[] isOvertrvels = ProjectManager.Instance.CurrentProject.ReadVals(slaveAdd, 0x0256, 1);
             // P0-05 sets which direction counts as forward, so the bits written are inverted when
             // P0-05 is nonzero; only the low 4 bits of 0x0256 change.
-            isOvertrvels[0] = dir ? WordsHelper.BitWrite(position ? (short)1 : (short)0, isOvertrvels[0], 0, 4, true) : WordsHelper.BitWrite(position ? (short)0 : (short)1, isOvertrvels[0], 0, 4, true);
+            isOvertrvels[0] = dir ? WordsHelper.BitWrite(isOvertrvels[0], position ? (short)1 : (short)0, 0, 4, true) : WordsHelper.BitWrite(isOvertrvels[0], position ? (short)0 : (short)1, 0, 4, true);
             ProjectManager.Instance.CurrentProject.WriteSingle(slaveAdd, 0x0256, (ushort)isOvertrvels[0]);
         }
 
@@ -455,7 +455,7 @@ namespace Servo.Project.Common
         /// </summary>
         /// <param name="slaveAdd"></param>
         /// <param name="a"></param>
-        public static void DefaultValWrite(byte slaveAdd, bool a, bool isInstructed)
+        public static void DefaultValWrite(byte slaveAdd, bool a, bool isSetting)
         {
             if (!a)
                 return;
@@ -475,7 +475,7 @@ namespace Servo.Project.Common
             ProjectManager.Instance.CurrentProject.WriteSingle(0x0245, Value);
 
             // 突发无指令，需转换控制模式为转矩，进入无整定指令整定模式
-            if (isInstructed && ProjectManager.Instance.States.Current.IsBb)
+            if (isSetting && ProjectManager.Instance.States.Current.IsBb)
                 return;
 
             ServoParaVal item = new ServoParaVal("P0-04", 0);
@@ -648,10 +648,10 @@ namespace Servo.Project.Common
         /// <summary>
         /// 软件重启操作
         /// </summary>
-        /// <param name="restart"></param>
-        public static void SoftStaringServo(bool restart = false)
+        /// <param name="writeValue"></param>
+        public static void SoftStaringServo(bool writeValue = false)
         {
-            SoftStart(restart);
+            SoftStart(writeValue);
         }
 
         /// <summary>

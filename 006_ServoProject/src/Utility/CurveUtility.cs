@@ -42,9 +42,9 @@ namespace Servo.Project.Utility
 
         public static float ConvertSampleData(float val, short channelVal, bool isWrite)
         {
-            // Reads the max speed of the axis named 上. Reading multiplies by the scale and writing
+            // Reads the max speed of the current axis. Reading multiplies by the scale and writing
             // divides, so a round trip returns the input.
-            double  _1KScaleVal = ServoView.ProjectManager.Instance.CurrentProject.ReadCurrentMaxSpeed(ServoAxis.上) * 1.1;
+            double  _1KScaleVal = ServoView.ProjectManager.Instance.CurrentProject.ReadCurrentMaxSpeed(ServoView.ProjectManager.Instance.CurrentProject.CurrentAxis) * 1.1;
             if (channelVal == 0x0301 ||
                 channelVal == 0x302 ||
                 channelVal == 0x320 ||

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using CommunityToolkit.Mvvm.ComponentModel;
-using Servo.BaseTool.Model;
 using Servo.InterfaceLibs;
 using Servo.Resources.Properties;
 

@@ -6,7 +6,6 @@ using Servo.BaseTool;
 using Servo.Project.Config;
 using Servo.Project.Utility.Enums;
 using Servo.BaseTool.Tools;
-using Servo.BaseTool.ReadWriteDevice;
 using Servo.Resources.Properties;
 using ServoView;
 

@@ -1,7 +1,7 @@
 namespace ServoView
 {
     using System.Windows;
-    using Servo.BaseTool.ViewHelpers;
+
     internal static class WindowExtensions
     {
         /// <summary>

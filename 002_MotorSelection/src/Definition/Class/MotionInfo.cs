@@ -14,6 +14,20 @@ namespace MotorSelection.Definition.Class;
 public class MotionInfo : INotifyPropertyChanged
 {
     /// <summary>
+    ///     SetValue 的显示字段序号：V0 时间间隔，V1 电机转速，V2 负载转速，V3 绝对位置，V4 加速时间，V5 减速时间，V6 加速度
+    /// </summary>
+    public enum EmValueIndex
+    {
+        V0,
+        V1,
+        V2,
+        V3,
+        V4,
+        V5,
+        V6
+    }
+
+    /// <summary>
     /// Looks up the display unit for a field by number: the setters below use 1 for time interval
     /// through 6 for deceleration time. A null result makes the setter drop the input without a
     /// message.
@@ -218,7 +232,7 @@ public class MotionInfo : INotifyPropertyChanged
     /// Type 0–6 picks the display field. Any other type stores nothing but still raises all
     /// notifications. No unit conversion and no timing check are done here.
     /// </summary>
-    public void SetValue(double val, int type)
+    public void SetValue(double val, int type = (int)EmValueIndex.V0)
     {
         switch (type)
         {

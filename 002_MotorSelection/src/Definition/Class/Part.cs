@@ -99,7 +99,7 @@ public class Part
     {
         // Chooses whether the chain starts from RotatingData or LinearMotionData. Motor counts as
         // rotating.
-        return Type is PartType.RotateToRotate or PartType.LinearMotionToRotate or PartType.RotatingLoad or PartType.Motor;
+        return Type is PartType.Rotate or PartType.LinearToRotate or PartType.RotateLoad or PartType.Motor;
     }
 
     /// <summary>
@@ -107,7 +107,7 @@ public class Part
     /// </summary>
     public bool IsLinearMotion()
     {
-        return Type is PartType.LinearMotionLoad or PartType.RotateToLinearMotion;
+        return Type is PartType.LinearLoad or PartType.RotateToLinear;
     }
 
 }

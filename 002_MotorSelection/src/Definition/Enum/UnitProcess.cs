@@ -35,6 +35,17 @@ namespace MotorSelection.Definition.Enum
             Count,
             None,
             ForceDomain, // 计算出来的力 牛顿 N
+            ForceRange, // 作用范围（全部/区间）
+            T = Time,
+            S = SpeedRevolutions,
+            v = Speed,
+            L = LengthDistance,
+            n = AmountRotation,
+            a = Acceleration,
+            alpha = AngularAcceleration,
+            Unitless = None,
+            说明 = None,
+            角度区 = ForceRange,
         }
 
         /// <summary>
@@ -981,12 +992,12 @@ namespace MotorSelection.Definition.Enum
                 val *= DataInteraction.G;
             }
 
-            // gf·cm^2 is scaled by G × 10; this factor must stay the exact inverse of the divide
+            // gf·cm^2 (gram-force centimetre) is scaled by G / 10^5; this factor must stay the exact inverse of the divide
             // below, and of the ones in the other two torque methods, so round trips keep the
             // value.
             if (oldUnit == "gf·cm^2")
             {
-                val = val * DataInteraction.G * 10;
+                val = val * DataInteraction.G / 100000;
             }
 
             if (newUnit == "N·mm")
@@ -1006,7 +1017,7 @@ namespace MotorSelection.Definition.Enum
 
             if (newUnit == "gf·cm^2")
             {
-                val /= (DataInteraction.G * 10);
+                val /= (DataInteraction.G / 100000);
             }
 
             oldUnit = newUnit;
@@ -1034,7 +1045,7 @@ namespace MotorSelection.Definition.Enum
 
             if (unit == "gf·cm^2")
             {
-                val = val * DataInteraction.G * 10;
+                val = val * DataInteraction.G / 100000;
                 return val;
             }
 
@@ -1063,7 +1074,7 @@ namespace MotorSelection.Definition.Enum
 
             if (unit == "gf·cm^2")
             {
-                val /= DataInteraction.G * 10;
+                val /= DataInteraction.G / 100000;
                 return val;
             }
 
@@ -1077,7 +1088,7 @@ namespace MotorSelection.Definition.Enum
 
         /// <summary>
         /// The standard acceleration unit is mm/s^2, even though m/s^2 is listed first. For
-        /// example, 2 m/s^2 is scaled by 10000 and becomes 20000.
+        /// example, 2 m/s^2 is scaled by 1000 and becomes 2000.
         /// </summary>
         private static void AccelerationConversion(ref double val, ref string oldUnit, string newUnit)
         {
@@ -1088,24 +1099,24 @@ namespace MotorSelection.Definition.Enum
 
             if (oldUnit == "m/s^2")
             {
-                val *= 10000;
+                val *= 1000;
             }
 
-            // The cm/s^2 step multiplies by 100, which together with m/s^2 fixes the ratio between
+            // The cm/s^2 step multiplies by 10, which together with m/s^2 fixes the ratio between
             // the two.
             if (oldUnit == "cm/s^2")
             {
-                val *= 100;
+                val *= 10;
             }
 
             if (newUnit == "m/s^2")
             {
-                val /= 10000;
+                val /= 1000;
             }
 
             if (newUnit == "cm/s^2")
             {
-                val /= 100;
+                val /= 10;
             }
 
             oldUnit = newUnit;
@@ -1115,13 +1126,13 @@ namespace MotorSelection.Definition.Enum
         {
             if (unit == "m/s^2")
             {
-                val *= 10000;
+                val *= 1000;
                 return val;
             }
 
             if (unit == "cm/s^2")
             {
-                val *= 100;
+                val *= 10;
                 return val;
             }
 
@@ -1132,13 +1143,13 @@ namespace MotorSelection.Definition.Enum
         {
             if (unit == "m/s^2")
             {
-                val /= 10000;
+                val /= 1000;
                 return val;
             }
 
             if (unit == "cm/s^2")
             {
-                val /= 100;
+                val /= 10;
                 return val;
             }
 

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using CommonLib;
 using System.Text;
 
 namespace ElbeLia.ModBusComm

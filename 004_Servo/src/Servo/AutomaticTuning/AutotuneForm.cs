@@ -11,7 +11,6 @@ using SFCModule.Utility;
 using Servo;
 using Servo.AutomaticTuning;
 using Servo.ServoAndMotorInfo;
-using Servo.ServoDebug;
 using Servo.ServoPara;
 using WeifenLuo.WinFormsUI.Docking;
 

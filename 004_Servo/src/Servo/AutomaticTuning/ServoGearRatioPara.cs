@@ -3,10 +3,7 @@ using System.Windows.Forms;
 using CommonLib;
 using System.Xml.Serialization;
 using SFCModule;
-using Zallanex.Messaging;
-using DifuPage.MyControl;
 using ZedGraph;
-using Servo.DalControlModule;
 
 namespace Servo.AutomaticTuning
 {

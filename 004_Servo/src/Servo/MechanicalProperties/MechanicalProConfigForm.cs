@@ -8,7 +8,6 @@ using SFCModule.Utility;
 using Servo.ServoAndMotorInfo;
 using Servo.ServoPara;
 using Servo.WaveformCurve.RealtimeMonitor;
-using Servo.WaveformCurve.WaveformCurveView;
 
 
 namespace Servo.MechanicalProperties

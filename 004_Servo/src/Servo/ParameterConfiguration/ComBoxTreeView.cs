@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using CommonLib;
 using Servo.ServoPara;
-using Servo.UserManualTest;
 using SFCModule.Utility;
 
 namespace Servo.ParameterConfiguration

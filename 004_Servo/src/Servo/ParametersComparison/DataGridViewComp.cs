@@ -2,12 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Windows.Forms;
-using ServoProject = Servo.ProjectData.BackgroundServoProject;
+using ServoProject = Servo.ServoProject;
 using DataGridViewEx.DataGridViewEx;
 using SFCModule.Utility;
 using CommonLib;
-using DifParaData = Servo.ParameterConfiguration.ComparisonParameter;
-using ParaCompareResults = Servo.ParameterConfiguration.ParameterComparison;
+using DifParaData = Servo.DifParaData;
+using ParaCompareResults = Servo.ParaCompareResults;
 
 namespace Servo.ParametersComparison
 {

@@ -3,8 +3,6 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using Servo.ServoAndMotorInfo;
-using Servo.OpMessageInfo;
-using Servo.HomeMethodInfo;
 using NormalModeInfo = Servo.ServoAndMotorInfo.NormalModeInfo;
 using CommonLib;
 using Servo.AutomaticTuning;

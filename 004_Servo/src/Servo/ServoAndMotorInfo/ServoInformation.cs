@@ -4,7 +4,6 @@ namespace Servo.ServoAndMotorInfo
     using Servo.ParameterConfiguration;
     using Servo.ServoPara;
     using Servo.WaveformCurve;
-    using SFCModule.SerialPortCommunication;
     using SFCModule.Utility;
     using System;
     using System.Collections.Generic;

@@ -4,7 +4,7 @@ using System.Linq;
 using CommonLib;
 using Servo.ServoAndMotorInfo;
 using Servo.ServoPara;
-using ServoProject;
+using static Servo.ServoProject;
 using SFCModule.Utility;
 using ElbeLia;
 namespace Servo.ServoMonitoring

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Xml.Serialization;
 using SFCModule.Utility;
 
@@ -126,12 +127,12 @@ namespace Servo.ServoPara
             _allFileNames.Clear();
             for (int i = 0; i < ServoProject.ParaLibZip.EntryFileNames.Count; i++)
             {
-                var para = ServoProject.ParaLibZip.EntryFileNames[i].Split('/');
+                var para = ServoProject.ParaLibZip.EntryFileNames.ElementAt(i).Split('/');
                 // Keeps only entries directly under the folder named path; the folder entry itself
                 // ("path/") splits to an empty second part and is skipped.
                 if (para[0] == path && para[1] != "")
                 {
-                    _allFileNames.Add(ServoProject.ParaLibZip.EntryFileNames[i]);
+                    _allFileNames.Add(ServoProject.ParaLibZip.EntryFileNames.ElementAt(i));
                 }
             }
         }

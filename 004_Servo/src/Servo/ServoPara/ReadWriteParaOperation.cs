@@ -18,6 +18,11 @@ namespace Servo.ServoPara
         {
         }
 
+        public ServoParaVal(string serialNumber)
+        {
+            SerialNumber = serialNumber;
+        }
+
         public ServoParaVal(string serialNumber, int val)
         {
             SerialNumber = serialNumber;

@@ -7,7 +7,7 @@ using SFCModule.Utility;
 using Servo.ServoPara;
 using SFCModule;
 using Servo.ServoAndMotorInfo;
-using ServoProject;
+using static Servo.ServoProject;
 
 namespace Servo.WaveformCurve
 {

@@ -9,11 +9,8 @@ using Servo.ServoAndMotorInfo;
 using System.Threading;
 using System.Collections;
 using System.IO;
-using Servo.WaveformCurve.WaveformCurveFile;
 using ZedGraph;
 using System.Drawing;
-using Servo.WaveformCurve.DataSamping;
-using Servo.Mathematics;
 
 namespace Servo.WaveformCurve
 {

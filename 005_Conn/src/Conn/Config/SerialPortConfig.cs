@@ -52,12 +52,11 @@ public class SerialPortConfig:BaseConfig
     }
 
     /// <summary>
-    /// StationNo is not copied, so the clone and the source share one list and changes show in
-    /// both. Type is fixed per class.
+    /// Type is fixed per class.
     /// </summary>
     public SerialPortConfig Clone() => new()
     {
-        StationNo = StationNo,
+        StationNo = new List<int>(StationNo),
         BaudRate = BaudRate,
         Parity = Parity,
         StopBits = StopBits,

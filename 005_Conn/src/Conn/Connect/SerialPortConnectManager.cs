@@ -373,7 +373,7 @@ internal class SerialPortConnectManager : IConnManager
             ? (byte) ConnectionConfig.StationNo[slaveAdd]
             : slaveAdd;
        var sbuf = WordsHelper.RequestPdoBuffer(staNo, address, type);
-        var rbuf = SendAsync(CommProtocol.Pdo, sbuf, 4 * 3 + 1,true, out var error);
+        var rbuf = SendAsync(CommProtocol.PDO, sbuf, 4 * 3 + 1,true, out var error);
         if (error != ErrorCode.Success)
         {
             result = Array.Empty<short>();
@@ -390,7 +390,7 @@ internal class SerialPortConnectManager : IConnManager
             ? (byte) ConnectionConfig.StationNo[slaveAdd]
             : slaveAdd;
         var sbuf = PdoWriter.Request_Buffer(staNo, address, type, value);
-        var rbuf = SendAsync(CommProtocol.Pdo, sbuf, 4 * 3 + 1,true, out var error);
+        var rbuf = SendAsync(CommProtocol.PDO, sbuf, 4 * 3 + 1,true, out var error);
         if (error != ErrorCode.Success)
             return error;
         //解析

@@ -10,7 +10,7 @@ namespace Servo.ViewModel
     {
         public event PropertyChangedEventHandler PropertyChanged;
 
-        public virtual void RaisePropertyChanged(string propertyName)
+        public virtual void RaisePropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string propertyName = null)
         {
             this.PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }

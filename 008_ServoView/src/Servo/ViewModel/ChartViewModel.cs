@@ -48,7 +48,7 @@ namespace Servo.ViewModel
         /// <param name="text">曲线名称</param>
         /// <param name="lineIndex">曲线的索引</param>
         /// <param name="isDisPlay">是否显示</param>
-        public void AddLineLabel(System.Drawing.Color color, string text, int lineIndex, bool isDisPlay)
+        public void AddLineLabel(System.Drawing.Color color, string text, int lineIndex, bool isDisPlay = true)
         {
             // A curve with an empty name gets no label.
             if (string.IsNullOrEmpty(text))

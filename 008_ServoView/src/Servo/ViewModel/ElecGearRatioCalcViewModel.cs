@@ -1,6 +1,5 @@
 using CommunityToolkit.Mvvm.Input;
 using CustomView;
-using MathNet.Numerics.Distributions;
 using Servo.BaseTool;
 using Servo.ViewModel.Base;
 using ServoView.ViewModel.Base;

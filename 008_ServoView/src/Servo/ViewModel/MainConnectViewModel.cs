@@ -2,7 +2,6 @@ using CommunityToolkit.Mvvm.Input;
 using Conn;
 using Conn.Config;
 using CustomView;
-using MathNet.Numerics.Distributions;
 using Servo.ViewModel.Base;
 using ServoView;
 using System;
@@ -160,7 +159,7 @@ namespace Servo.ViewModel
             // was left pending.
             ServoEvents.DeviceChanged += (s, e) =>
             {
-                App.Current.Dispatcher.Invoke(() =>
+                System.Windows.Application.Current.Dispatcher.Invoke(() =>
                 {
                     _isConnecting = false;
                     RaisePropertyChanged("CanAutoConnect");
@@ -218,7 +217,7 @@ namespace Servo.ViewModel
                 {
                     Message.Show(Resources.Properties.Resources.GetDeviceInfoFailed);
                 }
-                App.Current.Dispatcher.Invoke(() =>
+                System.Windows.Application.Current.Dispatcher.Invoke(() =>
                 {
                     _isConnecting = false;
                     RaisePropertyChanged("CanAutoConnect");
@@ -269,7 +268,7 @@ namespace Servo.ViewModel
                 ProjectManager.Instance.CurrentProject?.InitCurrentParameter();
                 ProjectManager.Instance.CurrentProject?.ReadAllParams();
 
-                App.Current.Dispatcher.Invoke(() =>
+                System.Windows.Application.Current.Dispatcher.Invoke(() =>
                 {
                     _isConnecting = false;
                     RaisePropertyChanged("CanAutoConnect");

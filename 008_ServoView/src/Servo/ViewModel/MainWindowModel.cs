@@ -213,7 +213,7 @@ public class MainWindowModel : BaseViewModel
 		Models.Add("ConOscillogramConfig", OscillogramConfig.ConOscillogramViewModel.Instance);
 		Models.Add("SystemAnalyseConfig", new HarmoniousConfig.SystemAnalyseViewModel());
 		Models.Add("InertiaIdentifyConfig", new HarmoniousConfig.InertiaIdentifyViewModel());
-		Models.Add("AutoGainConfig", new HarmoniousConfig.AutoInertiaViewModel(isAutoGain: false));
+		Models.Add("AutoGainConfig", new HarmoniousConfig.AutoInertiaViewModel(isWizard: false));
 		Models.Add("ResonateRestrainConfig", new HarmoniousConfig.ResonateRestrainViewModel());
 		Models.Add("VibrationMonitorConfig", new HarmoniousConfig.VibrationMonitorViewModel());
 		Models.Add("ARestrainConfig", new HarmoniousConfig.ARestrainViewModel());

@@ -7,7 +7,6 @@ namespace ServoView.View
 
     using Servo.Resources.Properties;
     using Servo.BaseTool;
-    using Servo.BaseTool.ViewHelpers;
     using Servo.BaseTool.Tools;
     /// <summary>
     /// AboutWin.xaml 的交互逻辑

@@ -5,8 +5,6 @@ namespace ServoView.View
     using System.Windows.Controls;
 
     using Servo.BaseTool;
-    using Servo.BaseTool.ViewHelpers;
-    using Servo.InterfaceLibs.Enums;
     using Servo.Resources.Properties;
     using Servo.ViewModel;
 

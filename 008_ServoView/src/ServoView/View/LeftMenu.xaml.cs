@@ -199,7 +199,7 @@ namespace ServoView.View
         /// <summary>
         /// 左侧符合名称的menu触发切换页面
         /// </summary>
-        internal void VirtualClick(string menuName,bool supportConflict=true)
+        internal void VirtualClick(string menuName,bool check=true)
         {
             int index = -1;
             // The pre-increment starts the walk at 0 and ends at Count-1. For example, with 6
@@ -219,7 +219,7 @@ namespace ServoView.View
                                 var toElement = useritem.Items.FirstOrDefault(x => x.Name == menuName);
                                 if (toElement != null)
                                 {
-                                    ViewHelper.CenterDoc?.SwitchScreen(toElement, supportConflict);
+                                    ViewHelper.CenterDoc?.SwitchScreen(toElement, check);
                                     // Marks the matching entry in that menu as selected, so the
                                     // side menu agrees with the page now shown.
                                     subMenuItem.SetIndex(useritem.Items.IndexOf(toElement));

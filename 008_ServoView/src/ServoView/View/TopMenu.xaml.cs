@@ -1,7 +1,5 @@
 using Servo.BaseTool;
 using Servo.BaseTool.Enum;
-using Servo.Struct;
-using Servo.Universal;
 using ServoView.View.ProjectViews;
 using ServoView.ViewModel;
 using System;

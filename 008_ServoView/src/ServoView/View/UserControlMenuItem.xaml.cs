@@ -1,7 +1,6 @@
 using Servo.BaseTool;
 using Servo.BaseTool.Enum;
 using Servo.BaseTool.Extended;
-using Servo.BaseTool.Utility;
 using Servo.Project;
 using Servo.ViewModel;
 using ServoView.ViewModel;

@@ -20,19 +20,12 @@ using CustomView;
 using Servo.ViewModel.ParamConfig;
 using Servo.Project;
 using Servo.Project.Utility;
-using System.Management;
 using Microsoft.Win32;
 using Application = System.Windows.Application;
-using Servo.Project.Storage;
 using System.Windows.Controls.Primitives;
-using Microsoft.Xaml.Behaviors;
-using Xceed.Wpf.AvalonDock.Themes;
-using ICSharpCode.AvalonEdit.Rendering;
 using DataFormats = System.Windows.DataFormats;
 using DragDropEffects = System.Windows.DragDropEffects;
 using DragEventArgs = System.Windows.DragEventArgs;
-using NPOI.SS.Formula.Functions;
-using ICSharpCode.AvalonEdit.Utils;
 using Message = CustomView.Message;
 
 namespace ServoView.ViewModel

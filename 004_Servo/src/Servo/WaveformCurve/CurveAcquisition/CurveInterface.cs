@@ -8,7 +8,7 @@ using System.Linq;
 using WeifenLuo.WinFormsUI.Docking;
 using ZedGraph;
 using Servo.ServoPara;
-using Ionic.Utils.Zip;
+using Ionic.Zip;
 using Newtonsoft.Json;
 using CommonLib;
 using SFCModule.Utility;

@@ -3,11 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 
 using CommonLib;
-using Library;
-using View;
-using SFCModule.Protocol;
 using SFCModule.Utility;
-using SFCModule.WaveformCurve;
 
 namespace Servo.WaveformCurve.CurveAcquisition
 {

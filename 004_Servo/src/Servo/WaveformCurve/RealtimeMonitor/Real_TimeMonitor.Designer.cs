@@ -19,7 +19,7 @@ namespace Servo.WaveformCurve.RealtimeMonitor
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(Real_TimeMonitor));
             this.splitContainer1 = new System.Windows.Forms.SplitContainer();
             this.tableLayoutPanel1 = new System.Windows.Forms.TableLayoutPanel();
-            this.zedGraphControl1 = new ZedGraph.ZedGraphControl();
+            this.zedGraphControl1 = new ZedGraphControl();
             this.tableLayoutPanel2 = new System.Windows.Forms.TableLayoutPanel();
             this.groupBox1 = new System.Windows.Forms.GroupBox();
             this.tableLayoutPanel3 = new System.Windows.Forms.TableLayoutPanel();
@@ -123,7 +123,7 @@ namespace Servo.WaveformCurve.RealtimeMonitor
             this.zedGraphControl1.ScrollMinY = 0D;
             this.zedGraphControl1.ScrollMinY2 = 0D;
             this.zedGraphControl1.ResetScale += new System.EventHandler(this.zedGraphControl1_ResetScale);
-            this.zedGraphControl1.MouseUpEvent += new ZedGraph.ZedGraphControl.ZedMouseEventHandler(this.zedGraphControl1_MouseUpEvent);
+            this.zedGraphControl1.MouseUpEvent += new ZedGraphControl.ZedMouseEventHandler(this.zedGraphControl1_MouseUpEvent);
             // 
             // tableLayoutPanel2
             // 
@@ -555,7 +555,7 @@ namespace Servo.WaveformCurve.RealtimeMonitor
         private System.Windows.Forms.Timer timer1;
         private System.Windows.Forms.SplitContainer splitContainer1;
         private System.Windows.Forms.TableLayoutPanel tableLayoutPanel1;
-        private ZedGraph.ZedGraphControl zedGraphControl1;
+        private ZedGraphControl zedGraphControl1;
         private System.Windows.Forms.TableLayoutPanel tableLayoutPanel2;
         private System.Windows.Forms.GroupBox groupBox1;
         private System.Windows.Forms.TableLayoutPanel tableLayoutPanel3;

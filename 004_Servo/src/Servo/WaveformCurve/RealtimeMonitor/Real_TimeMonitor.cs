@@ -7,7 +7,7 @@ using System.Windows.Forms;
 using WeifenLuo.WinFormsUI.Docking;
 using ZedGraph;
 using ElbeLia;
-using Servo.ServoPara.NotifyEvent;
+using static Servo.ServoPara.NotifyEvent;
 
 namespace Servo.WaveformCurve.RealtimeMonitor
 {

@@ -3,7 +3,6 @@ using CustomView;
 using Servo.BaseTool;
 using Servo.BaseTool.Events;
 using Servo.BaseTool.Tools;
-using Servo.BaseTool.Utility;
 using Servo.Project.Common;
 using Servo.Project.Utility;
 using ServoView;

@@ -1,6 +1,7 @@
 using MaterialDesignExtensions.Model;
 using Servo.BaseTool;
 using ServoView;
+using ServoView.View;
 using ServoView.View.HarmoniousConfig;
 using System;
 using System.Collections.ObjectModel;

@@ -220,10 +220,10 @@ namespace Servo.ViewModel.HarmoniousConfig
             // index as a request to open a file.
             XSources.Clear();
             YSources.Clear();
-            XSources.Add(Resources.SampleDataTip);
-            XSources.Add(Resources.NewFileTip);
-            YSources.Add(Resources.SampleDataTip);
-            YSources.Add(Resources.NewFileTip);
+            XSources.Add(Servo.Resources.Properties.Resources.SampleDataTip);
+            XSources.Add(Servo.Resources.Properties.Resources.NewFileTip);
+            YSources.Add(Servo.Resources.Properties.Resources.SampleDataTip);
+            YSources.Add(Servo.Resources.Properties.Resources.NewFileTip);
             RefreshSources();
             XSourceIndex = 0;
             YSourceIndex = 0;
@@ -409,7 +409,7 @@ namespace Servo.ViewModel.HarmoniousConfig
             {
                 if (_chart?.Lines?.Count > 0)
                 {
-                    var cache = MessageBox.Show(Resources.ClearDataTip, Resources.WarnTip, MessageBoxButton.OKCancel, MessageBoxImage.Warning);
+                    var cache = MessageBox.Show(Servo.Resources.Properties.Resources.ClearDataTip, Servo.Resources.Properties.Resources.WarnTip, MessageBoxButton.OKCancel, MessageBoxImage.Warning);
                     if (cache != true)
                         return;
                     _chart.Clear(false);
@@ -421,13 +421,13 @@ namespace Servo.ViewModel.HarmoniousConfig
             // YStart to be non-negative; it does not test this itself.
             if (XSourceIndex < 0 || XSourceIndex > samps.Count - 1 || samps[XSourceIndex] == null || XLineIndex < 0 || XLineIndex > samps[XSourceIndex].SampData.Count - 1 || samps[XSourceIndex].SampData[XLineIndex] == null)
             {
-                MessageBox.Show(Resources.IllegalData + " : X");
+                MessageBox.Show(Servo.Resources.Properties.Resources.IllegalData + " : X");
                 return;
             }
 
             if (YSourceIndex < 0 || YSourceIndex > samps.Count - 1 || samps[YSourceIndex] == null || YLineIndex < 0 || YLineIndex > samps[YSourceIndex].SampData.Count - 1 || samps[YSourceIndex].SampData[YLineIndex] == null)
             {
-                MessageBox.Show(Resources.IllegalData + " : Y");
+                MessageBox.Show(Servo.Resources.Properties.Resources.IllegalData + " : Y");
                 return;
             }
 
@@ -435,12 +435,12 @@ namespace Servo.ViewModel.HarmoniousConfig
             var yData = samps[YSourceIndex].SampData[YLineIndex];
             if (XStart + LengthPoint > xData.Count || YStart + LengthPoint > yData.Count)
             {
-                MessageBox.Show(string.Format(Resources.XYDataOutRangeTip, xData.Count, yData.Count));
+                MessageBox.Show(string.Format(Servo.Resources.Properties.Resources.XYDataOutRangeTip, xData.Count, yData.Count));
                 return;
             }
             // Lines accumulate on the chart, so each new one is numbered after those already
             // there, for example "Compare3" when two exist.
-            var name = $"{Resources.Compare}{_chart.Lines.Count + 1}";
+            var name = $"{Servo.Resources.Properties.Resources.Compare}{_chart.Lines.Count + 1}";
 
             int index = _chart.NewLine(name, xUnit: 1);
             List<ScottPlot.Coordinate> coordinates = new List<ScottPlot.Coordinate>();
@@ -468,7 +468,7 @@ namespace Servo.ViewModel.HarmoniousConfig
             {
                 if (_chart?.Lines?.Count > 0)
                 {
-                    var cache = MessageBox.Show(Resources.ClearDataTip, Resources.WarnTip, MessageBoxButton.OKCancel, MessageBoxImage.Warning);
+                    var cache = MessageBox.Show(Servo.Resources.Properties.Resources.ClearDataTip, Servo.Resources.Properties.Resources.WarnTip, MessageBoxButton.OKCancel, MessageBoxImage.Warning);
                     if (cache != true)
                         return;
                 }
@@ -479,13 +479,13 @@ namespace Servo.ViewModel.HarmoniousConfig
             _chart.ViewModel.Clear();
             if (XSourceIndex < 0 || XSourceIndex > samps.Count - 1 || samps[XSourceIndex] == null || XLineIndex < 0 || XLineIndex > samps[XSourceIndex].SampData.Count - 1 || samps[XSourceIndex].SampData[XLineIndex] == null)
             {
-                MessageBox.Show(Resources.IllegalData + " : X");
+                MessageBox.Show(Servo.Resources.Properties.Resources.IllegalData + " : X");
                 return;
             }
 
             if (YSourceIndex < 0 || YSourceIndex > samps.Count - 1 || samps[YSourceIndex] == null || YLineIndex < 0 || YLineIndex > samps[YSourceIndex].SampData.Count - 1 || samps[YSourceIndex].SampData[YLineIndex] == null)
             {
-                MessageBox.Show(Resources.IllegalData + " : Y");
+                MessageBox.Show(Servo.Resources.Properties.Resources.IllegalData + " : Y");
                 return;
             }
 
@@ -493,7 +493,7 @@ namespace Servo.ViewModel.HarmoniousConfig
             var yData = samps[YSourceIndex].SampData[YLineIndex];
             if(XStart + LengthPoint > xData.Count || YStart + LengthPoint > yData.Count)
             {
-                MessageBox.Show(string.Format(Resources.XYDataOutRangeTip, xData.Count, yData.Count));
+                MessageBox.Show(string.Format(Servo.Resources.Properties.Resources.XYDataOutRangeTip, xData.Count, yData.Count));
                 return;
             }
             int xIndex = _chart.NewLine(XLines[XLineIndex], Color.Yellow, 1f, xUnit: 1);

@@ -1,4 +1,6 @@
 using MaterialDesignExtensions.Model;
+using Servo.BaseTool;
+using Servo.BaseTool.Events;
 using ServoView.View.HarmoniousConfig;
 
 namespace Servo.ViewModel.HarmoniousConfig
@@ -26,6 +28,61 @@ namespace Servo.ViewModel.HarmoniousConfig
             Pages.Add(new ScheduleConfig(UpdateIndex));
             // Only the last page receives MaxStep.
             Pages.Add(new InertiaSet(UpdateIndex, MaxStep));
+        }
+
+        /// <summary>
+        /// Raised with 0 when the travel step is done and with 1 when inertia identification
+        /// finishes.
+        /// </summary>
+        public EventHandler<IntEventArgs> TabFinished;
+
+        /// <summary>
+        /// The travel was set by hand, so the limits are not computed.
+        /// </summary>
+        public bool IsManualConfig => ScheduleConfigItems.IsManual;
+
+        public long PN
+        {
+            get => ScheduleConfigItems.PN;
+            set => ScheduleConfigItems.PN = value;
+        }
+
+        public long PP
+        {
+            get => ScheduleConfigItems.PP;
+            set => ScheduleConfigItems.PP = value;
+        }
+
+        private ScheduleConfigViewModel Schedule => (Pages.FirstOrDefault() as ScheduleConfig)?.Model;
+
+        /// <summary>
+        /// Pages report a finished step by asking for the next one.
+        /// </summary>
+        protected override bool UpdateIndex(int index)
+        {
+            if (index > 0)
+                TabFinished?.Invoke(this, new IntEventArgs(index - 1));
+            return base.UpdateIndex(index);
+        }
+
+        public void InitFormShow()
+        {
+            Schedule?.InitFormShow();
+        }
+
+        public void R_MouseDown()
+        {
+            Schedule?.R_MouseDown();
+        }
+
+        public void F_MouseDown()
+        {
+            Schedule?.F_MouseDown();
+        }
+
+        public void MouseUp()
+        {
+            Schedule?.MouseUp();
         }
     }
 }

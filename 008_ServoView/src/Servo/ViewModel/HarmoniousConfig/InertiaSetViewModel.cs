@@ -370,7 +370,7 @@ namespace Servo.ViewModel.HarmoniousConfig
             // 7945 and converts it using P2-18's signedness. In identification mode that word
             // becomes the initial inertia shown.
             ProjectManager.Instance.CurrentProject.WriteSingle(axis, (ushort)11780, p2018.ModbusAddress);
-            var p0007Data = Tools.WordsHelper.TypeConversion(
+            var p0007Data = Servo.BaseTool.Tools.WordsHelper.TypeConversion(
                 ProjectManager.Instance.CurrentProject.ReadVals(axis, (ushort)7945, (ushort)1)[0], p2018.IsUnsigned);
 
             //惯量辨识

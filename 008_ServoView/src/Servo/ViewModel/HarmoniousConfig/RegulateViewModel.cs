@@ -12,12 +12,10 @@ using CommunityToolkit.Mvvm.Input;
 using Servo.BaseTool;
 using Servo.BaseTool.Tools;
 using Servo.Project.Common;
-using Servo.Project.Model;
 using Servo.Project.Utility;
 using CustomView;
 using Message = CustomView.Message;
 using ServoView;
-using ServoView.UserControls.DynamicAuto;
 using ServoView.ViewModel.Tools;
 
 namespace Servo.ViewModel.HarmoniousConfig;
@@ -26,7 +24,7 @@ public class RegulateViewModel : BaseViewModel
 {
     #region AutoTune
 
-    private readonly Func<string, string> LangTr = str => I18Trait.Instance.Tr(str);
+    private readonly Func<string, string> LangTr = str => LanguageManager.Instance.Tr(str);
     private DispatcherTimer _stateTimer = new();
     private DispatcherTimer _checkTimer = new();
     private Thread _thread;

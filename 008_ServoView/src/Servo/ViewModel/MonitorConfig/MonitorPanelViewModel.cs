@@ -1,9 +1,9 @@
+using MediaColor = System.Windows.Media.Colors;
 using System.Windows.Media; //不要移,否则背景色无法正确显示
 
 using Servo.BaseTool;
 using Servo.BaseTool.Tools;
 using Servo.Project.Config;
-using Servo.Project.Motion;
 using Servo.Project.Utility;
 using ServoView;
 using System;

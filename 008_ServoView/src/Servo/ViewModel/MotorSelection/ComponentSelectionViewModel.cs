@@ -7,7 +7,6 @@ using MotorSelection;
 using MotorSelection.Definition.Class;
 using MotorSelection.Definition.Enum;
 using Servo.BaseTool;
-using ServoView.ViewModel.MotorSelection;
 
 namespace Servo.ViewModel.MotorSelection
 {

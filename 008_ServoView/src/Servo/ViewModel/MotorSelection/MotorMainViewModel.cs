@@ -56,7 +56,7 @@ namespace Servo.ViewModel.MotorSelection
                     Save();
                 }
             }
-            MotorProject.CurProject = new Project()
+            MotorProject.CurProject = new global::MotorSelection.Definition.Class.Project()
             {
                 PartInfos = new List<PartInfo>() { DataInteraction.PartsInfoList[0] },
                 MotionInfos = new List<MotionInfo>(),
@@ -104,7 +104,7 @@ namespace Servo.ViewModel.MotorSelection
             {
                 return;
             }
-            var project = XmlHelper.LoadXml<Project>(openFileDialog.FileName);
+            var project = XmlHelper.LoadXml<global::MotorSelection.Definition.Class.Project>(openFileDialog.FileName);
             // LoadXml returning null means the file could not be read as a Project, and in that
             // case the current project is kept.
             if (project == null)

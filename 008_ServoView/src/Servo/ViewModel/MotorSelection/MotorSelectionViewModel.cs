@@ -4,7 +4,6 @@ using MotorSelection.Definition.Enum;
 using Servo.ViewModel;
 using ServoView;
 using ServoView.View.MotorSelection;
-using ServoView.ViewModel.MotorSelection;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System;

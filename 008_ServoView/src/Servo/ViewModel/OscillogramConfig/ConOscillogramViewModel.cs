@@ -1,14 +1,12 @@
 using CommunityToolkit.Mvvm.Input;
 using CustomView;
 using Microsoft.Win32;
-using NPOI.POIFS.FileSystem;
 using Servo.BaseTool;
 using Servo.BaseTool.Enum;
 using Servo.BaseTool.Events;
 using Servo.BaseTool.Extended;
 using Servo.BaseTool.Tools;
 using Servo.Project.Config;
-using Servo.Project.Modules.TunModel;
 using Servo.Project.Utility;
 using Servo.Resources.Properties;
 using ServoView;

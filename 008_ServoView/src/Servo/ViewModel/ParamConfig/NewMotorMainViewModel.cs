@@ -7,7 +7,6 @@ namespace Servo.ViewModel.ParamConfig
     using Servo.BaseTool.Tools;
     using Servo.Project;
     using Servo.Project.Utility;
-    using Servo.Project.ViewModel.Converter;
 
     using ServoView;
 
@@ -63,18 +62,18 @@ namespace Servo.ViewModel.ParamConfig
                     // Null value clears page 2 and leaves the DDR row unchanged.
                     if (_item.Value == null)
                         return;
-                    if (_item.Value != 0 && !ProjectManager.Instance.CurrentProject.IsDDR)
+                    if ((int)_item.Value != 0 && !ProjectManager.Instance.CurrentProject.IsDDR)
                     {
                         this.ParametersPage2.Add(new ShowMotorInfo(this._pa55, false));
                     }
-                    if (_item.Value != null && _item.Value == 3)
+                    if (_item.Value != null && (int)_item.Value == 3)
                     {
                         this._paramsBssic.ForEach(x =>
                         {
                             this.ParametersPage2.Add(new ShowMotorInfo(x, false));
                         });
                     }
-                    else if (_item.Value != null && _item.Value == 1)
+                    else if (_item.Value != null && (int)_item.Value == 1)
                     {
                         this._paramsItems2.ForEach(x =>
                         {
@@ -83,7 +82,7 @@ namespace Servo.ViewModel.ParamConfig
                     }
                     // Type 0 or below removes the DDR resolution row; the setter recreates it when
                     // a real type is chosen again.
-                    if(_item.Value <= 0)
+                    if((int)_item.Value <= 0)
                         ParametersPageDDR.Clear();
                     else if (ProjectManager.Instance.CurrentProject?.IsDDR ?? false)
                     {
@@ -99,9 +98,9 @@ namespace Servo.ViewModel.ParamConfig
 
                         // Types 4 and 9 get fixed resolutions of 131072 and 8388608 pulses/rev;
                         // other types show 0 for the user to enter.
-                        if (EncoderItem!.Value == 4)
+                        if ((int)EncoderItem!.Value == 4)
                             ParametersPageDDR.First().ShowValue = Math.Pow(2,17).ToString();
-                        else if (EncoderItem!.Value == 9)
+                        else if ((int)EncoderItem!.Value == 9)
                             ParametersPageDDR.First().ShowValue = Math.Pow(2, 23).ToString();
                         else
                             ParametersPageDDR.First().ShowValue = "0";

@@ -1,10 +1,7 @@
 using Servo.BaseTool;
 using Servo.BaseTool.Events;
-using Servo.Model;
 using Servo.Project.Utility;
 
-using ServoView.BaseTool;
-using ServoView.Model;
 using ServoView.ViewModel.Base;
 
 namespace Servo.ViewModel.ParamConfig;

@@ -3,19 +3,12 @@ using CommunityToolkit.Mvvm.Messaging;
 using Servo.BaseTool;
 using Servo.BaseTool.Events;
 using Servo.Project.Utility;
-using Servo.Resources.DialogService;
 
 using ServoView;
-using ServoView.BaseTool;
-using ServoView.Model;
-using ServoView.Model.Motor;
-using ServoView.View.Pages.ParameterConfig;
-using ServoView.View.Pages.ParameterConfig.ResilientSpring;
 using ServoView.ViewModel.Base;
 
 using System.Collections.ObjectModel;
 
-using ToolControlLib;
 
 namespace Servo.ViewModel.ParamConfig
 {

@@ -2,9 +2,7 @@ using Servo.BaseTool;
 using Servo.BaseTool.Events;
 using Servo.Project;
 using Servo.Project.Utility;
-using Servo.Resources.DialogService;
 
-using ServoView.Model;
 using ServoView.ViewModel.Base;
 using System.Windows;
 using System.Windows.Controls;

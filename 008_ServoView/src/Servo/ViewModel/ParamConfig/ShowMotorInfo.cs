@@ -1,5 +1,4 @@
 using ServoView;
-using ServoView.Model;
 using ServoView.ViewModel;
 using ServoView.ViewModel.Base;
 

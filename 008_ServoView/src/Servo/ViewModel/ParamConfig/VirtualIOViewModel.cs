@@ -3,10 +3,8 @@ using CommunityToolkit.Mvvm.Messaging;
 using Servo.BaseTool;
 using Servo.BaseTool.Events;
 using Servo.Project.Utility;
-using Servo.Resources.DialogService;
 
 using ServoView;
-using ServoView.Model;
 using ServoView.ViewModel.Base;
 using System.Collections.ObjectModel;
 

@@ -11,7 +11,6 @@ using System.Windows;
 using ServoView.View.Controls;
 using System.Drawing;
 using System.Windows.Input;
-using Xceed.Wpf.Toolkit.Core.Converters;
 using Path = System.IO.Path;
 using System.Windows.Controls;
 using Application = System.Windows.Application;
@@ -178,7 +177,7 @@ namespace ServoView.View.Controls
             }
         }
 
-        public (double, double) GetXLimits(int xAxisIndex)
+        public (double, double) GetXLimits(int xAxisIndex = 0)
         {
             // An unknown index returns (0, 0).
             if (!XLimits.ContainsKey(xAxisIndex)) return new();

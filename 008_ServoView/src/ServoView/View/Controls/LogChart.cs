@@ -55,17 +55,17 @@ namespace ServoView.View.Controls
 
         private void InitMenu()
         {
-            lockCurrent = new MenuItem { Header = Resources.Lock_Current_Curve };
+            lockCurrent = new MenuItem { Header = Servo.Resources.Properties.Resources.Lock_Current_Curve };
             // The menu passes a code to LockLine: 1 locks the current curve, 2 the last one and 0
             // unlocks.
             lockCurrent.Click += (o, e) => LockLine?.Invoke(null, new IntEventArgs(1));
             scotChart.RightClickMenu.Items.Add(lockCurrent);
 
-            lockLast = new MenuItem { Header = Resources.Lock_Last_Curve };
+            lockLast = new MenuItem { Header = Servo.Resources.Properties.Resources.Lock_Last_Curve };
             lockLast.Click += (o, e) => LockLine?.Invoke(null, new IntEventArgs(2));
             scotChart.RightClickMenu.Items.Add(lockLast);
 
-            unLock = new MenuItem { Header = Resources.Unlock_Curve };
+            unLock = new MenuItem { Header = Servo.Resources.Properties.Resources.Unlock_Curve };
             unLock.Click += (o, e) => LockLine?.Invoke(null, new IntEventArgs(0));
             scotChart.RightClickMenu.Items.Add(unLock);
 

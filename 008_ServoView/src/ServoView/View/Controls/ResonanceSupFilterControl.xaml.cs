@@ -1,17 +1,7 @@
 using Servo.BaseTool.Events;
 using Servo.Project;
-using Servo.Project.Motor;
-using ServoMotionLibrary;
-using ServoMotionLibrary.Data.Model;
-using ServoMotionLibrary.Data.Model.Var;
-using ServoMotionLibrary.Enums;
-using ServoMotionLibrary.Struct;
-using ServoMotionLibrary.SubCtrl;
-using ServoMotionLibrary.Utils;
-using ServoView.View.InputBox;
 using ServoView.ViewModel.ControlConfig;
 using ServoView.ViewModel.Controls;
-using ServoView.ViewModel.InputBox;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -1,5 +1,4 @@
 using Servo.BaseTool;
-using Servo.ViewModel.HarmoniousConfig.RestrainConfigViewModel;
 using System.Reflection.Emit;
 using System.Windows;
 

@@ -1,4 +1,3 @@
-using ScottPlot.Plottables;
 using Servo.BaseTool;
 using Servo.BaseTool.Events;
 using Servo.BaseTool.Extended;

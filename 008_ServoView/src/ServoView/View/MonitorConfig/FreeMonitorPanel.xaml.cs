@@ -4,7 +4,6 @@ using System.Windows.Media;
 using Servo.BaseTool;
 using Servo.BaseTool.Events;
 using Servo.BaseTool.Extended;
-using Servo.BaseTool.Utils;
 using Servo.Resources.Properties;
 using ServoView.ViewModel.MonitorConfig;
 

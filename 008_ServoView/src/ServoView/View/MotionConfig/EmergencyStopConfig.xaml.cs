@@ -1,5 +1,3 @@
-using Servo.BaseTool.Utils;
-using ServoView.Hardware;
 using ServoView.ViewModel.MotionConfig;
 using System.Windows;
 using System.Windows.Controls;

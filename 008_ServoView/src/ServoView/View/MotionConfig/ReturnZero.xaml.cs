@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using Servo.BaseTool;
 using Servo.BaseTool.Events;
 using Servo.BaseTool.Extended;
-using Servo.BaseTool.Utils;
 using ServoView.ViewModel.MotionConfig;
 
 namespace ServoView.View.MotionConfig

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Input;
 using Servo.BaseTool;
 using Servo.BaseTool.Extended;
-using Servo.BaseTool.Utils;
 using Servo.Resources.Properties;
 using ServoView.ViewModel.MotionConfig;
 
@@ -20,6 +19,7 @@ namespace ServoView.View.MotionConfig
         public SpeedDotting()
         {
             InitializeComponent();
+            DataContext = _viewModel;
             Loaded += SpeedDotting_Loaded;
             Unloaded += SpeedDotting_Unloaded;
             InitText();

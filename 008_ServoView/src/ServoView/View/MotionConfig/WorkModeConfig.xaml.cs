@@ -1,4 +1,3 @@
-using ServoView.Hardware;
 using ServoView.ViewModel.MotionConfig;
 using System.Windows;
 using System.Windows.Controls;

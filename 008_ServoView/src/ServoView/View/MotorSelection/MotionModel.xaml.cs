@@ -1,3 +1,4 @@
+using System.Windows.Controls;
 using Servo.BaseTool;
 using ServoView.View.Controls;
 using Servo.ViewModel.MotorSelection;

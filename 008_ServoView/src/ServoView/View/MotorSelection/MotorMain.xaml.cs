@@ -1,4 +1,3 @@
-using Org.BouncyCastle.Crypto.Engines;
 using Servo.BaseTool;
 using Servo.ViewModel.MotorSelection;
 using System;

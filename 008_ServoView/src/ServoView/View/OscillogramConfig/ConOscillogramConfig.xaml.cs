@@ -11,7 +11,6 @@ using System.Timers;
 using System.Windows;
 using System.Windows.Controls;
 using Servo.ViewModel.OscillogramConfig;
-using ServoView.View.Communication;
 
 namespace ServoView.View.OscillogramConfig
 {

@@ -2,7 +2,6 @@ using Servo.BaseTool;
 using Servo.BaseTool.Events;
 using Servo.BaseTool.Extended;
 using Servo.Resources.Properties;
-using Servo.Resources.UI.CustomControls;
 using ServoView.ViewModel.ParamConfig;
 using System;
 using System.Windows;

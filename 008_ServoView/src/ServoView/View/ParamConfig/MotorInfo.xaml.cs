@@ -1,11 +1,8 @@
 using CustomView;
 using Servo.BaseTool;
-using Servo.BaseTool.Base;
 using Servo.BaseTool.Events;
 using Servo.BaseTool.Extended;
-using Servo.Firmware;
 using Servo.Project.Utility;
-using Servo.Protocol;
 using Servo.Resources.Properties;
 using Servo.ViewModel;
 using Servo.ViewModel.ParamConfig;

@@ -1,12 +1,9 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using Servo.BaseTool;
-using Servo.BaseTool.Base;
 using Servo.BaseTool.Events;
 using Servo.BaseTool.Extended;
-using Servo.Firmware;
 using Servo.Project;
 using Servo.Project.Utility;
-using Servo.Protocol;
 using Servo.Resources.Properties;
 using Servo.ViewModel;
 using Servo.ViewModel.ParamConfig;

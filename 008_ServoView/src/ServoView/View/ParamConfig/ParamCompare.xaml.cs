@@ -1,11 +1,8 @@
 using CustomView;
 using Servo.BaseTool;
-using Servo.BaseTool.Base;
 using Servo.Project;
-using Servo.Protocol;
 using Servo.Resources.Properties;
 using Servo.ViewModel;
-using Servo.ViewModel.Dialogs;
 using ServoView.ViewModel.ParamConfig;
 using System.Windows;
 using System.Windows.Controls;

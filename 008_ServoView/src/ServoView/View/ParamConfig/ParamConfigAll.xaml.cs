@@ -1,3 +1,4 @@
+using Servo.BaseTool;
 using Servo.BaseTool.Events;
 using Servo.BaseTool.Extended;
 using ServoView.View.Controls;

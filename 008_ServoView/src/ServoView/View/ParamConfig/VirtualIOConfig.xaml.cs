@@ -1,6 +1,5 @@
 using Servo.BaseTool;
 using Servo.BaseTool.Events;
-using Servo.Model.Machine;
 using Servo.Resources.Properties;
 using Servo.ViewModel.ParamConfig;
 using System;

@@ -1,14 +1,9 @@
 using CustomView;
-using MaterialDesignColors;
 using MaterialDesignThemes.Wpf;
-using Project;
 using Servo.BaseTool;
 using Servo.BaseTool.Events;
-using Servo.Interface;
 using Servo.ViewModel;
-using Servo.ViewModel.SerialConnConfig;
 using System.Windows.Controls;
-using ManageComm = Servo.BaseTool.ManageComm;
 using MessageBox = CustomView.MessageBox;
 using ServoView.ViewModel.SerialConnConfig;
 

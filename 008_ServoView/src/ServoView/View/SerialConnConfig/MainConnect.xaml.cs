@@ -1,6 +1,4 @@
 using MaterialDesignThemes.Wpf;
-using Project;
-using Servo.Alarm;
 using Servo.BaseTool;
 using Servo.BaseTool.Events;
 using System.Net.NetworkInformation;

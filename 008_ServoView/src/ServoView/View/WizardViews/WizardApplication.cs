@@ -9,7 +9,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using Servo.ViewModel;
-using Servo.Project.Base;
 using ServoView.View.ParamConfig;
 
 namespace ServoView.View.WizardViews

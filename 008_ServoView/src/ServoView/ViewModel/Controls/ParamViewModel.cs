@@ -7,7 +7,6 @@ using Conn.Config;
 using CustomView;
 using Microsoft.Win32;
 using Servo.BaseTool;
-using Servo.BaseTool.DataHelper;
 using Servo.BaseTool.Enum;
 using Servo.BaseTool.Events;
 using Servo.BaseTool.Extended;

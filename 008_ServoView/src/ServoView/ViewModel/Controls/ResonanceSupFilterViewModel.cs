@@ -1,4 +1,3 @@
-using Servo.BaseTool.DataHelper;
 using Servo.BaseTool.Events;
 using Servo.BaseTool.Tools;
 using Servo.Project;

@@ -1,6 +1,5 @@
 using Servo.BaseTool;
 using Servo.BaseTool.Events;
-using Servo.Common;
 using Servo.Project.Utility;
 using Servo.ViewModel;
 using System;

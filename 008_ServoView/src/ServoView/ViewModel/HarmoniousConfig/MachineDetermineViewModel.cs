@@ -9,7 +9,6 @@ using CommunityToolkit.Mvvm.Input;
 using Servo.BaseTool;
 using Servo.BaseTool.Enum;
 using Servo.BaseTool.Events;
-using Servo.BaseTool.Utils;
 using Servo.Project;
 using Servo.Project.Utility;
 using Servo.ViewModel;

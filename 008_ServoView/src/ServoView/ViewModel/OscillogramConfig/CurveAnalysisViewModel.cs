@@ -1,7 +1,6 @@
 using CommunityToolkit.Mvvm.Input;
 using ScottPlot;
 using Servo.BaseTool;
-using Servo.BaseTool.Common;
 using Servo.Project;
 using Servo.Project.Utility;
 using Servo.ViewModel;

@@ -1,3 +1,4 @@
+using System.IO;
 using CommunityToolkit.Mvvm.Input;
 using Microsoft.Win32;
 using Servo.BaseTool;

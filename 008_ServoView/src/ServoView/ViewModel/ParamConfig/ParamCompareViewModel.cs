@@ -21,7 +21,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 
-using ServoView.Converter;
 
 namespace ServoView.ViewModel.ParamConfig
 {

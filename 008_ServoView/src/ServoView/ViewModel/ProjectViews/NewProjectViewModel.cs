@@ -5,7 +5,6 @@ using Servo.BaseTool.Events;
 using Servo.BaseTool.Tools;
 using Servo.Project;
 using Servo.Project.Utility;
-using Servo.Project.Utility.DeviceInfo;
 using Servo.ViewModel;
 using System;
 using System.Collections.Generic;

@@ -1,8 +1,6 @@
 using CommunityToolkit.Mvvm.Input;
 using Microsoft.Win32;
 using Servo.BaseTool.Extended;
-using Servo.Model.DataStorage;
-using Servo.Project.Storage;
 using Servo.ViewModel;
 using System;
 using System.Collections.ObjectModel;

@@ -1,0 +1,14 @@
+namespace MotorSelection.Definition.Enum
+{
+    /// <summary>
+    /// 电机系列
+    /// </summary>
+    public enum MotorSerial
+    {
+        All,
+        Ms,
+        Ms5,
+        Ms6,
+        MF,
+    }
+}

@@ -1,0 +1,337 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Drawing;
+using System.IO;
+using System.Threading;
+using System.Windows.Forms;
+using System.Xml.Serialization;
+using CommonLib;
+using ElbeLia;
+using Servo.ServoPara;
+using SFCModule.Utility;
+using ZedGraph;
+
+namespace Servo.WaveformCurve.RealtimeMonitor
+{
+    /// <summary>
+    /// 实时监控的配置，关闭窗口时保存到config/RTMonitorConfig.xml
+    /// </summary>
+    public static class RTMonitorConfig
+    {
+        public static List<short> RtSampleChannel = new List<short>();
+        public static List<Color> ChannelColor = new List<Color>();
+        public static List<bool> ChannelVisible = new List<bool>();
+        public static string SampFreq = "100";
+        public static string SampTimes = "100";
+    }
+
+    /// <summary>
+    /// RTMonitorConfig的文件形式
+    /// </summary>
+    public class RTMonitorConfigFile
+    {
+        public List<short> RtSampleChannel = new List<short>();
+        public List<string> ChannelColor = new List<string>();
+        public List<bool> ChannelVisible = new List<bool>();
+        public string SampFreq;
+        public string SampTimes;
+    }
+
+    /// <summary>
+    /// 各波特率下实时监控允许的采样频率（config/RTSampFreq.xml）
+    /// </summary>
+    public class RTMonitorFreq
+    {
+        [XmlArrayItem(typeof(BaundRate))]
+        public List<BaundRate> BaudRates = new List<BaundRate>();
+    }
+
+    public class BaundRate
+    {
+        public int BaundRateNum { get; set; }
+        public string BaundRateStr { get; set; }
+
+        [XmlArrayItem(typeof(Info))]
+        public List<Info> Infos = new List<Info>();
+    }
+
+    public class Info
+    {
+        public int ChannelNum { get; set; }
+        public int FreqMin { get; set; }
+        public int FreqMax { get; set; }
+    }
+
+    /// <summary>
+    /// 实时监控：后台线程按采样频率间接读取（0x2E04写地址，0x1F09读值）各通道当前值，界面定时取出画到曲线上
+    /// </summary>
+    public static class RTMonitor
+    {
+        private static readonly string ConfigFile = Application.StartupPath + "/config/RTMonitorConfig.xml";
+        private static readonly string FreqFile = Application.StartupPath + "/config/RTSampFreq.xml";
+
+        public static volatile bool MonitorFlag;
+        public static volatile bool ThreadFlag;
+        public static bool IsChangeYxisColor;
+
+        /// <summary>
+        /// 横轴（秒）的显示范围
+        /// </summary>
+        public static double ScaleMin;
+        public static double ScaleMax = 1;
+
+        public static RTMonitorFreq RtFreq = new RTMonitorFreq();
+
+        public static List<short> RtSampleChannel => RTMonitorConfig.RtSampleChannel;
+
+        private static readonly ConcurrentQueue<Tuple<int, double, double>> Samples = new ConcurrentQueue<Tuple<int, double, double>>();
+        private static readonly Stopwatch Clock = new Stopwatch();
+        private static int _intervalMs = 10;
+        private static double _window = 1;
+        private static short[] _channels = new short[0];
+
+        /// <summary>
+        /// 读取允许的采样频率，补齐四个通道的颜色和显示设置
+        /// </summary>
+        public static void InithistortConfig()
+        {
+            object o = new RTMonitorFreq();
+            if (XMLFile.Read(ref o, FreqFile))
+            {
+                RtFreq = (RTMonitorFreq)o;
+            }
+            var colors = new[] { Color.Red, Color.Blue, Color.Green, Color.Black };
+            for (var i = RTMonitorConfig.ChannelColor.Count; i < colors.Length; i++) RTMonitorConfig.ChannelColor.Add(colors[i]);
+            for (var i = RTMonitorConfig.ChannelVisible.Count; i < colors.Length; i++) RTMonitorConfig.ChannelVisible.Add(true);
+        }
+
+        public static void ReadHistoryConfig()
+        {
+            object o = new RTMonitorConfigFile();
+            if (!XMLFile.Read(ref o, ConfigFile)) return;
+            var file = (RTMonitorConfigFile)o;
+            RTMonitorConfig.RtSampleChannel = file.RtSampleChannel;
+            RTMonitorConfig.ChannelColor = file.ChannelColor.ConvertAll(ColorTranslator.FromHtml);
+            RTMonitorConfig.ChannelVisible = file.ChannelVisible;
+            RTMonitorConfig.SampFreq = file.SampFreq ?? RTMonitorConfig.SampFreq;
+            RTMonitorConfig.SampTimes = file.SampTimes ?? RTMonitorConfig.SampTimes;
+        }
+
+        public static void WriteHistoryConfig()
+        {
+            XMLFile.Write(new RTMonitorConfigFile
+            {
+                RtSampleChannel = RTMonitorConfig.RtSampleChannel,
+                ChannelColor = RTMonitorConfig.ChannelColor.ConvertAll(ColorTranslator.ToHtml),
+                ChannelVisible = RTMonitorConfig.ChannelVisible,
+                SampFreq = RTMonitorConfig.SampFreq,
+                SampTimes = RTMonitorConfig.SampTimes
+            }, ConfigFile);
+        }
+
+        /// <summary>
+        /// 丢弃尚未画出的采样点
+        /// </summary>
+        public static void ClearChannel()
+        {
+            Tuple<int, double, double> item;
+            while (Samples.TryDequeue(out item))
+            {
+            }
+        }
+
+        /// <summary>
+        /// 开始监控前：记下要读的通道，时间从0开始
+        /// </summary>
+        public static void InitGlobalParams()
+        {
+            _channels = RtSampleChannel.ToArray();
+            ClearChannel();
+            Clock.Restart();
+        }
+
+        /// <summary>
+        /// 不采样的通道不计入
+        /// </summary>
+        public static void GetChannelConfigVal(ComboBox c)
+        {
+            if (c.Text == Lang.Tr("不采样") || c.Text == "0" || c.Text == "0000" || c.Text == "") return;
+            RtSampleChannel.Add(SampleConfig.ChannelConfigVal(c));
+        }
+
+        /// <summary>
+        /// 按通道下拉框重新记录采样通道
+        /// </summary>
+        public static void SetChannelVal(ComboBox a, List<ComboBox> channelSet)
+        {
+            RtSampleChannel.Clear();
+            channelSet.ForEach(GetChannelConfigVal);
+        }
+
+        /// <summary>
+        /// 采样频率（次/秒）与显示的点数决定读取间隔和横轴宽度（秒）
+        /// </summary>
+        public static void Sample_TimesAndIntervals(int freq, int times)
+        {
+            _intervalMs = Math.Max(1, 1000 / freq);
+            _window = (double)times / freq;
+            ScaleMin = 0;
+            ScaleMax = _window;
+        }
+
+        /// <summary>
+        /// 当前波特率下允许实时监控时返回true
+        /// </summary>
+        public static bool RTsample_timesintervals()
+        {
+            if (!ServoProject.SerialPortState) return true;
+            InithistortConfig();
+            var baud = ServoComm.Read(new ServoParaVal("P7-11.0～1", 0)).Value;
+            if (RtFreq.BaudRates.Exists(item => item.BaundRateNum == baud)) return true;
+            Utility.ShowInfoMsg(Lang.Tr("当前波特率不支持实时监控！"));
+            return false;
+        }
+
+        /// <summary>
+        /// 监控时图表随数据滚动，不能缩放和平移
+        /// </summary>
+        public static void EnableControlAttr(bool monitoring, ZedGraphControl z)
+        {
+            z.IsEnableHZoom = !monitoring;
+            z.IsEnableVZoom = !monitoring;
+            z.IsEnableHPan = !monitoring;
+            z.IsEnableVPan = !monitoring;
+            z.IsShowContextMenu = !monitoring;
+        }
+
+        /// <summary>
+        /// 为每个通道建一条曲线
+        /// </summary>
+        public static void Init(ZedGraphControl z, List<RollingPointPairList> lists, CurveAttr attr)
+        {
+            var pane = z.GraphPane;
+            pane.CurveList.Clear();
+            pane.XAxis.Type = AxisType.Linear;
+            pane.XAxis.Title.Text = "/s";
+            pane.XAxis.Title.IsVisible = true;
+            lists.Clear();
+            var capacity = Math.Max(1000, (int)(_window * 1000 / _intervalMs) * 2);
+            for (var i = 0; i < attr.Names.Count; i++)
+            {
+                var list = new RollingPointPairList(capacity);
+                lists.Add(list);
+                var curve = pane.AddCurve(attr.Names[i], list, attr.Colors[i], SymbolType.None);
+                curve.IsVisible = attr.Shown[i];
+            }
+            RefreshYAxes(pane, attr.Names, attr.DiaplayAxis, attr.Colors);
+            z.AxisChange();
+            z.Invalidate();
+        }
+
+        /// <summary>
+        /// 曲线挂到所选的Y轴上，只显示有可见曲线的Y轴
+        /// </summary>
+        public static void RefreshYAxes(GraphPane pane, List<string> names, List<int> axes, List<Color> colors)
+        {
+            for (var i = 0; i < pane.YAxisList.Count; i++)
+            {
+                pane.YAxisList[i].IsVisible = false;
+            }
+            for (var i = 0; i < names.Count && i < pane.CurveList.Count; i++)
+            {
+                var axis = axes[i] < pane.YAxisList.Count ? axes[i] : 0;
+                pane.CurveList[i].YAxisIndex = axis;
+                var yAxis = pane.YAxisList[axis];
+                yAxis.IsVisible |= pane.CurveList[i].IsVisible;
+                var color = IsChangeYxisColor ? colors[i] : Color.Black;
+                yAxis.Scale.FontSpec.FontColor = color;
+                yAxis.Color = color;
+            }
+        }
+
+        /// <summary>
+        /// 把后台读到的点交给addVals，横轴跟随最新的时间
+        /// </summary>
+        public static void Refresh(List<ZedGraphControl> uis, Action<int, double, double> addVals, System.Action refreshMath)
+        {
+            Tuple<int, double, double> item;
+            var last = double.NaN;
+            while (Samples.TryDequeue(out item))
+            {
+                addVals(item.Item1, item.Item2, item.Item3);
+                last = item.Item2;
+            }
+            if (!double.IsNaN(last) && last > _window)
+            {
+                ScaleMax = last;
+                ScaleMin = last - _window;
+            }
+            refreshMath?.Invoke();
+            uis.ForEach(z => z.Invalidate());
+        }
+
+        /// <summary>
+        /// 横轴恢复为当前窗口，纵轴按数据自动
+        /// </summary>
+        public static void ZedGraphResetScale(ZedGraphControl z, EventArgs e)
+        {
+            var pane = z.GraphPane;
+            pane.XAxis.Scale.Min = ScaleMin;
+            pane.XAxis.Scale.Max = ScaleMax;
+            foreach (var axis in pane.YAxisList)
+            {
+                axis.Scale.MinAuto = true;
+                axis.Scale.MaxAuto = true;
+            }
+            z.AxisChange();
+            z.Invalidate();
+        }
+
+        /// <summary>
+        /// 监控线程：ThreadFlag为真时一直运行，MonitorFlag为真时读取数据
+        /// </summary>
+        public static void ReadData(object state)
+        {
+            while (ThreadFlag)
+            {
+                if (!MonitorFlag || _channels.Length == 0)
+                {
+                    Thread.Sleep(10);
+                    continue;
+                }
+                var start = Clock.ElapsedMilliseconds;
+                try
+                {
+                    for (var i = 0; i < _channels.Length; i++)
+                    {
+                        Samples.Enqueue(Tuple.Create(i, start / 1000.0, ReadChannel(_channels[i])));
+                    }
+                }
+                catch (Exception e) when (e is TimeoutException || e is IOException || e is InvalidOperationException || e is ModbusComm.IllegalException)
+                {
+                    // 通讯失败时停止监控，线程继续等待
+                    MonitorFlag = false;
+                    continue;
+                }
+                var wait = _intervalMs - (int)(Clock.ElapsedMilliseconds - start);
+                if (wait > 0) Thread.Sleep(wait);
+            }
+        }
+
+        /// <summary>
+        /// 间接读取通道当前值，数据类型由通道号的高4位决定
+        /// </summary>
+        private static double ReadChannel(short channel)
+        {
+            var type = SampleConfig.GetDataTypeByChannelType(channel);
+            var words = new short[SampleConfig.GetLengthByDataType(type) / 2];
+            ModbusComm.WriteWords(0x2E04, new[] { channel });
+            ModbusComm.ReadWords(0x1F09, words);
+            object res;
+            SampleConfig.ByteConvert(out res, words.ShortArrayToByteArray(), type);
+            return Convert.ToDouble(res);
+        }
+    }
+}

@@ -1,0 +1,43 @@
+using System.Windows;
+
+namespace CustomView
+{
+    /// <summary>
+    /// 消息提示框
+    /// </summary>
+    public static class Message
+    {
+        /// <summary>
+        /// 显示消息框：确定/是 返回 true，取消/否 返回 false，关闭窗口返回 null
+        /// </summary>
+        public static bool? Show(string text, string caption = "", MessageBoxButton button = MessageBoxButton.OK, MessageBoxImage image = MessageBoxImage.None)
+        {
+            return Invoke(() => new MessageBox(text, caption, button, image).ShowBox());
+        }
+
+        /// <summary>
+        /// 显示带勾选框的提示，返回勾选框的状态
+        /// </summary>
+        public static bool ShowChkTip(string text, string chkText, bool isChecked)
+        {
+            return Invoke(() => new MsgBox(text, chkText, isChecked).ShowBox());
+        }
+
+        private static T Invoke<T>(System.Func<T> show)
+        {
+            var dispatcher = Application.Current?.Dispatcher;
+            if (dispatcher != null && !dispatcher.CheckAccess())
+                return dispatcher.Invoke(show);
+            return show();
+        }
+
+        internal static Window ActiveOwner()
+        {
+            var app = Application.Current;
+            if (app == null) return null;
+            foreach (Window w in app.Windows)
+                if (w.IsActive) return w;
+            return app.MainWindow != null && app.MainWindow.IsVisible ? app.MainWindow : null;
+        }
+    }
+}

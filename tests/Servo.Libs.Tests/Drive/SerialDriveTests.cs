@@ -1,0 +1,156 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.IO.Ports;
+using System.Linq;
+using System.Xml.Linq;
+using Conn;
+using Conn.Config;
+using Servo.BaseTool.Enum;
+using Xunit;
+
+namespace Servo.Libs.Tests.Drive
+{
+    /// <summary>
+    /// Starts the drive stand-in (stubs/drive.sh) on its own pty link for the tests of this class.
+    /// </summary>
+    public sealed class DriveFixture : IDisposable
+    {
+        public readonly string Root;
+        public readonly string Port;
+        readonly string _run;
+
+        public DriveFixture()
+        {
+            var dir = new DirectoryInfo(AppContext.BaseDirectory);
+            while (!File.Exists(Path.Combine(dir.FullName, "Servo.sln"))) dir = dir.Parent;
+            Root = dir.FullName;
+            _run = Path.Combine(Path.GetTempPath(), "servodrive-test-" + Environment.ProcessId);
+            Port = Path.Combine(_run, "ttyUSB-drive");
+            Directory.CreateDirectory(_run);
+            var output = Script("start");
+            Assert.Equal(Port, output.Trim());
+        }
+
+        string Script(string command)
+        {
+            var psi = new ProcessStartInfo("/bin/sh", $"\"{Path.Combine(Root, "stubs", "drive.sh")}\" {command}")
+            {
+                RedirectStandardOutput = true,
+                UseShellExecute = false,
+            };
+            psi.Environment["SERVO_PORT"] = Port;
+            psi.Environment["SERVO_RUN"] = _run;
+            using var p = Process.Start(psi);
+            var output = p.StandardOutput.ReadToEnd();
+            p.WaitForExit();
+            return output;
+        }
+
+        public void Dispose()
+        {
+            Script("stop");
+            Directory.Delete(_run, true);
+        }
+    }
+
+    public class SerialDriveTests : IClassFixture<DriveFixture>
+    {
+        readonly DriveFixture _drive;
+
+        public SerialDriveTests(DriveFixture drive)
+        {
+            _drive = drive;
+        }
+
+        ConnManager Connect()
+        {
+            var conn = new ConnManager();
+            conn.ConnectionConfig = new SerialPortConfig
+            {
+                PortName = _drive.Port,
+                BaudRate = 115200,
+                Parity = Parity.Even,
+                StopBits = StopBits.Two,
+                ReadTimeout = 500,
+                WriteTimeout = 500,
+                StationNo = { 1 },
+            };
+            Assert.True(conn.Connect());
+            return conn;
+        }
+
+        static void Close(ConnManager conn)
+        {
+            // SerialConnect.Disconnect clears RTS, which a pty does not have (IOException on Linux).
+            try { conn.DisConnect(); } catch (IOException) { }
+        }
+
+        [Fact]
+        public void Connect_ReadsIdentityOfALibraryDrive()
+        {
+            var conn = Connect();
+            try
+            {
+                var id = new short[12];
+                var model = new short[2];
+                Assert.Equal(ErrorCode.Success, conn.ReadWords(0, 0x1200, id));
+                Assert.Equal(ErrorCode.Success, conn.ReadWords(0, 0x1219, model));
+
+                // The identity must name a series, model and firmware the parameter library holds.
+                var serial = XDocument.Load(Path.Combine(_drive.Root, "data", "ParaLib", "ServoSerial.xml"))
+                    .Descendants("ServoSerial").Single(s => (short)s.Element("SerialVal") == id[1]);
+                var modelVal = (ushort)model[0] + ((ushort)model[1] << 16);
+                var type = serial.Descendants("ServoType").Single(t => (int)t.Element("ModelVal") == modelVal);
+                var firmware = string.Format("{0:x4}", id[7]).ToUpper();
+                Assert.Contains(firmware, serial.Element("FileVersions").Elements().Select(e => e.Value));
+                Assert.True(File.Exists(Path.Combine(_drive.Root, "data", "ParaLib", (string)type.Element("Name"), firmware, "AllPara.xml")));
+            }
+            finally
+            {
+                Close(conn);
+            }
+        }
+
+        [Fact]
+        public void WriteThenRead_ReturnsTheWrittenParameter()
+        {
+            var conn = Connect();
+            try
+            {
+                // P1-00 (0x0100) starts at the library default 40.
+                var p100 = new short[1];
+                Assert.Equal(ErrorCode.Success, conn.ReadWords(0, 0x0100, p100));
+                Assert.Equal(40, p100[0]);
+
+                Assert.Equal(ErrorCode.Success, conn.Write(0, 0x0100, new short[] { 321 }));
+                Assert.Equal(ErrorCode.Success, conn.ReadWords(0, 0x0100, p100));
+                Assert.Equal(321, p100[0]);
+            }
+            finally
+            {
+                conn.Write(0, 0x0100, new short[] { 40 });
+                Close(conn);
+            }
+        }
+
+        [Fact]
+        public void WriteStation_FollowsTheDriveToItsNewStation()
+        {
+            var conn = Connect();
+            try
+            {
+                // Writing P7-10 (0x070A) moves the drive to station 2; 005 maps axis 0 there too.
+                Assert.Equal(ErrorCode.Success, conn.Write(0, 0x070A, new short[] { 2 }));
+                var station = new short[1];
+                Assert.Equal(ErrorCode.Success, conn.ReadWords(0, 0x070A, station));
+                Assert.Equal(2, station[0]);
+                Assert.Equal(ErrorCode.Success, conn.Write(0, 0x070A, new short[] { 1 }));
+            }
+            finally
+            {
+                Close(conn);
+            }
+        }
+    }
+}

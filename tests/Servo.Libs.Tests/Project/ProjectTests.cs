@@ -1,0 +1,255 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using Conn.Config;
+using Servo.BaseTool.Enum;
+using Servo.BaseTool.Tools;
+using Servo.Project.Common;
+using Servo.Project.Config;
+using Servo.Project.Enums;
+using Servo.Project.Utility;
+using ServoView;
+using Xunit;
+
+namespace Servo.Libs.Tests.Projects
+{
+    /// <summary>
+    /// ProjectManager is one instance per process: every test of it runs in this collection.
+    /// </summary>
+    [CollectionDefinition("ProjectManager")]
+    public class ProjectManagerCollection : ICollectionFixture<ProjectDrive>
+    {
+    }
+
+    /// <summary>
+    /// The drive stand-in (stubs/drive.sh) on a pty link of its own.
+    /// </summary>
+    public sealed class ProjectDrive : IDisposable
+    {
+        public readonly string Port;
+        readonly string _root, _run;
+
+        public ProjectDrive()
+        {
+            var dir = new DirectoryInfo(AppContext.BaseDirectory);
+            while (!File.Exists(Path.Combine(dir.FullName, "Servo.sln"))) dir = dir.Parent;
+            _root = dir.FullName;
+            _run = Path.Combine(Path.GetTempPath(), "servodrive-project-" + Environment.ProcessId);
+            Port = Path.Combine(_run, "ttyUSB-project");
+            Directory.CreateDirectory(_run);
+            Assert.Equal(Port, Script("start").Trim());
+        }
+
+        string Script(string command)
+        {
+            var psi = new ProcessStartInfo("/bin/sh", $"\"{Path.Combine(_root, "stubs", "drive.sh")}\" {command}")
+            {
+                RedirectStandardOutput = true,
+                UseShellExecute = false,
+            };
+            psi.Environment["SERVO_PORT"] = Port;
+            psi.Environment["SERVO_RUN"] = _run;
+            using var p = Process.Start(psi);
+            var output = p.StandardOutput.ReadToEnd();
+            p.WaitForExit();
+            return output;
+        }
+
+        public void Dispose()
+        {
+            Script("stop");
+            Directory.Delete(_run, true);
+        }
+    }
+
+    [Collection("ProjectManager")]
+    public class ProjectTests
+    {
+        static readonly Lazy<bool> Started = new(() => { ProjectManager.Instance.Init(); return true; });
+        readonly ProjectDrive _drive;
+
+        public ProjectTests(ProjectDrive drive)
+        {
+            _drive = drive;
+            _ = Started.Value;
+            while (ProjectManager.Instance.CurrentProject != null) ProjectManager.Instance.CloseProject();
+        }
+
+        /// <summary>
+        /// As NewProjectViewModel.OK: a project for a model and firmware of the library, no drive.
+        /// </summary>
+        static Servo.Project.Project NewOffline()
+        {
+            ProjectManager.Instance.NewProject();
+            var p = ProjectManager.Instance.CurrentProject;
+            p.DeviceInfo.Servotype = "DS5B-20P4-PTA";
+            p.DeviceInfo.Servoseries = (int)ServoModel.DS5B;
+            p.DeviceInfo.Firmversion = "3710";
+            p.StartOffLine();
+            return p;
+        }
+
+        Servo.Project.Project Connected()
+        {
+            ProjectManager.Instance.NewProject();
+            var p = ProjectManager.Instance.CurrentProject;
+            ((SerialPortConfig)p.ConnectionConfig).PortName = _drive.Port;
+            ProjectManager.Instance.Connect();
+            Assert.True(p.ConnManager.Connection.IsConnected);
+            p.GetDeviceInfo();
+            return p;
+        }
+
+        [Fact]
+        public void Offline_ProjectFromLibrary_ShowsLibraryDefaults()
+        {
+            var p = NewOffline();
+            Assert.True(p.ParamsLoaded);
+            Assert.Equal(12, p.GetParamVal("P0-04").Value);
+            // A 32-bit pair shows its whole value: P0-11～P0-12 = 10000 is stored {0, 1}.
+            Assert.Equal(new short[] { 0, 1 }, p.GetParamVal("P0-11～P0-12").ShortsValue);
+            Assert.Equal("10000", p.GetParamsByName(new List<string> { "P0-11～P0-12" }, dowithoutput: false)[0].ShowValue);
+            Assert.Contains(p.SearchParams("P7-1"), x => x.SerialNumber == "P7-11");
+            // P-group addresses: P7-11 is register 0x070B.
+            Assert.Equal(0x070B, p.LoadParamBySerialNumber("P7-11").ModbusAddress);
+        }
+
+        [Fact]
+        public void ProjectBundle_SaveAndOpen_KeepsTheValues()
+        {
+            var p = NewOffline();
+            p.UpdatePara("P0-04", new short[] { 17 });
+            p.UpdatePara("P0-11～P0-12", new short[] { 4567, 12 });
+            var path = Path.Combine(Path.GetTempPath(), $"prj-{Guid.NewGuid():N}.spro");
+            try
+            {
+                new ServoDatas { PgroupData = p.GetSaveData() }.SaveFile(path);
+                ProjectManager.Instance.CloseProject();
+
+                // As MainWindowModel opens a .spro: a new project, then the bundle's parameters.
+                ProjectManager.Instance.NewProject();
+                var datas = new ServoDatas();
+                Assert.True(datas.OpenFile(path));
+                ProjectManager.Instance.CurrentProject.LoadParams(datas.PgroupData, request: false);
+                var q = ProjectManager.Instance.CurrentProject;
+                Assert.Equal("DS5B-20P4-PTA", q.DeviceInfo.Servotype);
+                Assert.Equal(17, q.GetParamVal("P0-04").Value);
+                Assert.Equal(new short[] { 4567, 12 }, q.GetParamVal("P0-11～P0-12").ShortsValue);
+                Assert.Equal(100, q.GetParamVal("P0-07").Value);
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
+        public void Drive_ConnectReadWriteAndDisconnect()
+        {
+            var p = Connected();
+            Assert.True(p.IsRunning);
+            Assert.Equal("DS5B-20P4-PTA", p.DeviceInfo.Servotype);
+            Assert.Equal("3710", p.DeviceInfo.Firmversion);
+            Assert.Equal("MS6H-60C30CB-T3331", p.DeviceInfo.MotorBaiscInfos[ServoAxis.X1].Motormodel);
+
+            p.InitCurrentParameter();
+            p.ReadAllParams();
+            Assert.Equal(1, p.GetParamVal("P7-10").Value);
+            Assert.Equal(12, p.GetParamVal("P0-04").Value);
+
+            p.UpdatePara("P0-04", new short[] { 15 });
+            Assert.True(p.WriteInfos(p.LoadModifiedParams()));
+            Assert.Equal(new short[] { 15 }, p.ReadVals(0x0004, 1));
+            p.ReadAllParams();
+            Assert.Equal(15, p.GetParamVal("P0-04").Value);
+            p.WriteSingle(new ServoParaVal("P0-04", new short[] { 12 }));
+
+            ProjectManager.Instance.DisConnectCurrent();
+            Assert.False(p.IsRunning);
+        }
+
+        [Fact]
+        public void Drive_StatusAndSoftEnable()
+        {
+            var p = Connected();
+            p.InitCurrentParameter();
+            // Sub-state 0 of 0x1F0A is Init (no flag); 1 is Idle.
+            p.WriteSingle(0, 0x1F0A, new short[] { 0 });
+            Assert.Equal(ErrorCode.Success, p.AchServoCurrentStatus(0, out var status));
+            Assert.Equal(ServoStatus.Init, status);
+            p.WriteSingle(0, 0x1F0A, new short[] { 1 << 1 });
+            p.AchServoCurrentStatus(0, out status);
+            Assert.Equal(ServoStatus.Idle, status);
+            ProjectManager.Instance.CheckStates();
+            Assert.True(ProjectManager.Instance.States.Current.IsBb);
+
+            // P0-03 = 2 (software enable): the soft enable word 0x2105 is written.
+            ProjectManager.Instance.SoftEnable(ServoAxis.X1);
+            Assert.Equal(new short[] { 1 }, p.ReadVals(0x2105, 1));
+            ProjectManager.Instance.DisConnectCurrent();
+        }
+
+        [Fact]
+        public void Tuning_DefaultValuesClearTheModeBitsAndSetTorqueMode()
+        {
+            var p = Connected();
+            p.InitCurrentParameter();
+            p.ReadAllParams();
+            p.WriteSingle(0, 0x023C, new short[] { 0x1237 });
+            TuningConfiguration.DefaultValWrite(0, true, isSetting: false);
+            Assert.Equal(new short[] { 0x1230 }, p.ReadVals(0x023C, 1));
+            Assert.Equal(new short[] { 13 }, p.ReadVals(0x0004, 1));
+            p.WriteSingle(new ServoParaVal("P0-04", new short[] { 12 }));
+            ProjectManager.Instance.DisConnectCurrent();
+        }
+
+        [Fact]
+        public void LibraryTables_AlarmMonitorTuningAndSampling()
+        {
+            NewOffline();
+            var alarm = AllServoAlarm.Instance.AlarmLists.First(x => x.ErrorCode == "E-002");
+            Assert.Equal("过流", alarm.ErrorDescription);
+
+            var monitor = new AllMonitorType();
+            monitor.ReadMonitorXml();
+            Assert.Equal(6, monitor.AllTypes.Count);
+
+            TuningConfiguration.InitStatusInfo();
+            Assert.Equal("整定状态", TuningConfiguration.InitstatusRegDg());
+            Assert.Contains("P2-47", TuningConfiguration.InitupdatedParaDg());
+
+            RTMonitorFreq.Instance.Read();
+            Assert.Contains(RTMonitorFreq.Instance.BaudRates, x => x.BaundRateNum == 9);
+            Assert.NotEmpty(RegConfig.Instance.Serials[1].Regs);
+        }
+
+        [Fact]
+        public void Rtl_ParsesHeaderTargetsAndFirstRun()
+        {
+            var path = Path.Combine(Path.GetTempPath(), $"cal-{Guid.NewGuid():N}.rtl");
+            File.WriteAllText(path, string.Join("\n",
+                "HEADER::", "File type: RTL", "Version no: 2",
+                "TARGET DATA::", "Target-count: 3", "Targets: 0 10 20",
+                "USER-TEXT::", "Machine: M1", "Axis: X", "Final Data: 5 7",
+                "RUNS::", "Run-count: 2",
+                "DEVIATIONS::", "Run Target Data:", "1 1 0.5", "1 2 -0.25", "1 3 0.125", "2 1 0.4",
+                "ENVIRONMENT::", "Air temp: 20.1 20.3 1"));
+            try
+            {
+                var rtl = RTLModel.Init(path);
+                Assert.Equal(3u, rtl.TargetCount);
+                Assert.Equal(10, rtl.SingleTarget);
+                Assert.Equal(2, rtl.RunCount);
+                Assert.Equal(new[] { 0.5, -0.25, 0.125 }, rtl.Datas.Select(x => x.Data));
+                Assert.Equal((5, 7), rtl.FinalData);
+                Assert.Equal(20.3, rtl.AirTemp.Data2);
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+    }
+}
