@@ -1,3 +1,4 @@
+using System.Runtime.CompilerServices;
 using System.Windows;
 
 namespace CustomView
@@ -10,7 +11,14 @@ namespace CustomView
         /// <summary>
         /// 显示消息框：确定/是 返回 true，取消/否 返回 false，关闭窗口返回 null
         /// </summary>
-        public static bool? Show(string text, string caption = "", MessageBoxButton button = MessageBoxButton.OK, MessageBoxImage image = MessageBoxImage.None)
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static bool? Show(string text) => Show(text, "");
+
+        // Overloads without WPF types in their signature: code that calls them loads where WPF doesn't.
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static bool? Show(string text, string caption) => Show(text, caption, MessageBoxButton.OK);
+
+        public static bool? Show(string text, string caption, MessageBoxButton button, MessageBoxImage image = MessageBoxImage.None)
         {
             return Invoke(() => new MessageBox(text, caption, button, image).ShowBox());
         }

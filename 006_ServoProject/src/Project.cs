@@ -550,10 +550,18 @@ public partial class Project : IDisposable
 
     internal void RefreshModifyParams(Dictionary<int, List<ServoParaVal>> selected)
     {
+        foreach (var item in selected)
+        {
+            RefreshModifyParams((byte)item.Key, item.Value);
+        }
     }
 
+    /// <summary>
+    /// 读写后的值作为驱动器中的实际值（同时清除其修改标记）
+    /// </summary>
     internal void RefreshModifyParams(byte slaveAdd, List<ServoParaVal> list)
     {
+        list?.ForEach(x => Params.UpdateRealParas((ServoAxis)slaveAdd, x));
     }
 
     public List<RealParaItem> GetParamsByName(List<string> names, bool dowithoutput = true)
@@ -1048,10 +1056,11 @@ public partial class Project : IDisposable
             status |= ServoStatus.Not;
         }
 
-        // The 3-bit sub-state n maps to the flag 2^(n-1). Example: n = 3 gives flag 4. With n = 0
-        // the result is 0.5, Enum.Parse gets "0.5" and throws.
+        // The 3-bit sub-state n maps to the flag 2^(n-1). Example: n = 3 gives flag 4. n = 0 is
+        // Init, which has no flag.
         var subState = WordsHelper.BitRead(data[10], 1, 3);
-        status = status | (ServoStatus)Enum.Parse(typeof(ServoStatus), Math.Pow(2, subState - 1).ToString());
+        if (subState > 0)
+            status = status | (ServoStatus)Enum.Parse(typeof(ServoStatus), Math.Pow(2, subState - 1).ToString());
 
         return code;
     }
@@ -1434,7 +1443,7 @@ public partial class Project : IDisposable
 
         // Unless the gate flag is set, soft enable is sent only when P0-03 is a single word equal
         // to 2. Otherwise the request is logged and dropped.
-        if (!_isGateEnable && ((single.ValueLength != 1) || (single.ValueLength == 1 && single.Shorts[0] != 2)))
+        if (!IsOpenGate && ((single.ValueLength != 1) || (single.ValueLength == 1 && single.Shorts[0] != 2)))
         {
             var msg = single.Shorts.Length > 0 ? single.Shorts[0].ToString() : "";
             LogHelper.Info($"SoftEnable => single.Shorts Len：{single.ValueLength} ; val:{msg}");
@@ -1640,8 +1649,7 @@ public partial class Project : IDisposable
             return;
         }
 
-        // Soft enable is cleared on the current axis, not on slaveAdd.
-        WriteSingle(0x2105, (short)0);
+        WriteSingle(slaveAdd, 0x2105, new[] { (short)0 });
         //点动速度设定
         WriteSingle(slaveAdd, 0x2100, new[] { (short)0 });
         //点动方向

@@ -3,7 +3,8 @@
 // memory: unknown registers read 0, writes are stored. Identity registers and the motor block
 // come from drive.txt, parameter registers start at the defaults of the library's AllPara.xml.
 // P7-10 (0x070A) is the station it answers; 0x2E04/0x1F09 is the indirect read; writing 1 to
-// 0x2E01 or 0x2E02 fills the sample buffer at 0x4000 from the P8 channel setup and reports done.
+// 0x2E01 or 0x2E02 fills the sample buffer at 0x4000 from the P8 channel setup and reports done;
+// soft enable 0x2105 (when P0-03 is 2) switches the sub-state in 0x1F0A between idle and run.
 // Usage: ServoDrive <tty device> [drive.txt] [AllPara.xml]
 using System;
 using System.Collections.Concurrent;
@@ -27,9 +28,14 @@ namespace ServoDrive
         const ushort SampleBytes = 0x1F16;
         const ushort SampleChannels = 0x1F17;
         const ushort SampleBuffer = 0x4000;
+        const ushort SoftEnable = 0x2105;   // F1-05
+        const ushort SubState = 0x1F0A;     // bits 1-3: 1 idle, 2 run
+        const ushort EnableMode = 0x0003;   // P0-03, 2 = software enable
         const int SampleBufferBytes = 0x8000;
 
         static readonly ushort[] Mem = new ushort[0x10000];
+        // drive.txt lines "A = V -> B = W": writing V to A also sets B to W (a test's drive progress)
+        static readonly List<(int A, ushort V, int B, ushort W)> Reactions = new List<(int, ushort, int, ushort)>();
 
         public static int Main(string[] args)
         {
@@ -142,6 +148,8 @@ namespace ServoDrive
             Mem[addr] = val;
             if ((addr == SampleTrig || addr == SampleReload) && val == 1) Capture();
             else if (addr == SampleReload && val == 0) Mem[SampleStat] = 0;
+            else if (addr == SoftEnable && Mem[EnableMode] == 2) Mem[SubState] = (ushort)((Mem[SubState] & ~0xE) | (val == 1 ? 2 : 1) << 1);
+            foreach (var r in Reactions.Where(r => r.A == addr && r.V == val)) Mem[r.B] = r.W;
         }
 
         /// <summary>
@@ -198,7 +206,7 @@ namespace ServoDrive
             return crc;
         }
 
-        /// <summary>Lines "address = value" (hex with 0x, or decimal); '#' starts a comment.</summary>
+        /// <summary>Lines "address = value" or "A = V -> B = W" (hex with 0x, or decimal); '#' starts a comment.</summary>
         static void SeedFile(string path)
         {
             if (!File.Exists(path)) return;
@@ -206,8 +214,9 @@ namespace ServoDrive
             {
                 var line = raw.Split('#')[0].Trim();
                 if (line.Length == 0) continue;
-                var kv = line.Split('=');
-                Mem[(ushort)ParseNum(kv[0])] = (ushort)ParseNum(kv[1]);
+                var kv = line.Replace("->", "=").Split('=');
+                if (kv.Length == 4) Reactions.Add(((ushort)ParseNum(kv[0]), (ushort)ParseNum(kv[1]), (ushort)ParseNum(kv[2]), (ushort)ParseNum(kv[3])));
+                else Mem[(ushort)ParseNum(kv[0])] = (ushort)ParseNum(kv[1]);
             }
         }
 

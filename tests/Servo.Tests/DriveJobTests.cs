@@ -13,7 +13,7 @@ namespace ServoTests
     /// (stubs/PtyShim, built beside the tests) as LD_PRELOAD: Mono cannot open a pty as a serial
     /// port without it.
     /// </summary>
-    public sealed class DriveJobTests : IDisposable
+    public sealed partial class DriveJobTests : IDisposable
     {
         private static readonly string Dir = AppDomain.CurrentDomain.BaseDirectory;
         private readonly string _run = Path.Combine(Path.GetTempPath(), "servo-tests-" + Guid.NewGuid().ToString("N"));

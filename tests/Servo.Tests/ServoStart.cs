@@ -18,7 +18,7 @@ namespace ServoTests
     /// SERVO_TEST_JOB set it first does that job through MainForm's handlers against the drive
     /// stand-in on SERVO_PORT, as a user would (message boxes are printed as "msg=" and closed).
     /// </summary>
-    public static class ServoStart
+    public static partial class ServoStart
     {
         [STAThread]
         public static int Main(string[] args)
@@ -69,6 +69,7 @@ namespace ServoTests
             if (form == null) return;
             Application.Idle -= RunJob;
             Application.Idle += AnswerDialogs;
+            if (RunOfflineAdjustJob(form, Environment.GetEnvironmentVariable("SERVO_TEST_JOB"))) End();
             // the user's serial settings: the stand-in's device link
             ServoProject.SpConfig.PortName = Environment.GetEnvironmentVariable("SERVO_PORT");
             Click(form, "toolStripDriverCom_Click");
@@ -126,6 +127,11 @@ namespace ServoTests
                         var lab = Field<Label>(form, "labStatus");
                         Console.WriteLine("status" + n++ + "=" + lab.Text + "|" + lab.ForeColor.Name + "|" + ServoProject.ServoAlarm);
                     }
+                    break;
+                default:
+                    RunMonitorJob(form, Environment.GetEnvironmentVariable("SERVO_TEST_JOB"));
+                    RunAdjustJob(form, Environment.GetEnvironmentVariable("SERVO_TEST_JOB"));
+                    RunWaveJob(form, Environment.GetEnvironmentVariable("SERVO_TEST_JOB"));
                     break;
             }
             End();

@@ -297,6 +297,7 @@ namespace Servo
             ServoInformation.Updatechangedpara(ServoProject.BackgroundProject.ModifiedParas,
                 ServoProject.BackgroundProject.SData.Group);
             ServoSaveData.ServoDatas.SampData = Servo.ServoPara.ServoSaveData.ServoDatas.SampData;
+            ServoSaveData.ServoDatas.PgroupData = ServoProject.BackgroundProject.SData;
             XMLFile.WriteZip(ServoSaveData.ServoDatas.PgroupData, filepath, "PGroupData.xml");
             XMLFile.WriteZip(ServoSaveData.ServoDatas.SampData, filepath, "SampData.xml");
             XMLFile.WriteZip(ServoSaveData.ServoDatas.MechanicalSampData, filepath, "MachData.xml");

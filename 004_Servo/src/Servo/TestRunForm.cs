@@ -57,7 +57,7 @@ namespace Servo
             Controls.Add(panel);
             FormClosing += (o, e) =>
             {
-                if (ServoProject.ServoEnable) ServoInformation.TestRunStop();
+                if (ServoProject.ServoEnable) BtnEnable_Click(this, EventArgs.Empty);
             };
         }
 

@@ -313,9 +313,15 @@ namespace ServoView
             // Auto-connect always starts from the file config. If no config file was read, this
             // throws.
             CurrentProject.ConnManager.ConnectionConfig = _xmlConfig.Clone();
-            CurrentProject.ConnManager.AutoConnect(axisType, getInfo, SetCheckState);
-            if (CurrentProject.ConnManager.Connection?.IsConnected == true)
-                _stateCheckFlag[CurrentStationNo] = true;
+            // The scan runs on a task: the station's reconnect flag is set when it has found a drive.
+            var staNo = CurrentStationNo;
+            var project = CurrentProject;
+            CurrentProject.ConnManager.AutoConnect(axisType, () =>
+            {
+                if (project.ConnManager.Connection?.IsConnected == true)
+                    _stateCheckFlag[staNo] = true;
+                getInfo?.Invoke();
+            }, SetCheckState);
         }
 
         public void ForceStopAutoConnect()

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO.Compression;
 using System.Xml.Serialization;
 using Servo.BaseTool;
+using Servo.BaseTool.Enum;
 using Servo.Project.Config;
 using Servo.Project.Utility.Enums;
 using Servo.BaseTool.Tools;
@@ -655,14 +656,27 @@ namespace Servo.Project.Utility
             out string errMsg)
         {
             errMsg = "";
+            var code = ProjectManager.Instance.CurrentProject?.ConnManager.WritePdo(slaveAdd, address, PdoInfo.GetDataSize(dataType), value) ?? ErrorCode.NotInitialized;
+            if (code != ErrorCode.Success)
+            {
+                errMsg = $"{SerialNumber}：{code}\r\n";
+            }
         }
 
         public static void WriteCanOpen(byte slaveAdd, ServoParaVal para, out string errMsg)
         {
             errMsg = "";
             
-            ServoProject.CanOpenParams.GetEntryInfo(para.SerialNumber,
-                out EntryInfo entity);
+            if (!ServoProject.CanOpenParams.GetEntryInfo(para.SerialNumber,
+                out EntryInfo entity))
+            {
+                return;
+            }
+            // Words are low word first, as ReadPdo returns them.
+            var value = para.ShortsValue.Length > 1
+                ? (ushort)para.ShortsValue[0] | ((uint)(ushort)para.ShortsValue[1] << 16)
+                : para.ShortsValue.Length == 1 ? (ushort)para.ShortsValue[0] : 0u;
+            WriteCanOpen(slaveAdd, para.SerialNumber, entity.Address, entity.Type, value, out errMsg);
         }
 
         /// <summary>

@@ -114,7 +114,7 @@ namespace Servo.Project.Utility
             catch (Exception e)
             {
                 CustomView.Message.Show("转换参数报错:" + this.SerialNumber);
-                LogHelper.Error("转换参数报错:" + this.SerialNumber + e); // PENDING006
+                LogHelper.Error("转换参数报错:" + this.SerialNumber, e);
                 return null;
             }
 

@@ -12,12 +12,14 @@ using Xunit;
 namespace Servo.Libs.Tests.Drive
 {
     /// <summary>
-    /// Starts the drive stand-in (stubs/drive.sh) on its own pty link for the tests of this class.
+    /// Starts the drive stand-in (stubs/drive.sh) on its own pty link and connects to it once for
+    /// the tests of this class.
     /// </summary>
     public sealed class DriveFixture : IDisposable
     {
         public readonly string Root;
         public readonly string Port;
+        public readonly ConnManager Conn = new ConnManager();
         readonly string _run;
 
         public DriveFixture()
@@ -30,6 +32,17 @@ namespace Servo.Libs.Tests.Drive
             Directory.CreateDirectory(_run);
             var output = Script("start");
             Assert.Equal(Port, output.Trim());
+            Conn.ConnectionConfig = new SerialPortConfig
+            {
+                PortName = Port,
+                BaudRate = 115200,
+                Parity = Parity.Even,
+                StopBits = StopBits.Two,
+                ReadTimeout = 500,
+                WriteTimeout = 500,
+                StationNo = { 1 },
+            };
+            Assert.True(Conn.Connect());
         }
 
         string Script(string command)
@@ -49,6 +62,8 @@ namespace Servo.Libs.Tests.Drive
 
         public void Dispose()
         {
+            // SerialConnect.Disconnect clears RTS, which a pty does not have (IOException on Linux).
+            try { Conn.DisConnect(); } catch (IOException) { }
             Script("stop");
             Directory.Delete(_run, true);
         }
@@ -57,100 +72,60 @@ namespace Servo.Libs.Tests.Drive
     public class SerialDriveTests : IClassFixture<DriveFixture>
     {
         readonly DriveFixture _drive;
+        readonly ConnManager _conn;
 
         public SerialDriveTests(DriveFixture drive)
         {
             _drive = drive;
-        }
-
-        ConnManager Connect()
-        {
-            var conn = new ConnManager();
-            conn.ConnectionConfig = new SerialPortConfig
-            {
-                PortName = _drive.Port,
-                BaudRate = 115200,
-                Parity = Parity.Even,
-                StopBits = StopBits.Two,
-                ReadTimeout = 500,
-                WriteTimeout = 500,
-                StationNo = { 1 },
-            };
-            Assert.True(conn.Connect());
-            return conn;
-        }
-
-        static void Close(ConnManager conn)
-        {
-            // SerialConnect.Disconnect clears RTS, which a pty does not have (IOException on Linux).
-            try { conn.DisConnect(); } catch (IOException) { }
+            _conn = drive.Conn;
         }
 
         [Fact]
         public void Connect_ReadsIdentityOfALibraryDrive()
         {
-            var conn = Connect();
-            try
-            {
-                var id = new short[12];
-                var model = new short[2];
-                Assert.Equal(ErrorCode.Success, conn.ReadWords(0, 0x1200, id));
-                Assert.Equal(ErrorCode.Success, conn.ReadWords(0, 0x1219, model));
+            var id = new short[12];
+            var model = new short[2];
+            Assert.Equal(ErrorCode.Success, _conn.ReadWords(0, 0x1200, id));
+            Assert.Equal(ErrorCode.Success, _conn.ReadWords(0, 0x1219, model));
 
-                // The identity must name a series, model and firmware the parameter library holds.
-                var serial = XDocument.Load(Path.Combine(_drive.Root, "data", "ParaLib", "ServoSerial.xml"))
-                    .Descendants("ServoSerial").Single(s => (short)s.Element("SerialVal") == id[1]);
-                var modelVal = (ushort)model[0] + ((ushort)model[1] << 16);
-                var type = serial.Descendants("ServoType").Single(t => (int)t.Element("ModelVal") == modelVal);
-                var firmware = string.Format("{0:x4}", id[7]).ToUpper();
-                Assert.Contains(firmware, serial.Element("FileVersions").Elements().Select(e => e.Value));
-                Assert.True(File.Exists(Path.Combine(_drive.Root, "data", "ParaLib", (string)type.Element("Name"), firmware, "AllPara.xml")));
-            }
-            finally
-            {
-                Close(conn);
-            }
+            // The identity must name a series, model and firmware the parameter library holds.
+            var serial = XDocument.Load(Path.Combine(_drive.Root, "data", "ParaLib", "ServoSerial.xml"))
+                .Descendants("ServoSerial").Single(s => (short)s.Element("SerialVal") == id[1]);
+            var modelVal = (ushort)model[0] + ((ushort)model[1] << 16);
+            var type = serial.Descendants("ServoType").Single(t => (int)t.Element("ModelVal") == modelVal);
+            var firmware = string.Format("{0:x4}", id[7]).ToUpper();
+            Assert.Contains(firmware, serial.Element("FileVersions").Elements().Select(e => e.Value));
+            Assert.True(File.Exists(Path.Combine(_drive.Root, "data", "ParaLib", (string)type.Element("Name"), firmware, "AllPara.xml")));
         }
 
         [Fact]
         public void WriteThenRead_ReturnsTheWrittenParameter()
         {
-            var conn = Connect();
+            // P1-00 (0x0100) starts at the library default 40.
+            var p100 = new short[1];
+            Assert.Equal(ErrorCode.Success, _conn.ReadWords(0, 0x0100, p100));
+            Assert.Equal(40, p100[0]);
             try
             {
-                // P1-00 (0x0100) starts at the library default 40.
-                var p100 = new short[1];
-                Assert.Equal(ErrorCode.Success, conn.ReadWords(0, 0x0100, p100));
-                Assert.Equal(40, p100[0]);
-
-                Assert.Equal(ErrorCode.Success, conn.Write(0, 0x0100, new short[] { 321 }));
-                Assert.Equal(ErrorCode.Success, conn.ReadWords(0, 0x0100, p100));
+                Assert.Equal(ErrorCode.Success, _conn.Write(0, 0x0100, new short[] { 321 }));
+                Assert.Equal(ErrorCode.Success, _conn.ReadWords(0, 0x0100, p100));
                 Assert.Equal(321, p100[0]);
             }
             finally
             {
-                conn.Write(0, 0x0100, new short[] { 40 });
-                Close(conn);
+                _conn.Write(0, 0x0100, new short[] { 40 });
             }
         }
 
         [Fact]
         public void WriteStation_FollowsTheDriveToItsNewStation()
         {
-            var conn = Connect();
-            try
-            {
-                // Writing P7-10 (0x070A) moves the drive to station 2; 005 maps axis 0 there too.
-                Assert.Equal(ErrorCode.Success, conn.Write(0, 0x070A, new short[] { 2 }));
-                var station = new short[1];
-                Assert.Equal(ErrorCode.Success, conn.ReadWords(0, 0x070A, station));
-                Assert.Equal(2, station[0]);
-                Assert.Equal(ErrorCode.Success, conn.Write(0, 0x070A, new short[] { 1 }));
-            }
-            finally
-            {
-                Close(conn);
-            }
+            // Writing P7-10 (0x070A) moves the drive to station 2; 005 maps axis 0 there too.
+            Assert.Equal(ErrorCode.Success, _conn.Write(0, 0x070A, new short[] { 2 }));
+            var station = new short[1];
+            Assert.Equal(ErrorCode.Success, _conn.ReadWords(0, 0x070A, station));
+            Assert.Equal(2, station[0]);
+            Assert.Equal(ErrorCode.Success, _conn.Write(0, 0x070A, new short[] { 1 }));
         }
     }
 }

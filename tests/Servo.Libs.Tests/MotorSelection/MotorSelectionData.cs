@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.IO.Compression;
 using MotorSelection;
 using MotorSelection.ComponentCalculation;
@@ -12,8 +11,8 @@ using Servo.Project;
 namespace Servo.Libs.Tests.MotorSelection
 {
     /// <summary>
-    /// Puts data/MotorSelection's two catalogues into the parameter library zip, as the build does,
-    /// and reads them through 002.
+    /// Reads the parts and motor catalogues from the parameter library the build puts beside the
+    /// tests (data/ParaLib zipped), as the motor selection view does.
     /// </summary>
     internal static class MotorSelectionData
     {
@@ -25,18 +24,7 @@ namespace Servo.Libs.Tests.MotorSelection
             lock (Locker)
             {
                 if (_loaded) return;
-                var dir = AppContext.BaseDirectory;
-                while (!Directory.Exists(Path.Combine(dir, "data", "MotorSelection")))
-                    dir = Path.GetDirectoryName(dir.TrimEnd(Path.DirectorySeparatorChar));
-                dir = Path.Combine(dir, "data", "MotorSelection");
-                var ms = new MemoryStream();
-                using (var zip = new ZipArchive(ms, ZipArchiveMode.Create, true))
-                {
-                    zip.CreateEntryFromFile(Path.Combine(dir, "InstitutionalComponent.xml"), ConstValue.InstitutionalComponentXml);
-                    zip.CreateEntryFromFile(Path.Combine(dir, "MotorInfos.xml"), ConstValue.MotorInfosXml);
-                }
-                ms.Position = 0;
-                ServoProject.ParaLibZip = new ZipArchive(ms, ZipArchiveMode.Read);
+                ServoProject.ParaLibZip = ZipFile.OpenRead(ConstValue.XLibFile);
                 DataInteraction.PartInfo.ReadInfoFormXml();
                 MotorInformation.MotorInfos.ReadFromXml(MotorSelectionToolType.Standard);
                 _loaded = true;

@@ -192,7 +192,16 @@ namespace Servo.Libs.Tests.Projects
         }
 
         [Fact]
-        public void Tuning_DefaultValuesClearTheModeBitsAndSetTorqueMode()
+        public void Drive_SampleResetStartsACaptureThatEndsDone()
+        {
+            var p = Connected();
+            p.SampleReset();
+            Assert.Equal(SampleStat.DONE, p.GetStat(0));
+            ProjectManager.Instance.DisConnectCurrent();
+        }
+
+        [Fact]
+        public void Tuning_DefaultValuesAndJogDirectionWriteTheirBits()
         {
             var p = Connected();
             p.InitCurrentParameter();
@@ -202,6 +211,11 @@ namespace Servo.Libs.Tests.Projects
             Assert.Equal(new short[] { 0x1230 }, p.ReadVals(0x023C, 1));
             Assert.Equal(new short[] { 13 }, p.ReadVals(0x0004, 1));
             p.WriteSingle(new ServoParaVal("P0-04", new short[] { 12 }));
+
+            // Jog direction: only the low 4 bits of 0x0256 change (P0-05 = 0: forward is 1).
+            p.WriteSingle(0, 0x0256, new short[] { 0x00A0 });
+            TuningConfiguration.MoveDirection(0, true);
+            Assert.Equal(new short[] { 0x00A1 }, p.ReadVals(0x0256, 1));
             ProjectManager.Instance.DisConnectCurrent();
         }
 

@@ -168,7 +168,7 @@ namespace Servo.AutomaticTuning
             // decimal(1, 0, 0, false, 2) is 0.01, so turns can be entered in hundredths, matching
             // the two decimal places above.
             Circlenumeric.Increment = new decimal(1, 0, 0, false, 2);
-            Circlenumeric.Value = (decimal)ConfigurationLimit.GetInertiaTrip();
+            if (ServoProject.SerialPortState) Circlenumeric.Value = (decimal)ConfigurationLimit.GetInertiaTrip();
             int maxV = (int)ConfigurationLimit.GetMaxInterTrip();
             // The configured maximum is applied only when positive; otherwise the designer maximum
             // of 32 turns stays.
@@ -281,7 +281,7 @@ namespace Servo.AutomaticTuning
             };
             Utility.InitCombox(a, collection);
             //初始化P2-02.0值（当前伺服刷新的值）
-            Utility.SetUIControl(a, ServoComm.Read(new ServoParaVal("P2-02.0")).Value);
+            if (ServoProject.SerialPortState) Utility.SetUIControl(a, ServoComm.Read(new ServoParaVal("P2-02.0")).Value);
         }
 
         /// <summary>
@@ -301,7 +301,7 @@ namespace Servo.AutomaticTuning
             };
             Utility.InitCombox(a, collection);
             //初始化P2-02.2值（当前伺服刷新的值）
-            Utility.SetUIControl(a, ServoComm.Read(new ServoParaVal("P2-02.2")).Value);
+            if (ServoProject.SerialPortState) Utility.SetUIControl(a, ServoComm.Read(new ServoParaVal("P2-02.2")).Value);
         }
 
         private void cmbInertiaModel_SelectedIndexChanged(object sender, EventArgs e)
@@ -1269,7 +1269,7 @@ namespace Servo.AutomaticTuning
             {
                 RS232Log.RS232_Log("close form abort thread");
                 RS232Log.RS232_Log(string.Format("{0}\n{1}", ex.Message, ex.StackTrace));
-                Instance.Dispose();
+                BeginInvoke(new MethodInvoker(Instance.Dispose));
             }
             try
             {
@@ -1279,14 +1279,14 @@ namespace Servo.AutomaticTuning
                 ConfigurationLimit.EnableMode(0);
                 ConfigurationLimit.OldInchModel(0);
                 ConfigurationLimit.InchMotion(0x0A00);
-                Instance.Dispose();
+                BeginInvoke(new MethodInvoker(Instance.Dispose));
                 _pn = 0;
                 _pp = 0;
             }
             catch (Exception ex)
             {
                 RS232Log.RS232_Log(string.Format("{0}\n{1}", ex.Message, ex.StackTrace));
-                Instance.Dispose();
+                BeginInvoke(new MethodInvoker(Instance.Dispose));
                 _pn = 0;
                 _pp = 0;
             }

@@ -43,13 +43,23 @@ namespace Servo.ServoPara
         }
 
         /// <summary>
-        /// 软件版本与日期（../setup.ini [AboutForm]）
+        /// 软件版本与日期：../setup.ini [AboutForm] flag为1时取其中的ver、date，否则取程序内置的版本戳
         /// </summary>
         public static void InitAboutFormVal()
         {
             var path = Application.StartupPath + "/../setup.ini";
-            ServoProject.SoftCurrentVer = ReadString("AboutForm", "ver", "", path);
-            ServoProject.SoftCurrentDate = ReadString("AboutForm", "date", "", path);
+            if (ReadString("AboutForm", "flag", "", path) == "1")
+            {
+                ServoProject.SoftCurrentVer = ReadString("AboutForm", "ver", "", path);
+                ServoProject.SoftCurrentDate = ReadString("AboutForm", "date", "", path);
+                return;
+            }
+            DateTime day, time;
+            DateTime.TryParse("2025-11-07", out day);
+            DateTime.TryParse("10:42:04", out time);
+            //以天为单位记录 2000年每到1天++，以秒为单位记录 每2秒++
+            ServoProject.SoftCurrentVer = "1.0." + (day - new DateTime(2000, 1, 1)).Days + "." + (time.Hour * 3600 + time.Minute * 60 + time.Second) / 2;
+            ServoProject.SoftCurrentDate = "2025-11-07";
         }
     }
 

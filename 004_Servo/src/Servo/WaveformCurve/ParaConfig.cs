@@ -120,6 +120,7 @@ namespace Servo.WaveformCurve
         /// </summary>
         public void InitAllConfigWithFile(SampConfigAndData data)
         {
+            SampleConfig.SaveConfig = data.TranToConfig(SampleConfig.SaveConfig);
             for (var pane = 0; pane < PaneCount; pane++)
             {
                 for (var j = 0; j < ChannelsPerPane; j++)
@@ -165,6 +166,7 @@ namespace Servo.WaveformCurve
                 SamplingRatio = _nudRatio.Value.ToString()
             };
             _channels.ForEach(c => config.ChannelConfig.Add(ChannelValue(c)));
+            SampleConfig.SaveConfig = config;
             SampleConfig.WriteSample(config);
             ChannelAssignment();
             SampleConfig.SampleReset();

@@ -45,6 +45,7 @@ namespace Servo.Application.Main
                 Date = "2025-11-07 - 10:42:04";
             }
             LogHelper.Info("************Version:" + Ver + "************" + "ComplieTime:" + Date + "************");
+            Global.SoftVersion = Ver;
 
             // The dictionary list is cleared, so only the dictionaries added below stay merged. A
             // later entry overrides an earlier one with the same key, so the order below sets

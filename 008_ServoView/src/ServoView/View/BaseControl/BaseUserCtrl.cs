@@ -4,19 +4,25 @@ namespace ServoView.View
 {
     /// <summary>
     /// Base of every page the docks host. Group picks the tab a page shows in (one page per
-    /// Group), SubTitle is the resource name of its title; both default to the class name.
+    /// Group) and defaults to the class name; SubTitle is the page's title, by default the
+    /// resource text named after the class (the menu names pages the same way).
     /// </summary>
     public class BaseUserCtrl : UserControl
     {
+        private string _subTitle;
+
         public BaseUserCtrl()
         {
             Group = GetType().Name;
-            SubTitle = GetType().Name;
         }
 
         public string Group { get; set; }
 
-        public string SubTitle { get; set; }
+        public string SubTitle
+        {
+            get => _subTitle ?? Servo.Resources.Properties.Resources.ResourceManager.GetString(GetType().Name, Servo.Resources.Properties.Resources.Culture) ?? GetType().Name;
+            set => _subTitle = value;
+        }
 
         /// <summary>
         /// Comma-separated Groups that may not be open at the same time as this page.

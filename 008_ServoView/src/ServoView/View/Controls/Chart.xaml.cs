@@ -365,7 +365,11 @@ namespace ServoView.View.Controls
                 var xAxis = scotChart.Plot.BottomAxis;
                 if (!double.IsNaN(last) && last > xAxis.Dims.Max)
                     xAxis.Dims.SetAxis(last - xAxis.Dims.Span, last);
-                scotChart.Refresh();
+                // Drawn under the lock: capture threads add points meanwhile.
+                lock (_lock)
+                {
+                    scotChart.Refresh();
+                }
             });
         }
 
@@ -428,7 +432,10 @@ namespace ServoView.View.Controls
             var (x, _) = scotChart.GetMouseCoordinates(0, UserAxes.FirstOrDefault()?.AxisIndex ?? 0);
             LineTip.X = x;
             SetTipByX(x);
-            scotChart.Refresh(true);
+            lock (_lock)
+            {
+                scotChart.Refresh(true);
+            }
         }
 
         protected virtual void ScotChart_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
