@@ -4,6 +4,8 @@
 // come from drive.txt, parameter registers start at the defaults of the library's AllPara.xml.
 // P7-10 (0x070A) is the station it answers; 0x2E04/0x1F09 is the indirect read; writing 1 to
 // 0x2E01 or 0x2E02 fills the sample buffer at 0x4000 from the P8 channel setup and reports done;
+// from then on 0x1F13 is the record the sampling has reached in that buffer, read as a ring
+// (the real-time monitor), advancing at 36000 Hz / P8-17;
 // soft enable 0x2105 (when P0-03 is 2) switches the sub-state in 0x1F0A between idle and run.
 // Usage: ServoDrive <tty device> [drive.txt] [AllPara.xml]
 using System;
@@ -28,12 +30,17 @@ namespace ServoDrive
         const ushort SampleBytes = 0x1F16;
         const ushort SampleChannels = 0x1F17;
         const ushort SampleBuffer = 0x4000;
+        const ushort SampleIndex = 0x1F13;
+        const ushort SampleDivider = 0x0811; // P8-17
+        const int NaturalFrequency = 36000;  // series >= 51
         const ushort SoftEnable = 0x2105;   // F1-05
         const ushort SubState = 0x1F0A;     // bits 1-3: 1 idle, 2 run
         const ushort EnableMode = 0x0003;   // P0-03, 2 = software enable
         const int SampleBufferBytes = 0x8000;
 
         static readonly ushort[] Mem = new ushort[0x10000];
+        static readonly System.Diagnostics.Stopwatch SampleClock = new System.Diagnostics.Stopwatch();
+        static int _samplePoints;
         // drive.txt lines "A = V -> B = W": writing V to A also sets B to W (a test's drive progress)
         static readonly List<(int A, ushort V, int B, ushort W)> Reactions = new List<(int, ushort, int, ushort)>();
 
@@ -141,7 +148,9 @@ namespace ServoDrive
 
         static byte[] Exception(byte sta, byte fc, byte code) => new byte[] { sta, (byte)(0x80 | fc), code, 0, 0 };
 
-        static ushort Read(int addr) => addr == IndirectRead ? Mem[Mem[IndirectAddr]] : Mem[addr];
+        static ushort Read(int addr) => addr == IndirectRead ? Mem[Mem[IndirectAddr]]
+            : addr == SampleIndex && _samplePoints > 0 ? (ushort)(SampleClock.Elapsed.TotalSeconds * NaturalFrequency / Math.Max((int)Mem[SampleDivider], 1) % _samplePoints)
+            : Mem[addr];
 
         static void Write(int addr, ushort val)
         {
@@ -191,6 +200,8 @@ namespace ServoDrive
             Mem[SampleBytes] = (ushort)bytes.Length;
             Mem[SampleChannels] = (ushort)channels.Count;
             Mem[SampleStat] = 3;
+            _samplePoints = points;
+            SampleClock.Restart();
         }
 
         static int TypeLength(int type) => type >= 3 && type <= 5 ? 8 : 4;

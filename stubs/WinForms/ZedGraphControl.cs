@@ -2,13 +2,13 @@
 // stock ZedGraph 5.2.1 lacks the ResetScale, ExportData and DrawCursor events the forms
 // subscribe to, and its ContextMenuBuilder / MouseUpEvent handlers take the stock control
 // type where the forms' handlers take this one. Declared in namespace Servo, it is found
-// before the `using ZedGraph;` import by the forms under Servo.*. ResetScale and ExportData
-// are raised from two context-menu items, DrawCursor after every paint so that cursors are
+// before the `using ZedGraph;` import by the forms under Servo.*. ResetScale is raised by the
+// stock "set_default" menu item, ExportData by an added "export" item (the forms' menu
+// builders name, translate or hide both), DrawCursor after every paint so that cursors are
 // drawn over the chart; ContextMenuBuilder and MouseUpEvent pass the stock events on.
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using SFCModule.Utility;
 
 namespace Servo
 {
@@ -28,9 +28,12 @@ namespace Servo
         {
             base.ContextMenuBuilder += (sender, menuStrip, mousePt, objState) =>
             {
+                foreach (ToolStripItem item in menuStrip.Items)
+                {
+                    if (item.Name == "set_default") item.Click += (o, e) => ResetScale?.Invoke(this, EventArgs.Empty);
+                }
+                menuStrip.Items.Add(new ToolStripMenuItem("Export Data", null, (o, e) => ExportData?.Invoke(this, EventArgs.Empty)) { Name = "export" });
                 ContextMenuBuilder?.Invoke(this, menuStrip, mousePt, objState);
-                menuStrip.Items.Add(new ToolStripMenuItem(Lang.Tr("重置刻度"), null, (o, e) => ResetScale?.Invoke(this, EventArgs.Empty)));
-                menuStrip.Items.Add(new ToolStripMenuItem(Lang.Tr("导出数据"), null, (o, e) => ExportData?.Invoke(this, EventArgs.Empty)));
             };
             base.MouseUpEvent += (sender, e) => MouseUpEvent != null && MouseUpEvent(this, e);
         }

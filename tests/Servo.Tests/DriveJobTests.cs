@@ -73,7 +73,10 @@ namespace ServoTests
             Assert.Equal("驱动器型号：DS5B-20P4-PTA ", shown["toolStripStatusLabel3"]);
             Assert.Equal("版本：3710", shown["toolStripStatusLabel5"]);
             Assert.Equal("ParameterForm", shown["documents"]);
-            Assert.Contains("参数总览", shown["groups"].Split('|'));
+            Assert.Equal("参数总览|功能分组|增益调整", shown["groups"]);
+            // the gain adjustment group of the library's group files, with the drive's values
+            Assert.StartsWith("P0-04:12|P0-07:100|P1-00:40|", shown["lastgroup"]);
+            Assert.Equal(19, shown["lastgroup"].Split('|').Length);
             Assert.Equal("119", shown["ucount"]);
             // library defaults the stand-in was seeded with, as the parameter form shows them
             Assert.Equal("2209", shown["P7-11"]);
@@ -86,9 +89,13 @@ namespace ServoTests
         {
             var shown = Job("write", "4321");
 
-            Assert.Equal("P3-14:4321", shown["modified"]);
+            // the modified view, and the not-default view (default: the motor's max speed)
+            Assert.Equal("P3-14:4321:6000", shown["modified"]);
+            Assert.Contains("P3-14:4321:6000", shown["notdefault"].Split('|'));
             // after the form's read-back: the project, the grid and the drive's register
             Assert.Equal("4321|4321|4321", shown["read"]);
+            // write all puts the form's value back after the drive's register was changed
+            Assert.Equal("4321", shown["writeall"]);
         }
 
         [Fact]

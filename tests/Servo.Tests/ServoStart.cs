@@ -88,9 +88,12 @@ namespace ServoTests
             switch (Environment.GetEnvironmentVariable("SERVO_TEST_JOB"))
             {
                 case "connect":
-                    Console.WriteLine("groups=" + string.Join("|", Field<ComboBox>(Field<ComBoxTreeView>(ParameterForm.Instance, "_tree"), "cmbModeSelect").Items.Cast<object>()));
+                    var groups = Field<ComboBox>(Field<ComBoxTreeView>(ParameterForm.Instance, "_tree"), "cmbModeSelect");
+                    Console.WriteLine("groups=" + string.Join("|", groups.Items.Cast<object>()));
                     Console.WriteLine("P7-11=" + row("P7-11").Cells[2].Value);
                     Console.WriteLine("P0-03=" + row("P0-03").Cells[2].Value);
+                    groups.SelectedIndex = groups.Items.Count - 1;
+                    Console.WriteLine("lastgroup=" + string.Join("|", grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[0].Value + ":" + r.Cells[2].Value)));
                     Print(form);
                     Click(form, "toolStripStatusLabel1_DoubleClick");
                     Console.WriteLine("after=" + Field<ToolStripStatusLabel>(form, "toolStripStatusLabel1").Text + "|" + ServoProject.SerialPortState);
@@ -100,11 +103,21 @@ namespace ServoTests
                     grid.BeginEdit(true);
                     grid.EditingControl.Text = Environment.GetEnvironmentVariable("SERVO_TEST_VALUE");
                     grid.EndEdit();
-                    Console.WriteLine("modified=" + string.Join("|", ServoProject.BackgroundProject.ModifiedParas.Select(p => p.SerialNumber + ":" + p.Value)));
+                    var tools = ParameterForm.Instance.Controls.OfType<ToolStrip>().First().Items.Cast<ToolStripItem>();
+                    Func<string> rows = () => string.Join("|", grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[0].Value + ":" + r.Cells[2].Value + ":" + r.Cells[3].Value));
+                    tools.First(i => i.Text == "已修改参数").PerformClick();
+                    Console.WriteLine("modified=" + rows());
+                    tools.First(i => i.Text == "非默认值参数").PerformClick();
+                    Console.WriteLine("notdefault=" + rows());
                     ServoProject.BackgroundProject.PgroupInfo.Find(p => p.SerialNumber == "P3-14").Value = 0;
-                    ParameterForm.Instance.Controls.OfType<ToolStrip>().First().Items.Cast<ToolStripItem>().First(i => i.Text == "读取").PerformClick();
+                    tools.First(i => i.Text == "读取").PerformClick();
                     ModbusComm.ReadWords(0x030E, word);
                     Console.WriteLine("read=" + ServoProject.BackgroundProject.PgroupInfo.Find(p => p.SerialNumber == "P3-14").Value + "|" + row("P3-14").Cells[2].Value + "|" + word[0]);
+                    // changed on the drive behind the program's back, then the form's values written back
+                    ModbusComm.WriteWords(0x030E, new short[] { 1 });
+                    tools.First(i => i.Text == "全部写入").PerformClick();
+                    ModbusComm.ReadWords(0x030E, word);
+                    Console.WriteLine("writeall=" + word[0]);
                     break;
                 case "enable":
                     for (var i = 0; i < 2; i++)
@@ -132,6 +145,7 @@ namespace ServoTests
                     RunMonitorJob(form, Environment.GetEnvironmentVariable("SERVO_TEST_JOB"));
                     RunAdjustJob(form, Environment.GetEnvironmentVariable("SERVO_TEST_JOB"));
                     RunWaveJob(form, Environment.GetEnvironmentVariable("SERVO_TEST_JOB"));
+                    RunProjectFileJob(form, Environment.GetEnvironmentVariable("SERVO_TEST_JOB"));
                     break;
             }
             End();

@@ -33,6 +33,18 @@ namespace CommonLib
         {
             return Name;
         }
+
+        // Items compare by name and value (combo boxes' Contains/Remove/IndexOf with fresh items).
+        public override bool Equals(object obj)
+        {
+            var other = obj as ItemStruct;
+            return other != null && Name == other.Name && Equals(Value, other.Value);
+        }
+
+        public override int GetHashCode()
+        {
+            return (Name ?? "").GetHashCode();
+        }
     }
 
     public delegate void Action();

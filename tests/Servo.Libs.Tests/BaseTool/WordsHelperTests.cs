@@ -79,5 +79,22 @@ namespace Servo.Libs.Tests.BaseTool
             var bytes = new byte[] { 0x37, 0x10, 0xFF, 0xFE };
             Assert.Equal(new short[] { 0x3710, -2 }, bytes.ByteArrayToShortArray());
         }
+
+        [Fact]
+        public void PdoReplyGivesTheObjectValue()
+        {
+            var request = WordsHelper.RequestPdoBuffer(1, 0x607A00, 4);
+            Assert.Equal(13, request.Length);
+            Assert.Equal(new byte[] { 0x3C, 0x3C, 0x3C, 0x40, 0x60, 0x7A, 0x00 }, request.Take(7).ToArray());
+
+            var reply = WithCrc(0x3C, 0x3C, 0x3C, 0x43, 0x60, 0x7A, 0x00, 0x00, 0x01, 0x86, 0xA0);
+            Assert.Equal(ErrorCode.Success, WordsHelper.ResponsePdoBuffer(reply, 4, out var words));
+            // 100000 = 0x000186A0, low word first.
+            Assert.Equal(new short[] { unchecked((short)0x86A0), 0x0001 }, words);
+
+            var abort = WithCrc(0x3C, 0x3C, 0x3C, 0x80, 0x60, 0x7A, 0x00, 0x06, 0x02, 0x00, 0x00);
+            Assert.Equal(ErrorCode.UnExpectedResponse, WordsHelper.ResponsePdoBuffer(abort, 4, out words));
+            Assert.Empty(words);
+        }
     }
 }

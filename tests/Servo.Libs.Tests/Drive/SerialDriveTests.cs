@@ -36,7 +36,7 @@ namespace Servo.Libs.Tests.Drive
             {
                 PortName = Port,
                 BaudRate = 115200,
-                Parity = Parity.Even,
+                Parity = Parity.None, // a pty holds no parity
                 StopBits = StopBits.Two,
                 ReadTimeout = 500,
                 WriteTimeout = 500,

@@ -15,7 +15,6 @@ using Servo.ParametersComparison;
 using Servo.ServoAndMotorInfo;
 using Servo.ServoPara;
 using Servo.Tool.ElectronicGearRatio;
-using Servo.VersionSwitch;
 using Xunit;
 
 namespace ServoTests.ProjectFiles
@@ -34,6 +33,7 @@ namespace ServoTests.ProjectFiles
         /// <summary>Answers a visible dialog; returns false while it is not the expected one.</summary>
         public Func<Form, bool> Answer = f => false;
         public readonly List<string> Messages = new List<string>();
+        private static readonly string RecentlyUsed = Path.Combine(Path.GetTempPath(), "servo-files-recent-" + Guid.NewGuid().ToString("N"));
 
         public ServoUi()
         {
@@ -99,6 +99,11 @@ namespace ServoTests.ProjectFiles
         public static bool FileDialog(Form f, string path)
         {
             if (f.GetType().Name != "DialogForm") return false;
+            // Mono's file dialog records each choice in ~/.recently-used, which parallel test
+            // processes rewrite at the same time: this process keeps its own list
+            var dialog = typeof(CommonDialog).GetNestedType("DialogForm", BindingFlags.NonPublic).GetField("owner", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f);
+            var fileSystem = Field<object>(typeof(FileDialog).GetField("vfs", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog), "fileSystem");
+            fileSystem.GetType().GetField("recently_used_path", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(fileSystem, RecentlyUsed);
             Controls(f).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown && c.GetType() == typeof(ComboBox)).Text = path;
             ((IButtonControl)f.AcceptButton).PerformClick();
             return true;
@@ -119,12 +124,14 @@ namespace ServoTests.ProjectFiles
             Run(() => Application.Idle -= AnswerDialogs);
             _work.CompleteAdding();
             _thread.Join();
+            File.Delete(RecentlyUsed);
         }
     }
 
     /// <summary>
-    /// The File, Tools and Help jobs of the Windows Forms program (issue 6), each through MainForm's
-    /// own menu handlers, offline, on files the program writes itself.
+    /// The File and Tools jobs of the Windows Forms program, each through MainForm's own menu
+    /// handlers on files the program writes itself: offline in this process, the version switch
+    /// online in a ServoStart child against the drive stand-in.
     /// </summary>
     public sealed class ProjectFileJobTests : IClassFixture<ServoUi>, IDisposable
     {
@@ -257,73 +264,108 @@ namespace ServoTests.ProjectFiles
         }
 
         [Fact]
-        public void ComparisonListsDifferencesAndExportsCsv()
+        public void ComparisonWithASavedFileListsDifferencesAndExportsCsv()
         {
             _ui.Run(() =>
             {
                 NewProject("3710");
                 Edit("P1-00", "55");
+                var svo = ChooseFile("compare.svo");
+                _ui.Click("关闭CToolStripMenuItem_Click");
+                NewProject("3710");
+
                 _ui.Click("toolStripButton1_Click");
                 var comp = ParaComparison.Instance.Controls.OfType<DataGridViewComp>().Single();
                 var grid = ServoUi.Field<DataGridView>(comp, "dataGridViewEx1");
                 ServoUi.Field<ComboBox>(comp, "comboBox1").SelectedIndex = (int)CompareMode.INTEFACE;
-                ServoUi.Field<ComboBox>(comp, "comboBox2").SelectedIndex = (int)CompareMode.DEFAULT;
+                ChooseFile("compare.svo");
+                ServoUi.Field<ComboBox>(comp, "comboBox2").SelectedIndex = (int)CompareMode.FILE;
                 ServoUi.Field<Button>(comp, "button1").PerformClick();
 
+                Assert.EndsWith(svo, ServoUi.Field<Label>(comp, "label4").Text);
                 Assert.Equal(1, grid.Rows.Count);
-                Assert.Equal(new object[] { "P1-00", "第一速度环增益", "55", "40" }, grid.Rows[0].Cells.Cast<DataGridViewCell>().Select(c => c.Value));
+                Assert.Equal(new object[] { "P1-00", "第一速度环增益", "40", "55" }, grid.Rows[0].Cells.Cast<DataGridViewCell>().Select(c => c.Value));
 
                 var csv = ChooseFile("diff.csv");
                 ServoUi.Field<Button>(comp, "btnExport").PerformClick();
                 var lines = File.ReadAllLines(csv, System.Text.Encoding.Default);
                 Assert.Equal("DS5B-20P4-PTA", lines[0]);
-                Assert.Equal("P1-00,第一速度环增益,55,40", lines[2]);
+                Assert.Equal("参数号,名称,原数据(界面值),比较(文件)", lines[1]);
+                Assert.Equal("P1-00,第一速度环增益,40,55", lines[2]);
                 ParaComparison.Instance.Close();
             });
         }
 
+        /// <summary>
+        /// A 3700 project file made offline, opened while connected to the 3710 drive stand-in
+        /// (child process, stubs/drive.sh, pty shim); the drive holds P0-04 = 13.
+        /// </summary>
         [Fact]
-        public void OlderFirmwareFileConvertsToTheDriveVersion()
+        public void OlderFirmwareFileConvertsOnTheDriveAndComparesWithIt()
         {
+            string file = null;
             _ui.Run(() =>
             {
-                // a project file made for firmware 3700
                 NewProject("3700");
                 Edit("P0-04", "14");
-                var file = ChooseFile("old.svo");
+                file = ChooseFile("old.svo");
                 _ui.Click("关闭CToolStripMenuItem_Click");
-
-                // online with a 3710 drive: its identity and what was read from it
-                NewProject("3710");
-                ServoInformation.SerMotInfo = new DeviceInfo { Servotype = "DS5B-20P4-PTA", Servoseries = 51, Firmversion = "3710" };
-                var read = new SaveSevroPgroupData();
-                read.Clone(ServoProject.BackgroundProject.PgroupInfo);
-                Compare.ProPara = read;
-                ServoProject.SerialPortState = true;
-                _ui.Messages.Clear();
-                var listed = new List<string>();
-                _ui.Answer = f =>
-                {
-                    if (ServoUi.FileDialog(f, file)) return true;
-                    if (!(f is VersionAttribute)) return false;
-                    listed.AddRange(ServoUi.Controls(f).OfType<DataGridView>().Single().Rows.Cast<DataGridViewRow>()
-                        .Select(r => r.Cells[0].Value + " " + r.Cells[2].Value + " " + r.Cells[3].Value));
-                    ((IButtonControl)f.AcceptButton).PerformClick();
-                    return true;
-                };
-                _ui.Click("OpenParamFile");
-
-                Assert.Contains("文件工程的版本与当前伺服的版本不同，是否转换？", _ui.Messages);
-                // the parameter VersionMapping.xml names for 3700 -> 3710, with the new range and the file's value
-                Assert.Contains("P0-04 0~31 14", listed);
-                var project = ServoProject.BackgroundProject;
-                Assert.Equal("3710", project.SData.FileVersion);
-                Assert.Equal("DS5B-20P4-PTA/3710/AllPara.xml", project.AllParaFileName);
-                // the file's values over the drive's; parameters the old version lacks keep the drive's
-                Assert.Equal(14, project.PgroupInfo.Find(p => p.SerialNumber == "P0-04").Value);
-                Assert.Equal(40, project.PgroupInfo.Find(p => p.SerialNumber == "P1-00").Value);
-                Assert.Equal(new[] { "P0-04:14" }, project.ModifiedParas.Select(p => p.SerialNumber + ":" + p.Value));
             });
+            var port = Path.Combine(_dir, "ttyUSB-files");
+            var driveTxt = Path.Combine(_dir, "drive.txt");
+            File.WriteAllLines(driveTxt, File.ReadAllLines(Path.Combine(Root(), "stubs", "ServoDrive", "drive.txt")).Concat(new[] { "0x0004 = 13" }));
+            Assert.Equal(port, Drive("start", port, driveTxt).Trim());
+            try
+            {
+                var shown = MainFormStartTests.Start(new Dictionary<string, string>
+                {
+                    { "SERVO_TEST_JOB", "versionswitch" },
+                    { "SERVO_TEST_VALUE", file },
+                    { "SERVO_PORT", port },
+                    // the child's own ~/.recently-used (Mono's file dialog)
+                    { "HOME", _dir },
+                    { "LD_PRELOAD", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ptyshim.so") }
+                });
+
+                Assert.Equal("文件工程的版本与当前伺服的版本不同，是否转换？", shown["ask0"]);
+                // the parameter VersionMapping.xml names for 3700 -> 3710, with its new range and the file's value
+                Assert.Contains("P0-04 0~31 14", shown["listed"].Split('|'));
+                Assert.Equal("是否保存转换版本后的文件工程？", shown["ask1"]);
+                Assert.Equal("DS5B-20P4-PTA/3710/AllPara.xml|P0-04:14", shown["converted"]);
+                Assert.Equal("版本：3710", shown["toolStripStatusLabel5"]);
+                Assert.EndsWith(file, shown["title"]);
+                // interface (the converted file) against the values read from the drive
+                Assert.Equal("P0-04,刚性等级,14,13", shown["compared"]);
+            }
+            finally
+            {
+                Drive("stop", port, driveTxt);
+            }
+        }
+
+        private static string Root()
+        {
+            var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+            while (!File.Exists(Path.Combine(dir.FullName, "Servo.sln"))) dir = dir.Parent;
+            return dir.FullName;
+        }
+
+        private string Drive(string command, string port, string driveTxt)
+        {
+            var psi = new ProcessStartInfo("/bin/sh", "\"" + Path.Combine(Root(), "stubs", "drive.sh") + "\" " + command)
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true
+            };
+            psi.EnvironmentVariables["SERVO_PORT"] = port;
+            psi.EnvironmentVariables["SERVO_RUN"] = _dir;
+            psi.EnvironmentVariables["SERVO_DRIVE_TXT"] = driveTxt;
+            using (var p = Process.Start(psi))
+            {
+                var output = p.StandardOutput.ReadToEnd();
+                p.WaitForExit();
+                return output;
+            }
         }
 
         [Fact]

@@ -32,44 +32,120 @@ namespace ServoTests
                     var channels = Field<List<ComboBox>>(config, "_channels");
                     Choose(channels[0], "速度指令");
                     Choose(channels[1], "电流反馈");
+                    // tab 2: speed feedback and the acceleration derived from it (virtual channel)
+                    Choose(channels[4], "速度反馈");
+                    Choose(channels[5], "加速度（虚拟通道RPM/ms）");
+                    Console.WriteLine("accelerationItems=" + channels[0].Items.Cast<object>().Count(i => i.ToString() == "加速度（虚拟通道RPM/ms）"));
                     Choose(Field<ComboBox>(config, "_cbxMode"), "1-手动触发");
                     Choose(Field<ComboBox>(config, "_cbxFreq"), "1000");
                     Field<NumericUpDown>(config, "_nudTimes").Value = 1000;
                     Field<Button>(config, "_btnStart").PerformClick();
                     Wait(1500);
-                    PrintCurves("captured");
+                    PrintCurves("captured", "zedGraphControl1");
+                    PrintCurves("virtual", "zedGraphControl2");
+                    // cursors on the current feedback curve: left click cursor 1, right click cursor 2
+                    var cursors = Field<CursorSetting>(CurveInterface.Instance, "cursorSetting1");
+                    Field<ComboBox>(cursors, "_cbxCurve").SelectedIndex = 1;
+                    Field<Button>(cursors, "_btnAdd").PerformClick();
+                    var chart = Field<Servo.ZedGraphControl>(CurveInterface.Instance, "zedGraphControl1");
+                    var rect = chart.GraphPane.Chart.Rect;
+                    foreach (var button in new[] { MouseButtons.Left, MouseButtons.Right })
+                    {
+                        var x = (int)(rect.X + rect.Width * (button == MouseButtons.Left ? 0.25 : 0.5));
+                        CurveInterface.Instance.GetType().GetMethod("zed_MouseClick", BindingFlags.NonPublic | BindingFlags.Instance)
+                            .Invoke(CurveInterface.Instance, new object[] { chart, new MouseEventArgs(button, 1, x, (int)rect.Y + 10, 0) });
+                    }
+                    Wait(300);
+                    Console.WriteLine("cursors=" + string.Join("|", Field<DataGridView>(cursors, "_dg").Rows.Cast<DataGridViewRow>()
+                        .Select(r => string.Join(";", r.Cells.Cast<DataGridViewCell>().Select(c => c.Value)))));
                     _dialogFile = Path.Combine(dir, "capture.csv");
                     Click(CurveInterface.Instance, "zed_ExportData");
                     _dialogFile = Path.Combine(dir, "capture.svm");
                     Click(CurveInterface.Instance, "保存ToolStripMenuItem_Click_1");
-                    // offline: disconnect, close the window, open the file from the File menu
+                    // the setup saved under a name and chosen again after a change
+                    Field<Button>(config, "_btnSave").PerformClick();
+                    Choose(channels[0], "不采样");
+                    Choose(Field<ComboBox>(config, "_cbxSaved"), "setup1");
+                    Console.WriteLine("setup=" + string.Join("|", channels.Take(6).Select(c => c.Text)));
+                    // offline: disconnect, open the file from the File menu
                     Click(form, "toolStripStatusLabel1_DoubleClick");
-                    CurveInterface.Instance.Close();
                     Click(form, "打开工程ToolStripMenuItem_Click");
                     Wait(300);
                     Console.WriteLine("online=" + Servo.ServoProject.SerialPortState);
-                    PrintCurves("reopened");
+                    Console.WriteLine("curvesShown=" + (CurveInterface.Instance.Pane.ActiveContent == CurveInterface.Instance));
+                    PrintCurves("reopened", "zedGraphControl1");
+                    PrintCurves("revirtual", "zedGraphControl2");
+                    break;
+                case "rtmonitor":
+                    // the record question is answered with OK (AnswerFileDialog)
+                    Application.Idle -= AnswerDialogs;
+                    Application.Idle += AnswerFileDialog;
+                    EventHandler run = null;
+                    run = (o, e) =>
+                    {
+                        var monitor = Application.OpenForms.OfType<Real_TimeMonitor>().FirstOrDefault(f => f.Visible);
+                        if (monitor == null) return;
+                        Application.Idle -= run;
+                        var one = Field<ComboBox>(monitor, "channelOne");
+                        Choose(one, "速度指令");
+                        Dispatch(() => monitor.GetType().GetMethod("channel_Leave", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(monitor, new object[] { one, EventArgs.Empty }));
+                        Field<NumericUpDown>(monitor, "nudSampleFre").Value = 100;
+                        Field<NumericUpDown>(monitor, "nudSampleTime").Value = 200;
+                        var start = Field<Button>(monitor, "StartBtn");
+                        start.PerformClick();
+                        Field<ToolStripButton>(monitor, "toolRecord").PerformClick();
+                        Wait(2500);
+                        PrintRealTime(monitor, "live");
+                        _dialogFile = Path.Combine(dir, "monitor.rsvm");
+                        start.PerformClick();
+                        Field<ToolStripButton>(monitor, "toolOpen").PerformClick();
+                        Field<ToolStripButton>(monitor, "toolStop").PerformClick();
+                        Wait(1500);
+                        PrintRealTime(monitor, "replay");
+                        monitor.Close();
+                    };
+                    Application.Idle += run;
+                    Click(form, "实时观测ToolStripMenuItem_Click");
                     break;
             }
         }
 
-        private static void PrintCurves(string key)
+        private static void PrintCurves(string key, string chart)
         {
-            var pane = Field<Servo.ZedGraphControl>(CurveInterface.Instance, "zedGraphControl1").GraphPane;
+            var pane = Field<Servo.ZedGraphControl>(CurveInterface.Instance, chart).GraphPane;
             Console.WriteLine(key + "=" + string.Join("|", pane.CurveList.Select(c =>
                 c.Label.Text + ":" + string.Join(";", Enumerable.Range(0, c.Points.Count).Select(i => c.Points[i].Y)))));
+        }
+
+        private static void PrintRealTime(Form monitor, string key)
+        {
+            var pane = Field<Servo.ZedGraphControl>(monitor, "zedGraphControl1").GraphPane;
+            Console.WriteLine(key + "=" + string.Join("|", pane.CurveList.Select(c =>
+                c.Label.Text + ":" + string.Join(";", Enumerable.Range(0, c.Points.Count).Select(i => c.Points[i].X + "," + c.Points[i].Y)))));
         }
 
         private static void Choose(ComboBox box, string name)
         {
             box.SelectedIndex = box.Items.Cast<object>().ToList().FindIndex(i => i.ToString() == name);
+            typeof(ComboBox).GetMethod("OnSelectionChangeCommitted", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(box, new object[] { EventArgs.Empty });
         }
 
         /// <summary>
-        /// Types _dialogFile into an open or save dialog and confirms it.
+        /// Types _dialogFile into an open or save dialog and confirms it, names a sampling setup
+        /// "setup1"; message boxes are printed as "msg=" and answered with OK.
         /// </summary>
         private static void AnswerFileDialog(object sender, EventArgs e)
         {
+            foreach (var f in Application.OpenForms.OfType<SaveConfiguration>().Where(f => f.Visible).ToList())
+            {
+                Field<TextBox>(f, "textBox1").Text = "setup1";
+                f.DialogResult = DialogResult.OK;
+            }
+            foreach (var f in Application.OpenForms.Cast<Form>().Where(f => f.Visible && f.GetType().Name == "MessageBoxForm").ToList())
+            {
+                Console.WriteLine("msg=" + f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f));
+                f.DialogResult = DialogResult.OK;
+            }
             foreach (var f in Application.OpenForms.Cast<Form>().Where(f => f.Visible && f.GetType().Name == "DialogForm").ToList())
             {
                 var dialog = typeof(CommonDialog).GetNestedType("DialogForm", BindingFlags.NonPublic)

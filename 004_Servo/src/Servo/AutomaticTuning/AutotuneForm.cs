@@ -225,7 +225,8 @@ namespace Servo.AutomaticTuning
             InitRigidityLevel(rigidityLevelComb);
             ConfigurationLimit.InitstatusRegDg(statusRegDG);
             ConfigurationLimit.InitupdatedParaDG(updatedParaDG);
-            InitcmbInertiaModel(cmbInertiaModel);
+            // Offline (browse mode) the inertia combo stays empty: its selection handler reads the drive.
+            if (ServoProject.SerialPortState) InitcmbInertiaModel(cmbInertiaModel);
         }
 
         /// <summary>
@@ -1269,7 +1270,7 @@ namespace Servo.AutomaticTuning
             {
                 RS232Log.RS232_Log("close form abort thread");
                 RS232Log.RS232_Log(string.Format("{0}\n{1}", ex.Message, ex.StackTrace));
-                BeginInvoke(new MethodInvoker(Instance.Dispose));
+                Instance.Dispose();
             }
             try
             {
@@ -1279,14 +1280,14 @@ namespace Servo.AutomaticTuning
                 ConfigurationLimit.EnableMode(0);
                 ConfigurationLimit.OldInchModel(0);
                 ConfigurationLimit.InchMotion(0x0A00);
-                BeginInvoke(new MethodInvoker(Instance.Dispose));
+                Instance.Dispose();
                 _pn = 0;
                 _pp = 0;
             }
             catch (Exception ex)
             {
                 RS232Log.RS232_Log(string.Format("{0}\n{1}", ex.Message, ex.StackTrace));
-                BeginInvoke(new MethodInvoker(Instance.Dispose));
+                Instance.Dispose();
                 _pn = 0;
                 _pp = 0;
             }
@@ -1369,7 +1370,7 @@ namespace Servo.AutomaticTuning
         {
             // Switching to the entered-turns page disables the servo and resets the jog steps so
             // the two travel methods are never mixed.
-            if (tabControl2.SelectedIndex == 1)
+            if (tabControl2.SelectedIndex == 1 && ServoProject.SerialPortState)
             {
                 ConfigurationLimit.EnableMode(0);
                 ConfigurationLimit.OldInchModel(0);

@@ -1058,13 +1058,13 @@ namespace Servo.AutomaticTuning
                 ConfigurationLimit.EnableMode(0);
                 ConfigurationLimit.OldInchModel(0);
                 ConfigurationLimit.InchMotion(2560);
-                BeginInvoke(new MethodInvoker(OldAutotuneForm.Instance.Dispose));
+                OldAutotuneForm.Instance.Dispose();
                 OldAutotuneForm.Pn = 0;
                 OldAutotuneForm.Pp = 0;
             }
             catch
             {
-                BeginInvoke(new MethodInvoker(OldAutotuneForm.Instance.Dispose));
+                OldAutotuneForm.Instance.Dispose();
                 OldAutotuneForm.Pn = 0;
                 OldAutotuneForm.Pp = 0;
             }

@@ -60,10 +60,11 @@ namespace Servo.ParameterConfiguration
             tools.Items.Add(Lang.Tr("非默认值参数"), null, (o, e) => ShowList(ServoProject.BackgroundProject.CurrentFormData
                 .FindAll(p => ServoProject.BackgroundProject.DefaultParmsData.Exists(p.IsUnEqualValue))));
 
-            var split = new SplitContainer { Dock = DockStyle.Fill, SplitterDistance = 220 };
+            var split = new SplitContainer { Dock = DockStyle.Fill, FixedPanel = FixedPanel.Panel1 };
             split.Panel1.Controls.Add(_tree);
             split.Panel2.Controls.Add(_grid);
             Controls.Add(split);
+            split.SplitterDistance = 220;
             Controls.Add(tools);
 
             _tree.TreeViewClick += Tree_TreeViewClick;

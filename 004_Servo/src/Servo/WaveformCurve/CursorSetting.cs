@@ -117,20 +117,24 @@ namespace Servo.WaveformCurve
             var index = _cbxCurve.SelectedIndex;
             if (index < 0 || index >= z.GraphPane.CurveList.Count) return;
             var points = z.GraphPane.CurveList[index].Points;
-            double y1 = ValueAt(points, _x1), y2 = ValueAt(points, _x2);
+            double y1 = ValueAt(z, points, _x1), y2 = ValueAt(z, points, _x2);
             _dg.Rows.Add(Lang.Tr("光标1"), Format(_x1), Format(y1));
             _dg.Rows.Add(Lang.Tr("光标2"), Format(_x2), Format(y2));
             _dg.Rows.Add(Lang.Tr("差值"), Format(_x2 - _x1), Format(y2 - y1));
         }
 
-        private static double ValueAt(ZedGraph.IPointList points, double x)
+        private static double ValueAt(ZedGraphControl z, ZedGraph.IPointList points, double x)
         {
             if (double.IsNaN(x)) return double.NaN;
+            if (z.GraphPane.XAxis.Scale.IsAnyOrdinal)
+            {
+                // 文本坐标轴：第i个点画在i+1处
+                var i = (int)x - 1;
+                return i >= 0 && i < points.Count ? points[i].Y : double.NaN;
+            }
             for (var i = 0; i < points.Count; i++)
             {
-                // 文本坐标轴的点X为空时按序号（从1开始）对应
-                var px = points[i].X == 0 && i > 0 ? i + 1 : points[i].X;
-                if (Math.Abs(px - x) < 0.5) return points[i].Y;
+                if (Math.Abs(points[i].X - x) < 0.5) return points[i].Y;
             }
             return double.NaN;
         }

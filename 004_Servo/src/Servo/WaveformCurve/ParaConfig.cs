@@ -34,6 +34,8 @@ namespace Servo.WaveformCurve
         private readonly NumericUpDown _nudTimes = new NumericUpDown { Minimum = 1, Maximum = 32768, Value = 1000, Width = 80 };
         private readonly NumericUpDown _nudRatio = new NumericUpDown { Minimum = 1, Maximum = 65535, Value = 1, Width = 80 };
         private readonly Button _btnStart = new Button { AutoSize = true };
+        private readonly ComboBox _cbxSaved = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Width = 120 };
+        private readonly Button _btnSave = new Button { AutoSize = true };
         private readonly Timer _timer = new Timer { Interval = 200 };
 
         public ParaConfig()
@@ -52,6 +54,7 @@ namespace Servo.WaveformCurve
                     var show = new CheckBox { Checked = true, AutoSize = true };
                     var axis = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Width = 60 };
                     color.Click += Color_Click;
+                    channel.SelectionChangeCommitted += (o, e) => ResetVirtualChannels();
                     show.CheckedChanged += (o, e) => RaiseCurveEvent(ChangeCruveVisiable, _shows.IndexOf((CheckBox)o));
                     axis.SelectionChangeCommitted += (o, e) => RaiseCurveEvent(ChangeCruveDisplayAxis, _axes.IndexOf((ComboBox)o));
                     grid.Controls.AddRange(new Control[] { channel, color, show, axis });
@@ -72,10 +75,14 @@ namespace Servo.WaveformCurve
                 new Label { Text = Lang.Tr("采样频率"), AutoSize = true }, _cbxFreq,
                 new Label { Text = Lang.Tr("采样次数"), AutoSize = true }, _nudTimes,
                 new Label { Text = Lang.Tr("采样周期"), AutoSize = true }, _nudRatio,
-                _btnStart
+                _btnStart,
+                new Label { Text = Lang.Tr("配置"), AutoSize = true }, _cbxSaved, _btnSave
             });
             _btnStart.Text = Lang.Tr("开始采样");
             _btnStart.Click += BtnStart_Click;
+            _btnSave.Text = Lang.Tr("保存配置");
+            _btnSave.Click += BtnSave_Click;
+            _cbxSaved.SelectionChangeCommitted += CbxSaved_SelectionChangeCommitted;
             _timer.Tick += Timer_Tick;
 
             layout.Controls.Add(_tabPanes, 0, 0);
@@ -93,12 +100,14 @@ namespace Servo.WaveformCurve
             InitControl.InitColor(_colors);
             InitControl.InitSampMode(_cbxMode);
             InitControl.InitSampleFre(_cbxFreq);
+            InitControl.InitSaveConfig(_cbxSaved);
             if (!ServoProject.SerialPortState) return;
             var config = ServoAndMotorInfo.ServoInformation.SampleConfigInfo();
             for (var i = 0; i < _channels.Count && i < config.ChannelConfig.Count; i++)
             {
                 SelectChannel(_channels[i], config.ChannelConfig[i]);
             }
+            ResetVirtualChannels();
             Utility.SetCombBoxIndex<ItemStruct>(_cbxMode, item => item.Value.ToString() == config.SamplingMode.ToString());
             Utility.SetCombBoxIndex<ItemStruct>(_cbxFreq, item => item.Name == config.SamplingFre);
             SetValue(_nudTimes, config.SamplingNum);
@@ -121,6 +130,7 @@ namespace Servo.WaveformCurve
         public void InitAllConfigWithFile(SampConfigAndData data)
         {
             SampleConfig.SaveConfig = data.TranToConfig(SampleConfig.SaveConfig);
+            SampleConfig.ResetChannel(_channels, SampleConfig.SaveConfig.ChannelConfig);
             for (var pane = 0; pane < PaneCount; pane++)
             {
                 for (var j = 0; j < ChannelsPerPane; j++)
@@ -158,14 +168,7 @@ namespace Servo.WaveformCurve
                 Utility.ShowInfoMsg(Lang.Tr("伺服未连接"));
                 return;
             }
-            var config = new Config
-            {
-                SamplingMode = int.Parse(_cbxMode.GetUIControl()),
-                SamplingFre = _cbxFreq.Text,
-                SamplingNum = _nudTimes.Value.ToString(),
-                SamplingRatio = _nudRatio.Value.ToString()
-            };
-            _channels.ForEach(c => config.ChannelConfig.Add(ChannelValue(c)));
+            var config = CurrentConfig();
             SampleConfig.SaveConfig = config;
             SampleConfig.WriteSample(config);
             ChannelAssignment();
@@ -176,6 +179,70 @@ namespace Servo.WaveformCurve
             }
             _btnStart.Enabled = false;
             _timer.Start();
+        }
+
+        private Config CurrentConfig()
+        {
+            var config = new Config
+            {
+                SamplingMode = int.Parse(_cbxMode.GetUIControl()),
+                SamplingFre = _cbxFreq.Text,
+                SamplingNum = _nudTimes.Value.ToString(),
+                SamplingRatio = _nudRatio.Value.ToString()
+            };
+            _channels.ForEach(c => config.ChannelConfig.Add(ChannelValue(c)));
+            return config;
+        }
+
+        /// <summary>
+        /// 以输入的名称保存当前的采样配置（同名覆盖）
+        /// </summary>
+        private void BtnSave_Click(object sender, EventArgs e)
+        {
+            using (var dlg = new SaveConfiguration())
+            {
+                if (dlg.ShowDialog() != DialogResult.OK) return;
+                var config = CurrentConfig();
+                config.Name = dlg.TextBoxVal;
+                _colors.ForEach(b => config.ChannelColor.Add(ColorTranslator.ToHtml(b.BackColor)));
+                SampleConfig.SaveConfig = config;
+                SampleConfig.IsSameName(_cbxSaved, new ItemStruct { Name = config.Name });
+                SampleConfig.SaveToFile(SavedConfigPath());
+            }
+        }
+
+        /// <summary>
+        /// 选择已保存的配置时显示它的通道、颜色和采样设置
+        /// </summary>
+        private void CbxSaved_SelectionChangeCommitted(object sender, EventArgs e)
+        {
+            object o = new SaveParaConfig();
+            if (!XMLFile.Read(ref o, SavedConfigPath())) return;
+            var config = ((SaveParaConfig)o).SaveConfig.Find(c => c.Name == _cbxSaved.Text);
+            if (config == null) return;
+            SampleConfig.ResetChannel(_channels, config.ChannelConfig);
+            for (var i = 0; i < _channels.Count && i < config.ChannelConfig.Count; i++)
+            {
+                SelectChannel(_channels[i], config.ChannelConfig[i]);
+            }
+            for (var i = 0; i < _colors.Count && i < config.ChannelColor.Count; i++)
+            {
+                _colors[i].BackColor = ColorTranslator.FromHtml(config.ChannelColor[i]);
+            }
+            Utility.SetCombBoxIndex<ItemStruct>(_cbxMode, item => item.Value.ToString() == config.SamplingMode.ToString());
+            Utility.SetCombBoxIndex<ItemStruct>(_cbxFreq, item => item.Name == config.SamplingFre);
+            SetValue(_nudTimes, config.SamplingNum);
+            SetValue(_nudRatio, config.SamplingRatio);
+        }
+
+        /// <summary>
+        /// 与InitControl.InitSaveConfig读取的文件相同：DS3/DS3E按系列共用，其余按型号，再按固件版本
+        /// </summary>
+        private static string SavedConfigPath()
+        {
+            var info = ServoAndMotorInfo.ServoInformation.SerMotInfo;
+            var model = info.Servoseries == 31 ? "DS3E_L" : info.Servoseries == 30 ? "DS3" : info.Servotype;
+            return string.Format(@"{0}/{1}_{2}_Config.xml", Application.StartupPath, model, info.Firmversion);
         }
 
         private void Timer_Tick(object sender, EventArgs e)
@@ -259,6 +326,14 @@ namespace Servo.WaveformCurve
                 ShowState = _shows[index].Checked,
                 DisplayIndex = int.Parse(_axes[index].GetUIControl())
             });
+        }
+
+        /// <summary>
+        /// 虚拟通道只在其来源通道已配置时可选
+        /// </summary>
+        private void ResetVirtualChannels()
+        {
+            SampleConfig.ResetChannel(_channels, _channels.ConvertAll(ChannelValue));
         }
 
         private static short ChannelValue(ComboBox c)

@@ -65,7 +65,8 @@ namespace Servo.WaveformCurve.RealtimeMonitor
     }
 
     /// <summary>
-    /// 实时监控：后台线程按采样频率间接读取（0x2E04写地址，0x1F09读值）各通道当前值，界面定时取出画到曲线上
+    /// 实时监控：通道写入P8-00～P8-15，驱动器按P8-17的分频连续采样到0x4000起的环形缓冲（P8-18个记录），
+    /// 后台线程按0x1F13（已采到的记录）读出新记录，界面定时取出画到曲线上
     /// </summary>
     public static class RTMonitor
     {
@@ -87,9 +88,13 @@ namespace Servo.WaveformCurve.RealtimeMonitor
         public static List<short> RtSampleChannel => RTMonitorConfig.RtSampleChannel;
 
         private static readonly ConcurrentQueue<Tuple<int, double, double>> Samples = new ConcurrentQueue<Tuple<int, double, double>>();
-        private static readonly Stopwatch Clock = new Stopwatch();
-        private static int _intervalMs = 10;
+        private const ushort SampleIndexAddr = 0x1F13;
+        private const ushort SampleBufferAddr = 0x4000;
         private static double _window = 1;
+        private static double _period = 0.01;
+        private static int _ringPoints = 1;
+        private static int _lastIndex;
+        private static long _points;
         private static short[] _channels = new short[0];
 
         /// <summary>
@@ -148,8 +153,9 @@ namespace Servo.WaveformCurve.RealtimeMonitor
         public static void InitGlobalParams()
         {
             _channels = RtSampleChannel.ToArray();
+            _lastIndex = 0;
+            _points = 0;
             ClearChannel();
-            Clock.Restart();
         }
 
         /// <summary>
@@ -162,23 +168,47 @@ namespace Servo.WaveformCurve.RealtimeMonitor
         }
 
         /// <summary>
-        /// 按通道下拉框重新记录采样通道
+        /// 按通道下拉框重新记录采样通道，并写入P8-00～P8-15（其余通道不采样）
         /// </summary>
         public static void SetChannelVal(ComboBox a, List<ComboBox> channelSet)
         {
             RtSampleChannel.Clear();
             channelSet.ForEach(GetChannelConfigVal);
+            if (!ServoProject.SerialPortState) return;
+            var data = new List<ServoParaVal>();
+            for (var i = 0; i < 16; i++)
+            {
+                data.Add(new ServoParaVal(string.Format("P8-{0:D2}", i), i < RtSampleChannel.Count ? RtSampleChannel[i] : 0));
+            }
+            ServoComm.Write(data);
+            data.ForEach(ServoAndMotorInfo.ServoInformation.UpdataPara);
         }
 
         /// <summary>
-        /// 采样频率（次/秒）与显示的点数决定读取间隔和横轴宽度（秒）
+        /// 采样频率（所有通道合计，次/秒）与采样次数：手动触发，每通道分得freq/通道数，
+        /// 8字节的通道占两份；横轴宽度为times/freq秒
         /// </summary>
         public static void Sample_TimesAndIntervals(int freq, int times)
         {
-            _intervalMs = Math.Max(1, 1000 / freq);
+            var slots = 0;
+            RtSampleChannel.ForEach(c => slots += SampleConfig.GetLengthByDataType(SampleConfig.GetDataTypeByChannelType(c)) / 4);
+            slots = Math.Max(slots, 1);
+            var natural = ServoAndMotorInfo.ServoInformation.SerMotInfo.NaturalFrequency;
+            var divider = Math.Max(1, natural / Math.Max(1, freq / slots));
+            _ringPoints = Math.Max(1, times / slots);
+            _period = (double)divider / natural;
             _window = (double)times / freq;
             ScaleMin = 0;
             ScaleMax = _window;
+            if (!ServoProject.SerialPortState) return;
+            var data = new List<ServoParaVal>
+            {
+                new ServoParaVal("P8-16", 1),
+                new ServoParaVal("P8-17", divider),
+                new ServoParaVal("P8-18", _ringPoints)
+            };
+            ServoComm.Write(data);
+            data.ForEach(ServoAndMotorInfo.ServoInformation.UpdataPara);
         }
 
         /// <summary>
@@ -217,7 +247,7 @@ namespace Servo.WaveformCurve.RealtimeMonitor
             pane.XAxis.Title.Text = "/s";
             pane.XAxis.Title.IsVisible = true;
             lists.Clear();
-            var capacity = Math.Max(1000, (int)(_window * 1000 / _intervalMs) * 2);
+            var capacity = Math.Max(1000, 2 * _ringPoints);
             for (var i = 0; i < attr.Names.Count; i++)
             {
                 var list = new RollingPointPairList(capacity);
@@ -290,7 +320,7 @@ namespace Servo.WaveformCurve.RealtimeMonitor
         }
 
         /// <summary>
-        /// 监控线程：ThreadFlag为真时一直运行，MonitorFlag为真时读取数据
+        /// 监控线程：ThreadFlag为真时一直运行，MonitorFlag为真时读取环形缓冲中的新记录
         /// </summary>
         public static void ReadData(object state)
         {
@@ -301,13 +331,9 @@ namespace Servo.WaveformCurve.RealtimeMonitor
                     Thread.Sleep(10);
                     continue;
                 }
-                var start = Clock.ElapsedMilliseconds;
                 try
                 {
-                    for (var i = 0; i < _channels.Length; i++)
-                    {
-                        Samples.Enqueue(Tuple.Create(i, start / 1000.0, ReadChannel(_channels[i])));
-                    }
+                    ReadNewRecords();
                 }
                 catch (Exception e) when (e is TimeoutException || e is IOException || e is InvalidOperationException || e is ModbusComm.IllegalException)
                 {
@@ -315,23 +341,49 @@ namespace Servo.WaveformCurve.RealtimeMonitor
                     MonitorFlag = false;
                     continue;
                 }
-                var wait = _intervalMs - (int)(Clock.ElapsedMilliseconds - start);
-                if (wait > 0) Thread.Sleep(wait);
+                Thread.Sleep(50);
             }
         }
 
         /// <summary>
-        /// 间接读取通道当前值，数据类型由通道号的高4位决定
+        /// 读出上次之后采到的记录；每条记录依次为各通道的值（小端），数据类型由通道号的高4位决定
         /// </summary>
-        private static double ReadChannel(short channel)
+        private static void ReadNewRecords()
         {
-            var type = SampleConfig.GetDataTypeByChannelType(channel);
-            var words = new short[SampleConfig.GetLengthByDataType(type) / 2];
-            ModbusComm.WriteWords(0x2E04, new[] { channel });
-            ModbusComm.ReadWords(0x1F09, words);
-            object res;
-            SampleConfig.ByteConvert(out res, words.ShortArrayToByteArray(), type);
-            return Convert.ToDouble(res);
+            var index = new short[1];
+            ModbusComm.ReadWords(SampleIndexAddr, index);
+            var current = (ushort)index[0] % _ringPoints;
+            var count = (current - _lastIndex + _ringPoints) % _ringPoints;
+            if (count == 0) return;
+            var types = Array.ConvertAll(_channels, SampleConfig.GetDataTypeByChannelType);
+            var record = 0;
+            Array.ForEach(types, t => record += SampleConfig.GetLengthByDataType(t));
+            var words = new short[count * record / 2];
+            var start = _lastIndex * record / 2;
+            var head = Math.Min(words.Length, _ringPoints * record / 2 - start);
+            var part = new short[head];
+            ModbusComm.ReadWords((ushort)(SampleBufferAddr + start), part);
+            part.CopyTo(words, 0);
+            if (head < words.Length)
+            {
+                part = new short[words.Length - head];
+                ModbusComm.ReadWords(SampleBufferAddr, part);
+                part.CopyTo(words, head);
+            }
+            _lastIndex = current;
+            var bytes = words.ShortArrayToByteArray();
+            for (var pos = 0; pos + record <= bytes.Length; _points++)
+            {
+                for (var i = 0; i < types.Length; i++)
+                {
+                    var bs = new byte[SampleConfig.GetLengthByDataType(types[i])];
+                    Array.Copy(bytes, pos, bs, 0, bs.Length);
+                    pos += bs.Length;
+                    object res;
+                    SampleConfig.ByteConvert(out res, bs, types[i]);
+                    Samples.Enqueue(Tuple.Create(i, _points * _period, Convert.ToDouble(res)));
+                }
+            }
         }
     }
 }

@@ -53,7 +53,10 @@ namespace Servo.ViewModel.HarmoniousConfig
             set => ScheduleConfigItems.PP = value;
         }
 
-        private ScheduleConfigViewModel Schedule => (Pages.FirstOrDefault() as ScheduleConfig)?.Model;
+        /// <summary>
+        /// The travel step's model (first page).
+        /// </summary>
+        public ScheduleConfigViewModel Schedule => (Pages.FirstOrDefault() as ScheduleConfig)?.Model;
 
         /// <summary>
         /// Pages report a finished step by asking for the next one.

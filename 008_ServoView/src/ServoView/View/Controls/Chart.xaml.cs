@@ -73,7 +73,6 @@ namespace ServoView.View.Controls
             InitializeComponent();
             DataContext = ViewModel;
             scotChart.Lines = Lines;
-            scotChart.Plot.LeftAxis.IsVisible = false;
             ViewModel.LblItemChanged += Label_Changed;
             ViewModel.IsSelHLine += (s, e) =>
             {
@@ -100,6 +99,7 @@ namespace ServoView.View.Controls
                 {
                     UserAxes.ForEach(x => scotChart.Plot.RemoveAxis(x));
                     UserAxes.Clear();
+                    scotChart.Plot.LeftAxis.IsVisible = true;
                 }
                 scotChart.Clear();
             }
@@ -139,6 +139,8 @@ namespace ServoView.View.Controls
 
         private Axis GetUserAxis(int axisIndex)
         {
+            // The lines' own axes replace the plot's left axis.
+            scotChart.Plot.LeftAxis.IsVisible = false;
             while (UserAxes.Count <= axisIndex)
             {
                 var axis = scotChart.Plot.AddAxis(Edge.Left, UserAxes.Count + 2);

@@ -103,6 +103,18 @@ namespace ServoView.View.OscillogramConfig
         #region 语言切换
         public void InitText()
         {
+            groupLT.Header = LanguageManager.Instance.GetResoucesString("信号配置");
+            groupR.Header = LanguageManager.Instance.GetResoucesString("参数配置");
+            lblSignMode.Content = LanguageManager.Instance.GetResoucesString("信号模式");
+            lblSignTime.Content = LanguageManager.Instance.GetResoucesString("信号时间(ms)");
+            lblSignCycle.Content = LanguageManager.Instance.GetResoucesString("循环次数");
+            lblGenWay.Content = LanguageManager.Instance.GetResoucesString("生成方式");
+            rbGen0.Content = LanguageManager.Instance.GetResoucesString("相对");
+            rbGen1.Content = LanguageManager.Instance.GetResoucesString("绝对");
+            lblLink1Mode.Content = LanguageManager.Instance.GetResoucesString("连接模式");
+            lblSignCount.Content = LanguageManager.Instance.GetResoucesString("信号段数");
+            lblSignUnit.Content = LanguageManager.Instance.GetResoucesString("指令单位");
+            lblTriggerMode.Content = LanguageManager.Instance.GetResoucesString("触发模式");
         }
 
         private void Instance_LanguageChanged(object sender, System.EventArgs e)

@@ -313,7 +313,7 @@ namespace ServoView.ViewModel.OscillogramConfig
             for (int g = 0; g < 4; g++)
             {
                 var group = Lines.Skip(g * 4).Take(4).ToList();
-                res.ChannelConfig.Add(group.Select(x => (int)x.CurrentValue).ToList());
+                res.ChannelConfig.Add(group.Select(x => (int)(ushort)x.CurrentValue).ToList());
                 res.ChannelColor.Add(group.Select(x => System.Drawing.ColorTranslator.ToHtml(ColorConvertor.DrawingColor(x.Color))).ToList());
                 res.ChannelState.Add(group.Select(x => x.IsDisPlay).ToList());
                 res.DisplayAxis.Add(group.Select(x => (int)x.AxisIndex).ToList());
