@@ -70,6 +70,7 @@ namespace ServoTests
             Application.Idle -= RunJob;
             Application.Idle += AnswerDialogs;
             if (RunOfflineAdjustJob(form, Environment.GetEnvironmentVariable("SERVO_TEST_JOB"))) End();
+            if (RunUpdateJob(form, Environment.GetEnvironmentVariable("SERVO_TEST_JOB"))) End();
             // the user's serial settings: the stand-in's device link
             ServoProject.SpConfig.PortName = Environment.GetEnvironmentVariable("SERVO_PORT");
             Click(form, "toolStripDriverCom_Click");

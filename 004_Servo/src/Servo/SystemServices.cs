@@ -45,15 +45,15 @@ namespace Servo
     }
 
     /// <summary>
-    /// 上传程序目录下的ServoData.zip，地址取自../setup.ini [General] uploadurl，未设置时不上传
+    /// 上传程序目录下的ServoData.zip到../setup.ini [General] updateurl所指服务器的upload
     /// </summary>
     public static class ServoUploadHelper
     {
         public static void UpdataServer()
         {
             var file = Application.StartupPath + "/ServoData.zip";
-            var url = ServoConfig.ReadString("General", "uploadurl", "", Application.StartupPath + "/../setup.ini");
-            if (url == "" || !File.Exists(file)) return;
+            var url = ServoConfig.ReadString("General", "updateurl", "http://127.0.0.1:8088/", Application.StartupPath + "/../setup.ini").TrimEnd('/') + "/upload";
+            if (!File.Exists(file)) return;
             try
             {
                 using (var client = new WebClient())

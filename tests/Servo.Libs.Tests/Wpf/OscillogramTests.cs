@@ -17,7 +17,7 @@ namespace Servo.Libs.Tests.Wpf
         {
             _drive = drive;
             // Once per process, whichever test class of the collection runs first.
-            if (Servo.Project.ServoProject.ParaLibZip == null) ProjectManager.Instance.Init();
+            if (Servo.Project.ServoProject.Serials.Count == 0) ProjectManager.Instance.Init();
             while (ProjectManager.Instance.CurrentProject != null) ProjectManager.Instance.CloseProject();
         }
 

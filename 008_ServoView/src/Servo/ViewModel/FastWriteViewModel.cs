@@ -114,6 +114,26 @@ namespace Servo.ViewModel
                 // which case it keeps its default Type.
                 inputModelList.Add(model);
             }
+
+            // The lines are carried out in order: SLEEP waits its count in ms, a field shorter than
+            // a word is written into the word read back, anything else is written as it stands.
+            var project = ProjectManager.Instance.CurrentProject;
+            foreach (var model in inputModelList)
+            {
+                if (model.Type == InputDataEnum.Sleep)
+                {
+                    Thread.Sleep(model.Value.Length);
+                }
+                else if (model.BitLength > 0 && model.BitLength < 16)
+                {
+                    var cur = project.ReadVals(model.Address, 1);
+                    project.WriteSingle(model.Address, cur[0].BitWrite(model.Value[0], model.SubAddressStart, model.BitLength, false));
+                }
+                else
+                {
+                    project.WriteSingle(model.Address, model.Value);
+                }
+            }
         }
 
         private void ConvertSerial(string SerialNumber, ref InputDataModel model)

@@ -1,14 +1,15 @@
 using System.Diagnostics;
 using System.IO;
+using System.IO.Compression;
 using System.Net.Http;
-using System.Xml.Serialization;
+using Login;
+using UninstallHelper;
 
 namespace Servo.BaseTool.Tools
 {
     /// <summary>
-    /// A newer version on the update server: its number, what changed and the installer to get.
+    /// A newer version on the update server: its number, what changed and its package.
     /// </summary>
-    [XmlRoot("update")]
     public class DownloadModel
     {
         public string version { get; set; }
@@ -16,14 +17,15 @@ namespace Servo.BaseTool.Tools
         public string desc { get; set; }
 
         /// <summary>
-        /// Installer file name (relative to the server address) or full address.
+        /// Package folder name (DateValue); the server holds the package as file + ".zip".
         /// </summary>
         public string file { get; set; }
     }
 
     /// <summary>
-    /// Update check against the server named by [Update] url of the setup ini, which serves
-    /// version.xml (a DownloadModel) and the installer.
+    /// Update check against the server named by [General] updateurl of the setup ini, which serves
+    /// ServoVer/Version.xml (SoftWareVersion) and the packages it lists. The download lands in the
+    /// install folder beside setup.ini: ServoVer/Version.xml and the package folder DateValue.
     /// </summary>
     public static class AutoUpdate
     {
@@ -32,23 +34,39 @@ namespace Servo.BaseTool.Tools
 
         public static string LastError { get; private set; } = string.Empty;
 
-        private static string ServerUrl => InIHelper.ReadString("Update", "url", "http://127.0.0.1:8080/update/", ConstValue.SetupIniFile).TrimEnd('/') + "/";
+        public static string ServerUrl => InIHelper.ReadString("General", "updateurl", "http://127.0.0.1:8088/", ConstValue.SetupIniFile).TrimEnd('/') + "/";
+
+        private static string InstallDir => Path.GetDirectoryName(ConstValue.SetupIniFile);
 
         /// <summary>
-        /// The server's version when it is newer than the installed one, otherwise null.
+        /// The newest version the server lists when it is newer than the installed one, otherwise null.
         /// </summary>
         public static DownloadModel CheckMain()
         {
             LastError = string.Empty;
             try
             {
-                using var stream = Client.GetStreamAsync(ServerUrl + "version.xml").GetAwaiter().GetResult();
-                var model = (DownloadModel)new XmlSerializer(typeof(DownloadModel)).Deserialize(stream);
-                var current = InIHelper.ReadString("AboutForm", "ver", "1.0.0.0", ConstValue.SetupIniFile);
-                if (model != null && Version.TryParse(model.version, out var remote)
-                    && (!Version.TryParse(current, out var local) || remote > local))
+                var bytes = Client.GetByteArrayAsync(ServerUrl + "ServoVer/Version.xml").GetAwaiter().GetResult();
+                object versions = new SoftWareVersion();
+                XMLFile.Read(ref versions, new StreamReader(new MemoryStream(bytes)));
+                Version.TryParse(InIHelper.ReadString("AboutForm", "ver", "1.0.0.0", ConstValue.SetupIniFile), out var newest);
+                SetUpVersion found = null;
+                foreach (var item in ((SoftWareVersion)versions).setupVersion)
                 {
-                    return model;
+                    if (Version.TryParse(item.Version, out var v) && (newest == null || v > newest))
+                    {
+                        newest = v;
+                        found = item;
+                    }
+                }
+                if (found != null)
+                {
+                    return new DownloadModel
+                    {
+                        version = found.Version,
+                        desc = LanguageManager.Instance.IsEn ? found.UpdateMessage_en : found.UpdateMessage,
+                        file = found.DateValue
+                    };
                 }
             }
             catch (Exception ex)
@@ -60,17 +78,22 @@ namespace Servo.BaseTool.Tools
         }
 
         /// <summary>
-        /// Downloads the installer into the temp folder; LastError tells a failure.
+        /// Stores the server's ServoVer/Version.xml and unpacks the package into its folder; LastError tells a failure.
         /// </summary>
         public static void DownloadMain(DownloadModel model)
         {
             LastError = string.Empty;
             try
             {
-                var address = model.file.Contains("://") ? model.file : ServerUrl + model.file;
-                var target = Path.Combine(Path.GetTempPath(), Path.GetFileName(new Uri(address).LocalPath));
-                var bytes = Client.GetByteArrayAsync(address).GetAwaiter().GetResult();
-                File.WriteAllBytes(target, bytes);
+                var versionFile = Path.Combine(InstallDir, "ServoVer", "Version.xml");
+                Directory.CreateDirectory(Path.GetDirectoryName(versionFile));
+                File.WriteAllBytes(versionFile, Client.GetByteArrayAsync(ServerUrl + "ServoVer/Version.xml").GetAwaiter().GetResult());
+                var zip = Client.GetByteArrayAsync(ServerUrl + model.file + ".zip").GetAwaiter().GetResult();
+                var target = Path.Combine(InstallDir, model.file);
+                using (var archive = new ZipArchive(new MemoryStream(zip)))
+                {
+                    archive.ExtractToDirectory(target, true);
+                }
                 _downloaded = target;
             }
             catch (Exception ex)
@@ -81,13 +104,14 @@ namespace Servo.BaseTool.Tools
         }
 
         /// <summary>
-        /// Starts the downloaded installer and ends this program.
+        /// Starts the program of the downloaded package and ends this one.
         /// </summary>
         public static void StartConsole()
         {
-            if (string.IsNullOrEmpty(_downloaded) || !File.Exists(_downloaded))
+            var exe = string.IsNullOrEmpty(_downloaded) ? null : Path.Combine(_downloaded, Path.GetFileName(Environment.ProcessPath));
+            if (exe == null || !File.Exists(exe))
                 return;
-            Process.Start(new ProcessStartInfo(_downloaded) { UseShellExecute = true });
+            Process.Start(new ProcessStartInfo(exe) { UseShellExecute = true, WorkingDirectory = _downloaded });
             System.Windows.Application.Current?.Shutdown();
         }
     }

@@ -111,4 +111,20 @@ namespace ServoView.View
     }
 
     
+    /// <summary>
+    /// Menu headers and entry names are resource names; they show as that resource's text in the
+    /// current culture (re-read when ItemMenu raises Header/Items on a language change).
+    /// </summary>
+    public class ResourceTextConverter : System.Windows.Data.IValueConverter
+    {
+        public object Convert(object value, System.Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            return value is string key ? Servo.Resources.Properties.Resources.ResourceManager.GetString(key, Servo.Resources.Properties.Resources.Culture) ?? key : value;
+        }
+
+        public object ConvertBack(object value, System.Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            return value;
+        }
+    }
 }

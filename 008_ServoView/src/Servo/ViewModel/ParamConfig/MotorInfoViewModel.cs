@@ -55,7 +55,7 @@ namespace Servo.ViewModel.ParamConfig
         public ICommand ReadCommand => new RelayCommand(ReadFromDrive);
         public ICommand WriteCommand => new RelayCommand(WriteToDrive);
         public ICommand DeleteCommand => new RelayCommand(Delete);
-        public ICommand IdentifyCommand => new RelayCommand(() => ViewHelper.LeftMenu?.VirtualClick("IdentifyConfig"));
+        public ICommand IdentifyCommand => new RelayCommand(() => ViewHelper.LeftMenu?.VirtualClick("IdentifyMenuConfig"));
         public ICommand ExportCommand => new RelayCommand(Export);
         public ICommand ImportCommand => new RelayCommand(Import);
 

@@ -516,7 +516,7 @@ namespace ServoView.ViewModel.Controls
                     ProjectManager.Instance.DisConnectCurrent();
                     // A baud code with no entry in the table falls back to 115200.
                     item.BaudRate = ConstValue.ServoBaudRates.ContainsKey(baudRate) ? ConstValue.ServoBaudRates[baudRate] : 115200;
-                    item.StopBits = (StopBits)stopBit;
+                    item.UpdateStopBits(stopBit);
                     item.Parity = (Parity)paritybit;
                     item.StationNo.Clear();
                     item.StationNo.Add(stationNo);

@@ -46,7 +46,7 @@ namespace ServoView.ViewModel.HarmoniousConfig
         /// <returns></returns>
         public static SampleStat GetStat(byte slaveAdd)
         {
-            return (SampleStat)ProjectManager.Instance.CurrentProject.ReadVals(slaveAdd, (ushort)0x1F05, (ushort)1)[0];
+            return (SampleStat)ProjectManager.Instance.CurrentProject.ReadVals(slaveAdd, (ushort)0x1F15, (ushort)1)[0];
         }
         /// <summary>
         /// 获取回读数据长度
@@ -59,7 +59,7 @@ namespace ServoView.ViewModel.HarmoniousConfig
             {
                 // This device kind reports a 32-bit byte count over two registers, read
                 // little-endian through BitConverter. Other devices use one 16-bit register.
-                byteNum = BitConverter.ToInt32(DataAlgorithm.ShortArrayToByteArray(ProjectManager.Instance.CurrentProject.ReadVals((ushort)0x1F05, (ushort)2)), 0);
+                byteNum = BitConverter.ToInt32(DataAlgorithm.ShortArrayToByteArray(ProjectManager.Instance.CurrentProject.ReadVals((ushort)0x1F15, (ushort)2)), 0);
             }
             else
             {

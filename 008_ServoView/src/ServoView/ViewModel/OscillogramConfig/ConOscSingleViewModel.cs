@@ -33,7 +33,7 @@ namespace ServoView.ViewModel.OscillogramConfig
         private readonly List<SampConfigAndData> _history = new List<SampConfigAndData>();
         private int _historyIndex = -1;
         private bool _showHistory;
-        private int _sampMode;
+        private int _sampMode = 1;
         private int _sampFreq = 1000;
         private int _sampTimes = 1000;
         private int _sampRatio = 10;
@@ -99,8 +99,8 @@ namespace ServoView.ViewModel.OscillogramConfig
 
         private ConOscSingleViewModel()
         {
-            SampModes.Add(new ItemStruct(LanguageManager.Instance.GetResoucesString("手动触发"), 0));
-            SampModes.Add(new ItemStruct(LanguageManager.Instance.GetResoucesString("通道触发"), 1));
+            SampModes.Add(new ItemStruct(LanguageManager.Instance.GetResoucesString("手动触发"), 1));
+            SampModes.Add(new ItemStruct(LanguageManager.Instance.GetResoucesString("通道触发"), 3));
             TrigConditions.Add(new ItemStruct(LanguageManager.Instance.GetResoucesString("上升沿"), 0));
             TrigConditions.Add(new ItemStruct(LanguageManager.Instance.GetResoucesString("下降沿"), 1));
             for (int i = 0; i < ChannelCount; i++)

@@ -84,7 +84,7 @@ namespace ServoView.ViewModel.ProjectViews
             {
                 // Reachability probe with a 2000 ms timeout; a PingException leaves the reply null
                 // and is treated as a failed connection.
-                re = ping.Send("dl.example", 2000);
+                re = ping.Send(new Uri(AutoUpdate.ServerUrl).Host, 2000);
             }
             catch (PingException)
             {

@@ -61,6 +61,7 @@ namespace ServoView.ViewModel.SerialConnConfig
                 {
                     BaudRate = $"{cfg.BaudRate / Math.Pow(10, 6)} M";
                 }
+                DataBits = cfg.DataBits;
                 Parity = cfg.Parity.ToString();
                 StopBit = cfg.StopBits.ToString();
                 Axis = ProjectManager.Instance.CurrentProject?.ServoAxisType.ToString() ?? ServoAxis.Axis_1.ToString();
@@ -74,6 +75,7 @@ namespace ServoView.ViewModel.SerialConnConfig
                     PortName = Ports.First();
                 }
                 BaudRate = "115200";
+                DataBits = 8;
                 Parity = System.IO.Ports.Parity.Even.ToString();
                 StopBit = System.IO.Ports.StopBits.Two.ToString();
                 Axis = ServoAxis.Axis_1.ToString();
