@@ -6,7 +6,8 @@
 // 0x2E01 or 0x2E02 fills the sample buffer at 0x4000 from the P8 channel setup and reports done;
 // from then on 0x1F13 is the record the sampling has reached in that buffer, read as a ring
 // (the real-time monitor), advancing at 36000 Hz / P8-17;
-// soft enable 0x2105 (when P0-03 is 2) switches the sub-state in 0x1F0A between idle and run.
+// soft enable 0x2105 (when P0-03 is 2) switches the sub-state in 0x1F0A between idle and run,
+// and in a frequency sweep (F1-14 = 2, 3, 5) with no P8 channel set samples the loop's pair.
 // Usage: ServoDrive <tty device> [drive.txt] [AllPara.xml]
 using System;
 using System.Collections.Concurrent;
@@ -37,6 +38,10 @@ namespace ServoDrive
         const ushort SubState = 0x1F0A;     // bits 1-3: 1 idle, 2 run
         const ushort EnableMode = 0x0003;   // P0-03, 2 = software enable
         const int SampleBufferBytes = 0x8000;
+        const ushort SweepMode = 0x210E;    // F1-14: the loop a frequency sweep excites
+        // With no P8 channel set, a sweep samples the pair of its loop (current, mechanical, speed).
+        static readonly Dictionary<ushort, ushort[]> SweepChannels = new Dictionary<ushort, ushort[]>
+        { [2] = new ushort[] { 515, 517 }, [3] = new ushort[] { 515, 1576 }, [5] = new ushort[] { 1595, 1576 } };
 
         static readonly ushort[] Mem = new ushort[0x10000];
         static readonly System.Diagnostics.Stopwatch SampleClock = new System.Diagnostics.Stopwatch();
@@ -158,6 +163,8 @@ namespace ServoDrive
             if ((addr == SampleTrig || addr == SampleReload) && val == 1) Capture();
             else if (addr == SampleReload && val == 0) Mem[SampleStat] = 0;
             else if (addr == SoftEnable && Mem[EnableMode] == 2) Mem[SubState] = (ushort)((Mem[SubState] & ~0xE) | (val == 1 ? 2 : 1) << 1);
+            if (addr == SoftEnable && val == 1 && SweepChannels.TryGetValue(Mem[SweepMode], out var pair)
+                && Enumerable.Range(0x0800, 16).All(a => Mem[a] == 0)) Capture(pair);
             foreach (var r in Reactions.Where(r => r.A == addr && r.V == val)) Mem[r.B] = r.W;
         }
 
@@ -166,10 +173,10 @@ namespace ServoDrive
         /// 12-15 the data type), P8-18 (0x0812) the point count. Records are interleaved, each
         /// channel little-endian, one sine per channel.
         /// </summary>
-        static void Capture()
+        static void Capture(ushort[] sweep = null)
         {
-            var channels = new List<ushort>();
-            for (int i = 0; i < 16; i++)
+            var channels = new List<ushort>(sweep ?? new ushort[0]);
+            for (int i = 0; i < 16 && sweep == null; i++)
                 if (Mem[0x0800 + i] != 0) channels.Add(Mem[0x0800 + i]);
             int record = channels.Sum(c => TypeLength(c >> 12));
             int points = record == 0 ? 0 : Math.Min(Mem[0x0812] == 0 ? int.MaxValue : Mem[0x0812], SampleBufferBytes / record);

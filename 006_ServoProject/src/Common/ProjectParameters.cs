@@ -275,9 +275,10 @@ namespace Servo.Project.Common
                 var paradic = AllParas[axis].GetParamsDic();
                 foreach (var item in paras)
                 {
-                    if (paradic.ContainsKey(item.SerialNumber))
+                    if (paradic.ContainsKey(item.SerialNumber) || item.SerialNumber.Length > 5 && item.SerialNumber[5] == '.')
                     {
-                        var param = paradic[item.SerialNumber];
+                        var param = paradic.ContainsKey(item.SerialNumber) ? paradic[item.SerialNumber] : AllParas[axis].FindParam(item.SerialNumber);
+                        if (param == null) continue;
                         // SetShowValue mutates the shared definition object held in the
                         // dictionary, so every caller that holds this item sees the latest value.
                         param.SetShowValue(item.ShortsValue, true);
@@ -328,7 +329,8 @@ namespace Servo.Project.Common
                     return null;
                 }
 
-                var paraVal = this[axis].LoadParamByNo(para.SerialNumber);
+                var paraVal = this[axis].LoadParamByNo(para.SerialNumber)
+                    ?? (para.SerialNumber.Length > 5 && para.SerialNumber[5] == '.' ? this[axis].LoadParamByNo(para.SerialNumber[..5]) : null);
 
                 para.SetShowValue(paraVal?.ShortsValue ?? new short[] { }, true);
 

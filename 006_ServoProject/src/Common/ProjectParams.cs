@@ -326,6 +326,9 @@ namespace Servo.Project.Common
             foreach (var name in names)
             {
                 var fits = RealParas.Values.Where(x => isContain ? x.SerialNumber.StartsWith(name) : x.SerialNumber == name);
+                // A bit field ("P5-20.0～1") takes its whole word's value.
+                if (!isContain && !fits.Any() && name.Length > 5 && name[5] == '.')
+                    fits = RealParas.Values.Where(x => x.SerialNumber == name[..5]);
                 if (fits.Any())
                 {
                     fits = fits.ToList();
@@ -341,6 +344,7 @@ namespace Servo.Project.Common
                         {
                             fit.SetValue(f.ShortsValue);
                         }
+                        if (!isContain) fit.SerialNumber = name;
                         ls.Add(fit);
                     }
                 }
@@ -387,8 +391,13 @@ namespace Servo.Project.Common
             return fit;
         }
 
+        private string KeyOf(string serialNumber) => !RealParas.ContainsKey(serialNumber) && serialNumber.Length > 5 && serialNumber[5] == '.' ? serialNumber[..5] : serialNumber;
+
         public void ModifyParam(string serialNumber, short[] value)
         {
+            // A bit field ("P5-20.0～1") is kept under its whole word; the events name the field.
+            var name = serialNumber;
+            serialNumber = KeyOf(serialNumber);
             if (!RealParas.ContainsKey(serialNumber))
                 return;
             // CompareParam returns true when the arrays differ. A value equal to the drive value
@@ -399,7 +408,7 @@ namespace Servo.Project.Common
                 if (ModifiedParas.ContainsKey(serialNumber))
                 {
                     ModifiedParas.Remove(serialNumber);
-                    ServoEvents.ParamsChanged?.Invoke(null, new ListEventArgs(serialNumber, (byte)CurrentAxis));
+                    ServoEvents.ParamsChanged?.Invoke(null, new ListEventArgs(name, (byte)CurrentAxis));
                 }
                 return;
             }
@@ -407,8 +416,13 @@ namespace Servo.Project.Common
             {
                 ModifiedParas.Add(serialNumber, new ServoParaVal(serialNumber));
             }
+            else if (name != serialNumber && !CompareParam(value, ModifiedParas[serialNumber].ShortsValue))
+            {
+                // The field's own write-back (Project.WriteSingle) brings the same word again.
+                return;
+            }
             ModifiedParas[serialNumber].SetValue(value);
-            ServoEvents.ParamsModified?.Invoke(null, new ListEventArgs(new List<string>() { serialNumber }, (byte)CurrentAxis));
+            ServoEvents.ParamsModified?.Invoke(null, new ListEventArgs(new List<string>() { name }, (byte)CurrentAxis));
         }
 
         /// <summary>
@@ -437,16 +451,17 @@ namespace Servo.Project.Common
             var changeKeys = new List<string>();
             foreach (var entity in entities)
             {
-                if (RealParas.ContainsKey(entity.SerialNumber))
+                var key = KeyOf(entity.SerialNumber);
+                if (RealParas.ContainsKey(key))
                 {
                     // Applies values already written: RealParas takes the new value and the
                     // pending edit is dropped. An event fires if the value changed or an edit was
                     // cleared.
-                    bool bp = CompareParam(RealParas[entity.SerialNumber].ShortsValue, entity.ModifiedValue);
-                    RealParas[entity.SerialNumber].SetValue(entity.ModifiedValue);
-                    if (ModifiedParas.ContainsKey(entity.SerialNumber))
+                    bool bp = CompareParam(RealParas[key].ShortsValue, entity.ModifiedValue);
+                    RealParas[key].SetValue(entity.ModifiedValue);
+                    if (ModifiedParas.ContainsKey(key))
                     {
-                        ModifiedParas.Remove(entity.SerialNumber);
+                        ModifiedParas.Remove(key);
                         bp = true;
                     }
                     if (bp)

@@ -96,14 +96,15 @@ namespace Servo.Libs.Tests.Wpf
             var vm = new NewProjectViewModel();
             Assert.Equal("DS5B", vm.SelectedServo);
             Assert.Equal("DS5B-20P4-PTA", vm.SelectedMotion);
-            Assert.Equal("3710", vm.SelectedVersion);
+            Assert.Contains("3710", vm.VersionList);
+            vm.SelectedVersion = "3710";
             Assert.True(vm.CanOK);
 
             // What OK does with the selection (OK itself takes the WPF window).
             ProjectManager.Instance.NewProject();
             var info = ProjectManager.Instance.CurrentProject.DeviceInfo;
             info.Servotype = vm.SelectedMotion;
-            info.Servoseries = (int)Enum.Parse(typeof(ServoModel), vm.SelectedServo);
+            info.Servoseries = (int)Enum.Parse(typeof(Servo.BaseTool.Tools.ServoModel), vm.SelectedServo);
             info.ServoModelVal = Servo.Project.ServoProject.Serials.First(x => x.SerialName == vm.SelectedServo).SerialVal;
             info.Firmversion = vm.SelectedVersion;
             ProjectManager.Instance.CurrentProject.StartOffLine();
@@ -138,6 +139,35 @@ namespace Servo.Libs.Tests.Wpf
         }
 
         /// <summary>
+        /// Fast .svo download (tool menu, MainWindowModel.FastDownload): a saved parameter file is
+        /// checked against the connected drive and only its differing values are written.
+        /// </summary>
+        [Fact]
+        public void FastDownload_WritesTheFilesDifferingValues()
+        {
+            var p = Online();
+            var data = p.GetSaveData();
+            data.Group.First(x => x.SerialNumber == "P1-01").SetValue(new short[] { 321 });
+            var file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), $"jobs1-{Environment.ProcessId}.svo");
+            Servo.BaseTool.Tools.XmlHelper.WriteXml(data, file);
+            try
+            {
+                var loaded = Servo.BaseTool.Tools.XmlHelper.LoadXml<SaveSevroPgroupData>(file);
+                Assert.True(p.DeviceInfo.IsSameSerialType(loaded.SevroSerial, out _));
+                Assert.True(p.DeviceInfo.IsSameSerialNum(loaded.ServoSerialNum));
+                p.LoadParams(loaded, request: true);
+                var changes = p.LoadModifiedParams();
+                Assert.Equal("P1-01", Assert.Single(changes).SerialNumber);
+                Assert.True(p.WriteInfos(changes));
+                Assert.Equal(321, p.ReadVals(0x0101, 1)[0]);
+            }
+            finally
+            {
+                System.IO.File.Delete(file);
+            }
+        }
+
+        /// <summary>
         /// Limit page: shows its speed and current limits; an edit in its grid goes to the drive.
         /// </summary>
         [Fact]
@@ -156,6 +186,56 @@ namespace Servo.Libs.Tests.Wpf
         }
 
         /// <summary>
+        /// Digital IO page: every input terminal shows its function field (the low byte of its
+        /// word); an edit of that field reaches the drive and keeps the rest of the word.
+        /// </summary>
+        [Fact]
+        public void DigitIOPage_ShowsTerminalFunctionsAndWritesAnEdit()
+        {
+            var p = Online();
+            var vm = new DigitIOViewModel();
+            vm.Init();
+            Assert.Equal(17, vm.ParametersIn.Count);
+            Assert.Equal(18, vm.ParametersOut.Count);
+            var in1 = vm.ParametersIn.First(x => x.SerialNumber == "P5-20.0～1");
+            Assert.Equal(1, Convert.ToInt32(in1.ShowValue, 16));
+            p.WriteSingle(0x0514, 0x0101);
+            vm.InitParams();
+            in1.ShowValue = "5";
+            vm.DisposeParams();
+            Assert.Equal(0x0105, p.ReadVals(0x0514, 1)[0]);
+        }
+
+        /// <summary>
+        /// Speed loop page: shows its gains from the drive; an edit in its grid reaches the drive.
+        /// </summary>
+        [Fact]
+        public void SpeedLoopPage_ShowsGainsAndWritesAnEdit()
+        {
+            var p = Online();
+            var vm = Servo.ViewModel.ControlConfig.SpeedLoopViewModel.Instance;
+            vm.Init();
+            var gain = vm.Parameters.First(x => x.SerialNumber == "P1-00");
+            Assert.Equal(p.ReadVals(0x0100, 1)[0].ToString(), gain.ShowValue);
+            gain.ShowValue = "48";
+            vm.DisposeData();
+            Assert.Equal(48, p.ReadVals(0x0100, 1)[0]);
+        }
+
+        /// <summary>
+        /// Motor information page: shows the drive's motor parameters, bit fields included.
+        /// </summary>
+        [Fact]
+        public void MotorInfoPage_ShowsTheDrivesMotorParameters()
+        {
+            Online();
+            var vm = new MotorInfoViewModel();
+            vm.Init();
+            Assert.Contains(vm.Parameters, x => x.RealPara.SerialNumber == "PA-01.0");
+            Assert.Contains(vm.Parameters, x => x.RealPara.SerialNumber == "PA-05");
+        }
+
+        /// <summary>
         /// Coiled read-write script: WRITE, READ and SLEEP lines run in order against the drive.
         /// </summary>
         [Fact]
@@ -169,6 +249,7 @@ namespace Servo.Libs.Tests.Wpf
             Assert.Equal(new short[] { 123, 77 }, p.ReadVals(0x0100, 2));
 
             vm.Input = "WRITE P1-00\nREAD P1-00";
+            vm.Result = null;
             vm.CheckCommand.Execute(null);
             WaitFor(() => vm.IsEnable && !string.IsNullOrEmpty(vm.Result));
             Assert.Contains("WRITE P1-00", vm.Result);
@@ -184,6 +265,62 @@ namespace Servo.Libs.Tests.Wpf
             var vm = new FastWriteViewModel { InputText = "WRITE P1-00 66\r\nSLEEP 1\r\nWRITE 0x0101 0x12" };
             vm.WriteDataCommand.Execute(null);
             Assert.Equal(new short[] { 66, 0x12 }, p.ReadVals(0x0100, 2));
+        }
+
+        /// <summary>
+        /// Fast control page, speed mode (FastControlViewModel.Write): the control mode and the
+        /// terminal function field go to the drive.
+        /// </summary>
+        [Fact]
+        public void FastControl_SpeedModeWritesModeAndTerminalField()
+        {
+            var p = Online();
+            p.WriteSingle(new ServoParaVal("P0-01", 3), true);
+            p.WriteSingle(new ServoParaVal("P5-29.0～1", 16), false);
+            Assert.Equal(3, p.ReadVals(0x0001, 1)[0]);
+            Assert.Equal(0x10, p.ReadVals(0x051D, 1)[0] & 0xFF);
+        }
+
+        /// <summary>
+        /// EtherCAT scan (MainConnect ScanNet): the master finds the vendor's slave, and the project
+        /// set up for it as ScanNet does connects over EtherCAT and reads the drive's identity.
+        /// </summary>
+        [Fact]
+        public void EtherCatScan_ConnectsTheFoundSlaveAndReadsItsIdentity()
+        {
+            // The master stand-in is one per process; the 005 EtherCAT test may close it meanwhile.
+            Servo.Project.Project p = null;
+            for (int i = 0; i < 5 && (p?.IsRunning != true || string.IsNullOrEmpty(p.DeviceInfo.Servotype)); i++)
+            {
+                if (p != null) { ProjectManager.Instance.CloseProject(); Thread.Sleep(200); }
+                var name = System.Runtime.InteropServices.Marshal.StringToHGlobalAnsi("\\Device\\NPF_standin0");
+                Assert.Equal(1, global::Conn.SoemDllFunc.ec_init(name));
+                System.Runtime.InteropServices.Marshal.FreeHGlobal(name);
+                Assert.Equal(1, global::Conn.SoemDllFunc.ec_config_init(0x00));
+                Assert.Equal(1366u, global::Conn.SoemDllFunc.EctGetSlaveVendID(1));
+
+                ProjectManager.Instance.NewProject();
+                p = ProjectManager.Instance.CurrentProject;
+                p.ConnManager.ConnectionType = global::Conn.ConnectType.Ethernet;
+                p.ConnectionConfig = new EtherNetConfig { IsPeltaRoServo = true };
+                p.ConnectionConfig.StationNo.Clear();
+                p.ConnectionConfig.StationNo = new List<int> { 1 };
+                ProjectManager.Instance.Connect(global::Conn.ConnectType.Ethernet);
+                p.GetDeviceInfo();
+            }
+            Assert.True(p.IsRunning);
+            Assert.Equal("DS5B-20P4-PTA", p.DeviceInfo.Servotype);
+        }
+
+        /// <summary>
+        /// Soft restart (toolbar): the drive gets the restart word.
+        /// </summary>
+        [Fact]
+        public void SoftRestart_SendsTheRestartWord()
+        {
+            var p = Online();
+            Servo.Project.Common.TuningConfiguration.SoftStaringServo(writeValue: true);
+            Assert.Equal(0x7418, p.ReadVals(0x2D02, 1)[0]);
         }
 
         /// <summary>

@@ -119,3 +119,64 @@ namespace Servo.Libs.Tests.Wpf
         }
     }
 }
+
+namespace Servo.Libs.Tests.Wpf
+{
+    using global::Conn.Config;
+    using Servo.Libs.Tests.Projects;
+    using ServoView;
+
+    [Collection("ProjectManager")]
+    public class ScopeCaptureTests
+    {
+        readonly ProjectDrive _drive;
+
+        public ScopeCaptureTests(ProjectDrive drive)
+        {
+            _drive = drive;
+            if (Servo.Project.ServoProject.Serials.Count == 0) ProjectManager.Instance.Init();
+            while (ProjectManager.Instance.CurrentProject != null) ProjectManager.Instance.CloseProject();
+        }
+
+        Servo.Project.Project Connect()
+        {
+            ProjectManager.Instance.NewProject();
+            var p = ProjectManager.Instance.CurrentProject;
+            ((SerialPortConfig)p.ConnectionConfig).PortName = _drive.Port;
+            ProjectManager.Instance.Connect();
+            p.GetDeviceInfo();
+            p.InitCurrentParameter();
+            p.ReadAllParams();
+            return p;
+        }
+
+        /// <summary>
+        /// Real-time scope, one float channel at 100 Hz: the rate written as CalcFreq does, the
+        /// drive's sampling reset, then one pass of ReadCacheData through ChannelConfigAndData
+        /// (new records since the last pass, read from the ring at 0x4000 and decoded).
+        /// </summary>
+        [Fact]
+        public void RealTimeScope_ReadsNewRecordsFromTheRing()
+        {
+            var p = Connect();
+            p.WriteParams(new List<ServoParaVal> { new("P8-00", 0x063B), new("P8-16", 1), new("P8-17", (short)(p.DeviceInfo.NaturalFrequency / 100)), new("P8-18", 100) }, true);
+            var channel = new ChannelConfigAndData { Axis = 0 };
+            channel.ChannelConfig.Add(new ChannelConfigInfo { ChannelConfig = 0x063B, ByteLength = 4, TotalIndex = 0, PartIndex = 0 });
+            p.SampleReset();
+            System.Threading.Thread.Sleep(300);
+
+            var records = channel.GetOffset(100, 1);
+            Assert.InRange(records, 10, 99);
+            channel.RawData = p.ReadVals(0, channel.Address, (ushort)(records * channel.SumLength / 2)).ShortArrayToByteArray();
+            channel.CalcCurveData();
+
+            var curve = channel.GetCurveDataList(0);
+            Assert.Equal(records, curve.Count);
+            Assert.All(curve, y => Assert.InRange(y, -100.0, 100.0));
+            Assert.Contains(curve, y => Math.Abs(y) > 10);
+
+            p.WriteParams(new List<ServoParaVal> { new("P8-00", 0) }, true);
+            ProjectManager.Instance.DisConnectCurrent();
+        }
+    }
+}

@@ -3,6 +3,7 @@ using System.Linq;
 using Conn.Config;
 using Servo.BaseTool;
 using Servo.BaseTool.Enum;
+using Servo.BaseTool.Tools;
 using Servo.Libs.Tests.Projects;
 using Servo.Project.Common;
 using Servo.Project.Utility;
@@ -47,8 +48,9 @@ namespace Servo.Libs.Tests.Wpf
         public void MachineDetermine_SweepReadsTheCaptureAndMakesTheCurve()
         {
             var p = Connect();
-            p.WriteParams(new List<ServoParaVal> { new("P8-00", 1595), new("P8-01", 1576), new("P8-18", 256) }, true);
-            var config = new MechanicalProConfig { TotalTime = 500 };
+            // The window clears P8-00..15: in a sweep the drive samples the pair of the loop itself.
+            p.WriteParams(new List<ServoParaVal> { new("P8-00", 0), new("P8-01", 0), new("P8-18", 256) }, true);
+            var config = new MechanicalProConfig { TotalTime = 500, Mode = 5 };
             config.SamplingData.SampleChannel = new List<short> { 1595, 1576 };
             config.ClearData();
 
@@ -66,7 +68,6 @@ namespace Servo.Libs.Tests.Wpf
             Assert.NotEmpty(d.Frequence);
             Assert.Equal(new short[] { 7, 0 }, p.ReadVals(0x210E, 1).Concat(p.ReadVals(0x0B00, 1)));
 
-            p.WriteParams(new List<ServoParaVal> { new("P8-00", 0), new("P8-01", 0) }, true);
             ProjectManager.Instance.DisConnectCurrent();
         }
 
@@ -98,6 +99,47 @@ namespace Servo.Libs.Tests.Wpf
             p.WriteSingle(axis, 0x1F00, (short)0);
             p.WriteSingle(axis, 0x2105, (short)0);
             ProjectManager.Instance.DisConnectCurrent();
+        }
+
+        /// <summary>
+        /// One-key auto gain, RegulateViewModel.ParamConfirm then InitData: the rigidity level and
+        /// tuning mode go to the nibbles of P2-02 and are read back from them.
+        /// </summary>
+        [Fact]
+        public void AutoGain_ParamConfirm_WritesRigidityAndMode()
+        {
+            var p = Connect();
+            TuningConfiguration.SetTuneParas(3, 2);
+            p.WriteSingle(new ServoParaVal("P2-01.0", 0), false);
+
+            Assert.Equal(new short[] { 0x0302 }, p.ReadVals(0x0202, 1));
+            Assert.Equal(3, p.ReadParam(new ServoParaVal("P2-02.2")).Value);
+            Assert.Equal(2, p.ReadParam(new ServoParaVal("P2-02.0")).Value);
+
+            p.WriteSingle(0x0202, (short)0);
+            ProjectManager.Instance.DisConnectCurrent();
+        }
+
+        /// <summary>
+        /// Expert mode page (ExpertModeViewModel.InitData): the tuning parameters it lists, here
+        /// from an offline project of the library.
+        /// </summary>
+        [Fact]
+        public void ExpertMode_ListsTheTuningParameters()
+        {
+            ProjectManager.Instance.NewProject();
+            var p = ProjectManager.Instance.CurrentProject;
+            p.DeviceInfo.Servotype = "DS5B-20P4-PTA";
+            p.DeviceInfo.Servoseries = (int)ServoModel.DS5B;
+            p.DeviceInfo.Firmversion = "3710";
+            p.StartOffLine();
+
+            ExpertModeViewModel.Instance.InitData();
+            var names = ExpertModeViewModel.Instance.Parameters.Select(x => x.SerialNumber).ToList();
+            Assert.Contains("P0-04", names);
+            Assert.Contains("P1-27", names);
+            Assert.Contains("P6-02", names);
+            ProjectManager.Instance.CloseProject();
         }
     }
 }

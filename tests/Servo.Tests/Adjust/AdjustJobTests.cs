@@ -88,6 +88,25 @@ namespace ServoTests
             // the gain the drive found, read back into the project after the run
             Assert.Equal("77", shown["P1-00"]);
         }
+
+        [Fact]
+        public void OldGainAdjustBelow360AIdentifiesThenTunesAndReadsTunedGains()
+        {
+            // firmware 3600: F1-07 = 2 enters the adjusting mode; the run (0x300) identifies the
+            // inertia (0x1F1A = 5) and reaches stage 8 (UF-24); 0xC00 finishes the tuning (9) with P1-00
+            StartTuningDrive("0x1207 = 0x3600", "0x2107 = 2 -> 0x1F0E = 1", "0x2105 = 1 -> 0x1F00 = 4",
+                "0x2107 = 0x300 -> 0x1F1A = 5", "0x2107 = 0x300 -> 0x1F18 = 8",
+                "0x2107 = 0xC00 -> 0x1F18 = 9", "0x2107 = 0xC00 -> 0x0100 = 66",
+                "0x2107 = 0xA00 -> 0x1F0E = 0", "0x2105 = 0 -> 0x1F00 = 0");
+
+            var shown = Job("oldautotune");
+
+            Assert.False(shown.ContainsKey("timeout"), shown.ContainsKey("msg") ? shown["msg"] : "");
+            Assert.Equal("自整定成功", shown["msg"]);
+            // P2-02 rigidity 1 / mode 2, P2-18 initial inertia 200, F1-07 back to 0, the gain the drive found
+            Assert.Equal("102|C8|0|42", shown["tuned"]);
+            Assert.Equal("66", shown["P1-00"]);
+        }
     }
 
     public class AdjustOfflineTests

@@ -69,6 +69,22 @@ namespace ServoTests
                     Console.WriteLine("tuned=" + string.Join("|", new ushort[] { 0x020F, 0x0007, 0x0202, 0x2107 }.Select(a => Read(a).ToString("X"))));
                     Console.WriteLine("P1-00=" + ServoProject.BackgroundProject.PgroupInfo.Find(p => p.SerialNumber == "P1-00").Value);
                     break;
+                case "oldautotune":
+                    OnDialog<OldAutotuneForm>(dialog =>
+                    {
+                        // no travel limits; tuning without commands (with inertia identification) from the
+                        // initial inertia 200, rigidity 同步带 (1), mode 快速定位 (2)
+                        Field<NumericUpDown>(dialog, "initialInertiaTbx").Value = 200;
+                        Field<ComboBox>(dialog, "rigidityLevelComb").SelectedIndex = 0;
+                        Field<ComboBox>(dialog, "tuneModeComb").SelectedIndex = 1;
+                        Click(dialog, "button1_Click");
+                        Click(dialog, "startBtn_Click");
+                        CloseAfter(dialog, 30000);
+                    });
+                    Click(form, "toolStripAutoTuring_Click");
+                    Console.WriteLine("tuned=" + string.Join("|", new ushort[] { 0x0202, 0x0212, 0x2107, 0x0100 }.Select(a => Read(a).ToString("X"))));
+                    Console.WriteLine("P1-00=" + ServoProject.BackgroundProject.PgroupInfo.Find(p => p.SerialNumber == "P1-00").Value);
+                    break;
             }
         }
 

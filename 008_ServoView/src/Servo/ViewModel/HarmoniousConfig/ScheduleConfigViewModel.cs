@@ -337,6 +337,7 @@ namespace Servo.ViewModel.HarmoniousConfig
         protected virtual void ConfirmCircle()
         {
             LogHelper.Info("circle\n");
+            ScheduleConfigItems.IsManual = true;
             TuningConfiguration.SetInterialTrip(CirclValue);
             TuningConfiguration.MoveDirection((byte)ProjectManager.Instance.CurrentProject.CurrentAxis, ForwardChecked);
             Message.Show($"{LanguageManager.Instance.GetResoucesString("行程配置完成！")}\r\n{LanguageManager.Instance.GetResoucesString("配置圈数：")}{CirclValue}{LanguageManager.Instance.GetResoucesString("圈")}");

@@ -43,7 +43,7 @@ namespace ServoView.ViewModel.HarmoniousConfig
             }
 
             _paras.Add("P1-26");
-            _paras.Add("p1-27");
+            _paras.Add("P1-27");
             _paras.Add("P1-31");
 
             for (int i = 53; i <= 56; i++)

@@ -63,7 +63,7 @@ namespace ServoView.ViewModel.HarmoniousConfig
             }
             else
             {
-                byteNum = (ushort)ProjectManager.Instance.CurrentProject.ReadVals((ushort)0x1F06, (ushort)1)[0];
+                byteNum = (ushort)ProjectManager.Instance.CurrentProject.ReadVals((ushort)0x1F16, (ushort)1)[0];
             }
             return byteNum;
         }
