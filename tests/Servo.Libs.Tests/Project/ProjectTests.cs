@@ -57,6 +57,30 @@ namespace Servo.Libs.Tests.Projects
             return output;
         }
 
+        /// <summary>
+        /// Starts the project manager once per process and closes what an earlier test left open.
+        /// </summary>
+        public void Reset()
+        {
+            if (Servo.Project.ServoProject.Serials.Count == 0) ProjectManager.Instance.Init();
+            while (ProjectManager.Instance.CurrentProject != null) ProjectManager.Instance.CloseProject();
+        }
+
+        /// <summary>
+        /// A new project connected to the stand-in, identity and parameters read, as the connect page leaves it.
+        /// </summary>
+        public Servo.Project.Project Online()
+        {
+            ProjectManager.Instance.NewProject();
+            var p = ProjectManager.Instance.CurrentProject;
+            ((SerialPortConfig)p.ConnectionConfig).PortName = Port;
+            ProjectManager.Instance.Connect();
+            p.GetDeviceInfo();
+            p.InitCurrentParameter();
+            p.ReadAllParams();
+            return p;
+        }
+
         public void Dispose()
         {
             Script("stop");
@@ -67,14 +91,12 @@ namespace Servo.Libs.Tests.Projects
     [Collection("ProjectManager")]
     public class ProjectTests
     {
-        static readonly Lazy<bool> Started = new(() => { ProjectManager.Instance.Init(); return true; });
         readonly ProjectDrive _drive;
 
         public ProjectTests(ProjectDrive drive)
         {
             _drive = drive;
-            _ = Started.Value;
-            while (ProjectManager.Instance.CurrentProject != null) ProjectManager.Instance.CloseProject();
+            _drive.Reset();
         }
 
         /// <summary>

@@ -26,7 +26,7 @@ namespace Servo.Libs.Tests.Wpf
     /// so the events are put back as they were after each test.
     /// </summary>
     [Collection("ProjectManager")]
-    public sealed class JobsTests : IDisposable
+    public sealed partial class JobsTests : IDisposable
     {
         readonly ProjectDrive _drive;
         readonly Dictionary<FieldInfo, object> _events = new();
@@ -36,8 +36,7 @@ namespace Servo.Libs.Tests.Wpf
         public JobsTests(ProjectDrive drive)
         {
             _drive = drive;
-            if (Servo.Project.ServoProject.ParaLibZip == null) ProjectManager.Instance.Init();
-            while (ProjectManager.Instance.CurrentProject != null) ProjectManager.Instance.CloseProject();
+            _drive.Reset();
             foreach (var f in typeof(ServoEvents).GetFields(BindingFlags.Static | BindingFlags.Public).Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType)))
                 _events[f] = f.GetValue(null);
             _languageHandlers = _languageChanged.GetValue(LanguageManager.Instance);
@@ -52,17 +51,7 @@ namespace Servo.Libs.Tests.Wpf
             while (ProjectManager.Instance.CurrentProject != null) ProjectManager.Instance.CloseProject();
         }
 
-        Servo.Project.Project Online()
-        {
-            ProjectManager.Instance.NewProject();
-            var p = ProjectManager.Instance.CurrentProject;
-            ((SerialPortConfig)p.ConnectionConfig).PortName = _drive.Port;
-            ProjectManager.Instance.Connect();
-            p.GetDeviceInfo();
-            p.InitCurrentParameter();
-            p.ReadAllParams();
-            return p;
-        }
+        Servo.Project.Project Online() => _drive.Online();
 
         static void WaitFor(Func<bool> done)
         {

@@ -16,9 +16,7 @@ namespace Servo.Libs.Tests.Wpf
         public OscillogramTests(ProjectDrive drive)
         {
             _drive = drive;
-            // Once per process, whichever test class of the collection runs first.
-            if (Servo.Project.ServoProject.Serials.Count == 0) ProjectManager.Instance.Init();
-            while (ProjectManager.Instance.CurrentProject != null) ProjectManager.Instance.CloseProject();
+            _drive.Reset();
         }
 
         /// <summary>
@@ -28,13 +26,7 @@ namespace Servo.Libs.Tests.Wpf
         [Fact]
         public void ScopePage_KeepsClearsAndRestoresTheDriveChannels()
         {
-            ProjectManager.Instance.NewProject();
-            var p = ProjectManager.Instance.CurrentProject;
-            ((SerialPortConfig)p.ConnectionConfig).PortName = _drive.Port;
-            ProjectManager.Instance.Connect();
-            p.GetDeviceInfo();
-            p.InitCurrentParameter();
-            p.ReadAllParams();
+            var p = _drive.Online();
             p.WriteParams(new List<ServoParaVal> { new("P8-00", 0x063B), new("P8-01", 0x1203) }, true);
 
             var config = new HistoryConfig();

@@ -134,21 +134,10 @@ namespace Servo.Libs.Tests.Wpf
         public ScopeCaptureTests(ProjectDrive drive)
         {
             _drive = drive;
-            if (Servo.Project.ServoProject.Serials.Count == 0) ProjectManager.Instance.Init();
-            while (ProjectManager.Instance.CurrentProject != null) ProjectManager.Instance.CloseProject();
+            _drive.Reset();
         }
 
-        Servo.Project.Project Connect()
-        {
-            ProjectManager.Instance.NewProject();
-            var p = ProjectManager.Instance.CurrentProject;
-            ((SerialPortConfig)p.ConnectionConfig).PortName = _drive.Port;
-            ProjectManager.Instance.Connect();
-            p.GetDeviceInfo();
-            p.InitCurrentParameter();
-            p.ReadAllParams();
-            return p;
-        }
+        Servo.Project.Project Connect() => _drive.Online();
 
         /// <summary>
         /// Real-time scope, one float channel at 100 Hz: the rate written as CalcFreq does, the

@@ -17,28 +17,17 @@ namespace Servo.Libs.Tests.Wpf
     /// Harmonious jobs below their view models, against the drive stand-in.
     /// </summary>
     [Collection("ProjectManager")]
-    public class TuningJobTests
+    public partial class TuningJobTests
     {
         readonly ProjectDrive _drive;
 
         public TuningJobTests(ProjectDrive drive)
         {
             _drive = drive;
-            if (Servo.Project.ServoProject.Serials.Count == 0) ProjectManager.Instance.Init();
-            while (ProjectManager.Instance.CurrentProject != null) ProjectManager.Instance.CloseProject();
+            _drive.Reset();
         }
 
-        Servo.Project.Project Connect()
-        {
-            ProjectManager.Instance.NewProject();
-            var p = ProjectManager.Instance.CurrentProject;
-            ((SerialPortConfig)p.ConnectionConfig).PortName = _drive.Port;
-            ProjectManager.Instance.Connect();
-            p.GetDeviceInfo();
-            p.InitCurrentParameter();
-            p.ReadAllParams();
-            return p;
-        }
+        Servo.Project.Project Connect() => _drive.Online();
 
         /// <summary>
         /// MachineDetermineViewModel Enable then Run (speed loop, channels 1595/1576): sweep setup,

@@ -1,0 +1,171 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using Servo.BaseTool;
+using Servo.Project.Config;
+using Servo.Project.Utility;
+using Servo.ViewModel;
+using ServoView;
+using ServoView.ViewModel.HarmoniousConfig;
+using ServoView.ViewModel.OscillogramConfig;
+using ServoView.ViewModel.WizardViews;
+using Xunit;
+
+namespace Servo.Libs.Tests.Wpf
+{
+    /// <summary>
+    /// The remaining tuning, wizard and tool jobs below their views, against the drive stand-in.
+    /// The view models hang handlers on the static events that call into WPF when raised, so the
+    /// events are put back as they were after each test.
+    /// </summary>
+    public partial class TuningJobTests : IDisposable
+    {
+        Dictionary<FieldInfo, object> _events;
+
+        void SaveEvents() => _events = typeof(ServoEvents).GetFields(BindingFlags.Static | BindingFlags.Public)
+            .Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType)).ToDictionary(f => f, f => f.GetValue(null));
+
+        public void Dispose()
+        {
+            if (_events != null) foreach (var e in _events) e.Key.SetValue(null, e.Value);
+            if (ProjectManager.Instance.CurrentProject?.IsRunning == true) ProjectManager.Instance.DisConnectCurrent();
+            while (ProjectManager.Instance.CurrentProject != null) ProjectManager.Instance.CloseProject();
+        }
+
+        /// <summary>
+        /// Curve analysis (CurveAnalysisViewModel.IsStarted): Start writes the signal set-up (0x0B00..)
+        /// and starts it with the speed switch (0x2E07), 0x2105 and 0x2E03; Stop clears them and puts
+        /// back the acceleration and deceleration times it zeroed. The constructor needs WPF, so the
+        /// page's fields are set as the constructor and the page leave them.
+        /// </summary>
+        [Fact]
+        public void CurveAnalysis_StartWritesTheSignalAndStopRestores()
+        {
+            var p = Connect();
+            p.WriteParams(new List<ServoParaVal> { new("P3-09", 5), new("P3-10", 6) });
+            var t = typeof(CurveAnalysisViewModel);
+            var vm = (CurveAnalysisViewModel)RuntimeHelpers.GetUninitializedObject(t);
+            void Set(string name, object v) => t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(vm, v);
+            Set("<ConfigItems>k__BackingField", new System.Collections.ObjectModel.ObservableCollection<DisplayItem>
+                { new() { Value = 0 }, new() { Value = 500 }, new() { Value = 50 } });
+            Set("_signModeItem", new ItemStruct("阶跃信号", (short)1));
+            Set("_signUnitItem", new ItemStruct("速度指令，单位[rpm]", (short)3));
+            Set("_signCount", 1);
+            Set("_genWay0", true);
+            vm.SignTime = 100;
+            vm.SignCircle = 2;
+
+            vm.IsStarted = true;
+            Assert.Equal(new short[] { 1, 100, 2, 0 }, p.ReadVals(0x0B00, 4));
+            Assert.Equal(new short[] { 1, 3 }, p.ReadVals(0x0B05, 2));
+            Assert.Equal(new short[] { 0, 500, 50 }, p.ReadVals(0x0B08, 3));
+            Assert.Equal(new short[] { 1, 1, 1 }, new[] { p.ReadVals(0x2E07, 1)[0], p.ReadVals(0x2105, 1)[0], p.ReadVals(0x2E03, 1)[0] });
+            Assert.Equal(new short[] { 0, 0 }, p.ReadVals(0x0309, 2));
+
+            vm.IsStarted = false;
+            Assert.Equal(new short[] { 0, 0, 0 }, new[] { p.ReadVals(0x2E07, 1)[0], p.ReadVals(0x2105, 1)[0], p.ReadVals(0x2E03, 1)[0] });
+            Assert.Equal(new short[] { 5, 6 }, p.ReadVals(0x0309, 2));
+        }
+
+        /// <summary>
+        /// Curve fitting lists a capture's channels by the names RegConfig gives their codes
+        /// (CurveFittingViewModel.ConvertChannelName): the motor speed channel is found there.
+        /// </summary>
+        [Fact]
+        public void CurveFitting_ChannelCodesHaveRegisterNames()
+        {
+            var reg = RegConfig.Instance.Serials[1].Regs.FirstOrDefault(z => z.Value == 1595.ToString("X"));
+            Assert.Equal("电机转速", reg?.Name);
+        }
+
+        /// <summary>
+        /// Rigidity selection (RigidSelectViewModel): ReLoadParams takes the range and level from P0-04,
+        /// and moving the level writes it at once (UpdateRigidValue).
+        /// </summary>
+        [Fact]
+        public void RigiditySelect_ReadsTheRangeAndWritesTheLevel()
+        {
+            var p = Connect();
+            var level = new ServoParaVal("P0-04");
+            var param = p.Read(level);
+            Assert.True(param.Max > param.Min);
+            var old = (int)ParamReader.ReadDoubleVal(param);
+
+            level.SetValue(old + 1);
+            p.WriteSingle(level, true);
+            Assert.Equal(old + 1, p.ReadVals(0x0004, 1)[0]);
+            Assert.Equal(old + 1, (int)ParamReader.ReadDoubleVal(p.Read(new ServoParaVal("P0-04"))));
+            p.WriteSingle(0x0004, (short)old);
+        }
+
+        /// <summary>
+        /// Resonance suppression filter 2 (ResonanceSuppressionFilterModel): loaded from the drive's
+        /// values as ResonanceSupFilterViewModel reads them, Write turns the filter on and writes its
+        /// frequency, bandwidth and depth. The success box after the write needs WPF.
+        /// </summary>
+        [Fact]
+        public void ResonanceFilter_WriteTurnsOnAndWritesTheValues()
+        {
+            var p = Connect();
+            var names = new[] { "P2-69.1", "P2-74", "P2-75", "P2-76" };
+            var filter = new ResonanceSuppressionFilterModel();
+            filter.InitForm(0, names[0], names[1], names[2], names[3], "2", p.ReadParams(names.Select(x => new ServoParaVal(x)).ToList()));
+            Assert.Equal(p.ReadVals(0x024A, 1)[0], filter.Freq);
+
+            filter.Freq = 1200;
+            filter.BandWidth = 3;
+            filter.Depth = 10;
+            Assert.ThrowsAny<Exception>(() => filter.WriteCommand.Execute(null));
+            Assert.Equal(new short[] { 1200, 3, 10 }, p.ReadVals(0x024A, 3));
+            Assert.Equal(1, p.ReadParam(new ServoParaVal("P2-69.1")).Value);
+        }
+
+        /// <summary>
+        /// Drive wizard, motor page (WizardMotorViewModel.WriteType / InternalInit): the motor type
+        /// index goes to PA-00.0 and is read back from it.
+        /// </summary>
+        [Fact]
+        public void WizardDrive_MotorPageWritesTheMotorType()
+        {
+            var p = Connect();
+            var old = p.ReadParam(new ServoParaVal("PA-00.0")).Value;
+            p.WriteSingle(new ServoParaVal("PA-00.0", 2), true);
+            Assert.Equal(2, p.ReadParam(new ServoParaVal("PA-00.0")).Value);
+            p.WriteSingle(new ServoParaVal("PA-00.0", old), true);
+        }
+
+        /// <summary>
+        /// Application wizard, control type page: ticking a mode (RadioShowModel) writes it to P0-01.
+        /// </summary>
+        [Fact]
+        public void WizardApplication_ControlTypeWritesTheMode()
+        {
+            var p = Connect();
+            var old = p.ReadVals(0x0001, 1)[0];
+            new RadioShowModel { Value = 6 }.Checked = true;
+            Assert.Equal(6, p.ReadVals(0x0001, 1)[0]);
+            p.WriteSingle(0x0001, old);
+        }
+
+        /// <summary>
+        /// Expert mode: an edit in its list (ExpertModeViewModel.UpdateParams on ParamsModified) is
+        /// written to the drive while online.
+        /// </summary>
+        [Fact]
+        public void ExpertMode_AnEditGoesToTheDrive()
+        {
+            SaveEvents();
+            ServoEvents.ParamsModified = null;
+            var p = Connect();
+            var vm = ExpertModeViewModel.Instance;
+            vm.InitData();
+            vm.InitEvents();
+            vm.Parameters.First(x => x.SerialNumber == "P1-27").ShowValue = "120";
+            vm.DisposeEvents();
+            Assert.Equal(120, p.ReadVals(0x011B, 1)[0]);
+            p.WriteSingle(0x011B, (short)0);
+        }
+    }
+}
