@@ -34,6 +34,15 @@ namespace ServoTests
 
         private string Drive(string command, string driveTxt = null)
         {
+            return Drive(command, _port, _run, driveTxt);
+        }
+
+        /// <summary>
+        /// Runs stubs/drive.sh start|stop for a stand-in linked at port, its pid files in run,
+        /// seeded from driveTxt when given; returns what the script prints (the port on start).
+        /// </summary>
+        internal static string Drive(string command, string port, string run, string driveTxt)
+        {
             var dir = new DirectoryInfo(Dir);
             while (!File.Exists(Path.Combine(dir.FullName, "Servo.sln"))) dir = dir.Parent;
             var psi = new ProcessStartInfo("/bin/sh", "\"" + Path.Combine(dir.FullName, "stubs", "drive.sh") + "\" " + command)
@@ -41,8 +50,8 @@ namespace ServoTests
                 UseShellExecute = false,
                 RedirectStandardOutput = true
             };
-            psi.EnvironmentVariables["SERVO_PORT"] = _port;
-            psi.EnvironmentVariables["SERVO_RUN"] = _run;
+            psi.EnvironmentVariables["SERVO_PORT"] = port;
+            psi.EnvironmentVariables["SERVO_RUN"] = run;
             if (driveTxt != null) psi.EnvironmentVariables["SERVO_DRIVE_TXT"] = driveTxt;
             using (var p = Process.Start(psi))
             {

@@ -17,22 +17,7 @@ namespace Servo.Libs.Tests.Conn
         /// </summary>
         const string Port = "/dev/ttyUSB0";
 
-        static string Drive(string command, string run)
-        {
-            var dir = new DirectoryInfo(AppContext.BaseDirectory);
-            while (!File.Exists(Path.Combine(dir.FullName, "Servo.sln"))) dir = dir.Parent;
-            var psi = new ProcessStartInfo("/bin/sh", $"\"{Path.Combine(dir.FullName, "stubs", "drive.sh")}\" {command}")
-            {
-                RedirectStandardOutput = true,
-                UseShellExecute = false,
-            };
-            psi.Environment["SERVO_PORT"] = Port;
-            psi.Environment["SERVO_RUN"] = run;
-            using var p = Process.Start(psi);
-            var output = p.StandardOutput.ReadToEnd();
-            p.WaitForExit();
-            return output.Trim();
-        }
+        static string Drive(string command, string run) => Servo.Libs.Tests.Drive.DriveScript.Run(command, Port, run);
 
         [Fact]
         public void AutoConnect_FindsTheDriveOnItsPortAndStation()

@@ -12,26 +12,53 @@ using Xunit;
 namespace Servo.Libs.Tests.Drive
 {
     /// <summary>
+    /// Runs stubs/drive.sh for a stand-in linked at a port of its own, its pid files in a run folder.
+    /// </summary>
+    public static class DriveScript
+    {
+        public static readonly string Root = FindRoot();
+
+        static string FindRoot()
+        {
+            var dir = new DirectoryInfo(AppContext.BaseDirectory);
+            while (!File.Exists(Path.Combine(dir.FullName, "Servo.sln"))) dir = dir.Parent;
+            return dir.FullName;
+        }
+
+        /// <summary>Runs "start" or "stop"; returns what the script prints (the port on start).</summary>
+        public static string Run(string command, string port, string run)
+        {
+            var psi = new ProcessStartInfo("/bin/sh", $"\"{Path.Combine(Root, "stubs", "drive.sh")}\" {command}")
+            {
+                RedirectStandardOutput = true,
+                UseShellExecute = false,
+            };
+            psi.Environment["SERVO_PORT"] = port;
+            psi.Environment["SERVO_RUN"] = run;
+            using var p = Process.Start(psi);
+            var output = p.StandardOutput.ReadToEnd();
+            p.WaitForExit();
+            return output.Trim();
+        }
+    }
+
+    /// <summary>
     /// Starts the drive stand-in (stubs/drive.sh) on its own pty link and connects to it once for
     /// the tests of this class.
     /// </summary>
     public sealed class DriveFixture : IDisposable
     {
-        public readonly string Root;
+        public readonly string Root = DriveScript.Root;
         public readonly string Port;
         public readonly ConnManager Conn = new ConnManager();
         readonly string _run;
 
         public DriveFixture()
         {
-            var dir = new DirectoryInfo(AppContext.BaseDirectory);
-            while (!File.Exists(Path.Combine(dir.FullName, "Servo.sln"))) dir = dir.Parent;
-            Root = dir.FullName;
             _run = Path.Combine(Path.GetTempPath(), "servodrive-test-" + Environment.ProcessId);
             Port = Path.Combine(_run, "ttyUSB-drive");
             Directory.CreateDirectory(_run);
-            var output = Script("start");
-            Assert.Equal(Port, output.Trim());
+            Assert.Equal(Port, DriveScript.Run("start", Port, _run));
             Conn.ConnectionConfig = new SerialPortConfig
             {
                 PortName = Port,
@@ -45,26 +72,11 @@ namespace Servo.Libs.Tests.Drive
             Assert.True(Conn.Connect());
         }
 
-        string Script(string command)
-        {
-            var psi = new ProcessStartInfo("/bin/sh", $"\"{Path.Combine(Root, "stubs", "drive.sh")}\" {command}")
-            {
-                RedirectStandardOutput = true,
-                UseShellExecute = false,
-            };
-            psi.Environment["SERVO_PORT"] = Port;
-            psi.Environment["SERVO_RUN"] = _run;
-            using var p = Process.Start(psi);
-            var output = p.StandardOutput.ReadToEnd();
-            p.WaitForExit();
-            return output;
-        }
-
         public void Dispose()
         {
             // SerialConnect.Disconnect clears RTS, which a pty does not have (IOException on Linux).
             try { Conn.DisConnect(); } catch (IOException) { }
-            Script("stop");
+            DriveScript.Run("stop", Port, _run);
             Directory.Delete(_run, true);
         }
     }

@@ -10,6 +10,7 @@ using Servo.Project.Common;
 using Servo.Project.Config;
 using Servo.Project.Enums;
 using Servo.Project.Utility;
+using Servo.Libs.Tests.Drive;
 using ServoView;
 using Xunit;
 
@@ -29,32 +30,14 @@ namespace Servo.Libs.Tests.Projects
     public sealed class ProjectDrive : IDisposable
     {
         public readonly string Port;
-        readonly string _root, _run;
+        readonly string _run;
 
         public ProjectDrive()
         {
-            var dir = new DirectoryInfo(AppContext.BaseDirectory);
-            while (!File.Exists(Path.Combine(dir.FullName, "Servo.sln"))) dir = dir.Parent;
-            _root = dir.FullName;
             _run = Path.Combine(Path.GetTempPath(), "servodrive-project-" + Environment.ProcessId);
             Port = Path.Combine(_run, "ttyUSB-project");
             Directory.CreateDirectory(_run);
-            Assert.Equal(Port, Script("start").Trim());
-        }
-
-        string Script(string command)
-        {
-            var psi = new ProcessStartInfo("/bin/sh", $"\"{Path.Combine(_root, "stubs", "drive.sh")}\" {command}")
-            {
-                RedirectStandardOutput = true,
-                UseShellExecute = false,
-            };
-            psi.Environment["SERVO_PORT"] = Port;
-            psi.Environment["SERVO_RUN"] = _run;
-            using var p = Process.Start(psi);
-            var output = p.StandardOutput.ReadToEnd();
-            p.WaitForExit();
-            return output;
+            Assert.Equal(Port, DriveScript.Run("start", Port, _run));
         }
 
         /// <summary>
@@ -83,7 +66,7 @@ namespace Servo.Libs.Tests.Projects
 
         public void Dispose()
         {
-            Script("stop");
+            DriveScript.Run("stop", Port, _run);
             Directory.Delete(_run, true);
         }
     }

@@ -352,20 +352,7 @@ namespace ServoTests.ProjectFiles
 
         private string Drive(string command, string port, string driveTxt)
         {
-            var psi = new ProcessStartInfo("/bin/sh", "\"" + Path.Combine(Root(), "stubs", "drive.sh") + "\" " + command)
-            {
-                UseShellExecute = false,
-                RedirectStandardOutput = true
-            };
-            psi.EnvironmentVariables["SERVO_PORT"] = port;
-            psi.EnvironmentVariables["SERVO_RUN"] = _dir;
-            psi.EnvironmentVariables["SERVO_DRIVE_TXT"] = driveTxt;
-            using (var p = Process.Start(psi))
-            {
-                var output = p.StandardOutput.ReadToEnd();
-                p.WaitForExit();
-                return output;
-            }
+            return DriveJobTests.Drive(command, port, _dir, driveTxt);
         }
 
         [Fact]
