@@ -32,5 +32,6 @@ namespace Servo.BaseTool.Tools
         ETP,
         ET3_B,
         ET3P_B,
+        DL6 = 70,
     }
 }

@@ -25,8 +25,11 @@ namespace Servo.Libs.Tests.Drive
             return dir.FullName;
         }
 
-        /// <summary>Runs "start" or "stop"; returns what the script prints (the port on start).</summary>
-        public static string Run(string command, string port, string run)
+        /// <summary>
+        /// Runs "start" or "stop"; returns what the script prints (the port on start). A drive.txt
+        /// and AllPara.xml of the test's own make another drive.
+        /// </summary>
+        public static string Run(string command, string port, string run, string driveTxt = null, string allPara = null)
         {
             var psi = new ProcessStartInfo("/bin/sh", $"\"{Path.Combine(Root, "stubs", "drive.sh")}\" {command}")
             {
@@ -35,6 +38,8 @@ namespace Servo.Libs.Tests.Drive
             };
             psi.Environment["SERVO_PORT"] = port;
             psi.Environment["SERVO_RUN"] = run;
+            if (driveTxt != null) psi.Environment["SERVO_DRIVE_TXT"] = driveTxt;
+            if (allPara != null) psi.Environment["SERVO_ALLPARA"] = allPara;
             using var p = Process.Start(psi);
             var output = p.StandardOutput.ReadToEnd();
             p.WaitForExit();

@@ -52,11 +52,11 @@ namespace Servo.Libs.Tests.Projects
         /// <summary>
         /// A new project connected to the stand-in, identity and parameters read, as the connect page leaves it.
         /// </summary>
-        public Servo.Project.Project Online()
+        public Servo.Project.Project Online(string port = null)
         {
             ProjectManager.Instance.NewProject();
             var p = ProjectManager.Instance.CurrentProject;
-            ((SerialPortConfig)p.ConnectionConfig).PortName = Port;
+            ((SerialPortConfig)p.ConnectionConfig).PortName = port ?? Port;
             ProjectManager.Instance.Connect();
             p.GetDeviceInfo();
             p.InitCurrentParameter();

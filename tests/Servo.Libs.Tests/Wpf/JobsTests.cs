@@ -83,7 +83,8 @@ namespace Servo.Libs.Tests.Wpf
         public void NewProject_OffersTheLibraryAndStartsOffline()
         {
             var vm = new NewProjectViewModel();
-            Assert.Equal("DS5B", vm.SelectedServo);
+            Assert.Equal(new[] { "DL6", "DS5B" }, vm.ServoList);
+            vm.SelectedServo = "DS5B";
             Assert.Equal("DS5B-20P4-PTA", vm.SelectedMotion);
             Assert.Contains("3710", vm.VersionList);
             vm.SelectedVersion = "3710";
@@ -325,6 +326,14 @@ namespace Servo.Libs.Tests.Wpf
             {
                 LanguageManager.Instance.ChangeCulture("en-US");
                 Assert.NotEqual("伺服未连接", node.Header);
+                // Every top-menu text (TopMenu.xaml's converter parameters) has its English.
+                var converter = new System.Text.RegularExpressions.Regex("ConverterParameter=([^}]+)}");
+                foreach (System.Text.RegularExpressions.Match m in converter.Matches(System.IO.File.ReadAllText(System.IO.Path.Combine(Servo.Libs.Tests.Drive.DriveScript.Root, "008_ServoView/src/ServoView/View/TopMenu.xaml"))))
+                {
+                    var key = m.Groups[1].Value;
+                    var text = Servo.Resources.Properties.Resources.ResourceManager.GetString(key) ?? LanguageManager.Instance.GetResoucesString(key);
+                    Assert.True(text.All(c => c < 0x3000), key);
+                }
                 LanguageManager.Instance.ChangeCulture("zh-CN");
                 Assert.Equal("伺服未连接", node.Header);
             }
@@ -332,6 +341,19 @@ namespace Servo.Libs.Tests.Wpf
             {
                 LanguageManager.Instance.ChangeCulture(was);
             }
+        }
+
+        /// <summary>
+        /// Theme switch (App.ChangeResources): only keys both theme dictionaries hold are replaced,
+        /// so the blue theme must hold every key of the default one.
+        /// </summary>
+        [Fact]
+        public void ThemeSwitch_BlueThemeReplacesEveryDefaultKey()
+        {
+            static string[] Keys(string file) => System.Xml.Linq.XDocument.Load(System.IO.Path.Combine(Servo.Libs.Tests.Drive.DriveScript.Root, "Servo.DefaultTheme", file)).Root.Elements()
+                .Select(e => (string)e.Attribute(System.Xml.Linq.XName.Get("Key", "http://schemas.microsoft.com/winfx/2006/xaml"))).ToArray();
+            Assert.NotEmpty(Keys("DefaultTheme.xaml"));
+            Assert.Equal(Keys("DefaultTheme.xaml").OrderBy(k => k), Keys("BlueTheme.xaml").OrderBy(k => k));
         }
     }
 }

@@ -252,8 +252,9 @@ namespace Servo.Libs.Tests.Wpf
         /// <summary>
         /// Developer login (DeveloperLoginViewModel.CheckPwd, whose body names the WPF LeftMenu and
         /// so cannot run here): the gantry password's level shows the gantry page (menu level 2),
-        /// the developer password's also the curve analysis (4); the normal level shows neither. The
-        /// change is raised for the pages that hang on it (ParamConfig, VirtualIOConfig).
+        /// the developer password's also the curve analysis (4) and the script page (8); the normal
+        /// level shows none. The change is raised for the pages that hang on it (ParamConfig,
+        /// VirtualIOConfig).
         /// </summary>
         [Fact]
         public void DeveloperLogin_PasswordSetsTheAccessLevel()
@@ -268,6 +269,38 @@ namespace Servo.Libs.Tests.Wpf
             Assert.False(ProjectManager.Instance.AuthorityLevel.Contains(4));
             ProjectManager.Instance.AuthorityLevel = AuthorityType.Developer;
             Assert.True(ProjectManager.Instance.AuthorityLevel.Contains(4));
+            Assert.True(ProjectManager.Instance.AuthorityLevel.Contains(8));
+        }
+        /// <summary>
+        /// Gantry page (SyncGantryBetaViewModel, whose load hops to the WPF dispatcher): only a
+        /// series-70 drive keeps the gantry parameters; the page lists them and Write sends each.
+        /// </summary>
+        [Fact]
+        public void GantryPage_ListsAndWritesTheGantryParametersOfALinearDrive()
+        {
+            var run = Path.Combine(Path.GetTempPath(), "servodrive-gantry-" + Environment.ProcessId);
+            var port = Path.Combine(run, "ttyUSB-gantry");
+            Directory.CreateDirectory(run);
+            var driveTxt = Path.Combine(run, "drive.txt");
+            File.WriteAllText(driveTxt, File.ReadAllText(Path.Combine(Drive.DriveScript.Root, "stubs/ServoDrive/drive.txt")).Replace("0x1201 = 51", "0x1201 = 70"));
+            Assert.Equal(port, Drive.DriveScript.Run("start", port, run, driveTxt, Path.Combine(Drive.DriveScript.Root, "data/ParaLib/DL6-20P4-PTA/3710/AllPara.xml")));
+            try
+            {
+                var p = _drive.Online(port);
+                Assert.Equal("DL6-20P4-PTA", p.DeviceInfo.Servotype);
+                var items = new[] { "P9-50.0", "P9-50.1", "P9-51.0", "P9-51.1", "P9-51.2", "P9-52", "P9-54", "P9-55", "P9-56", "P9-57", "P9-59～P9-60" }
+                    .Select(p.LoadParamBySerialNumber).ToList();
+                Assert.All(items, x => Assert.NotNull(x));
+                items[5].ShowValue = "7";
+                Assert.All(items, x => Assert.Equal(ErrorCode.Success, p.WriteSingleWithErrCode(x, true)));
+                Assert.Equal(7, p.ReadVals(0x0934, 1)[0]);
+            }
+            finally
+            {
+                ProjectManager.Instance.DisConnectCurrent();
+                Drive.DriveScript.Run("stop", port, run);
+                Directory.Delete(run, true);
+            }
         }
     }
 }

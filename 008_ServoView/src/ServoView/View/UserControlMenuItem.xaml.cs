@@ -119,7 +119,10 @@ namespace ServoView.View
     {
         public object Convert(object value, System.Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            return value is string key ? Servo.Resources.Properties.Resources.ResourceManager.GetString(key, Servo.Resources.Properties.Resources.Culture) ?? key : value;
+            // A ConverterParameter names the text itself (TopMenu); a resource name not in
+            // Resources is a language-pack text.
+            var key = parameter as string ?? value as string;
+            return key == null ? value : Servo.Resources.Properties.Resources.ResourceManager.GetString(key, Servo.Resources.Properties.Resources.Culture) ?? LanguageManager.Instance.GetResoucesString(key);
         }
 
         public object ConvertBack(object value, System.Type targetType, object parameter, System.Globalization.CultureInfo culture)
