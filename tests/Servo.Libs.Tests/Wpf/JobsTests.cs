@@ -213,6 +213,22 @@ namespace Servo.Libs.Tests.Wpf
         }
 
         /// <summary>
+        /// Current loop page, controller form (CurrentControllerFormViewModel): both gain and
+        /// integral time constant sets come from the drive; an edit reaches the drive.
+        /// </summary>
+        [Fact]
+        public void CurrentController_ShowsBothSetsAndWritesAnEdit()
+        {
+            var p = Online();
+            var vm = ServoView.ViewModel.ControlConfig.CurrentControllerFormViewModel.Instance;
+            vm.Init();
+            Assert.Equal(new[] { "P1-65", "P1-66", "P1-67", "P1-68" }, vm.Parameters.Select(x => x.SerialNumber).OrderBy(x => x));
+            vm.Parameters.First(x => x.SerialNumber == "P1-67").ShowValue = "2000";
+            vm.Dispose();
+            Assert.Equal(2000, p.ReadVals(0x0143, 1)[0]);
+        }
+
+        /// <summary>
         /// Motor information page: shows the drive's motor parameters, bit fields included.
         /// </summary>
         [Fact]
@@ -341,6 +357,27 @@ namespace Servo.Libs.Tests.Wpf
             {
                 LanguageManager.Instance.ChangeCulture(was);
             }
+        }
+
+        /// <summary>
+        /// Return to zero (ReturnZeroViewModel): the library's homing parameters and methods;
+        /// choosing a method writes it, Start enables and sets the homing start, End clears it.
+        /// </summary>
+        [Fact]
+        public void ReturnZero_WritesTheMethodStartsAndEnds()
+        {
+            var p = Online();
+            var vm = new ServoView.ViewModel.MotionConfig.ReturnZeroViewModel();
+            vm.InitParams();
+            Assert.Equal(new[] { "P0-94～P0-95", "P4-30", "P4-31", "P4-32" }, vm.Parameters.Select(x => x.SerialNumber).OrderBy(x => x));
+            Assert.Equal(4, vm.Modes.Count);
+            vm.SelectedMode = vm.Modes[2];
+            Assert.Equal(2, p.ReadVals(0x041E, 1)[0]);
+            vm.StartCommand.Execute(null);
+            Assert.Equal(1, p.ReadVals(0x0422, 1)[0]);
+            vm.EndCommand.Execute(null);
+            Assert.Equal(0, p.ReadVals(0x0422, 1)[0]);
+            vm.DisposeParams();
         }
 
         /// <summary>
