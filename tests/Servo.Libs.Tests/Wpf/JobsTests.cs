@@ -197,6 +197,24 @@ namespace Servo.Libs.Tests.Wpf
         }
 
         /// <summary>
+        /// Virtual IO page: its two lists, P3-00..P3-04 and P3-23..P3-27, from the drive; an edit
+        /// reaches the drive.
+        /// </summary>
+        [Fact]
+        public void VirtualIOPage_ShowsItsListsAndWritesAnEdit()
+        {
+            var p = Online();
+            var vm = new VirtualIOViewModel();
+            vm.Init();
+            Assert.Equal(new[] { "P3-00", "P3-01", "P3-02", "P3-03", "P3-04" }, vm.ParametersSpeed.Select(x => x.SerialNumber));
+            Assert.Equal(new[] { "P3-23", "P3-24", "P3-25", "P3-26", "P3-27" }, vm.ParametersToqure.Select(x => x.SerialNumber));
+            vm.InitParams();
+            vm.ParametersToqure[1].ShowValue = "3";
+            vm.DisposeParams();
+            Assert.Equal(3, p.ReadVals(0x0318, 1)[0]);
+        }
+
+        /// <summary>
         /// Speed loop page: shows its gains from the drive; an edit in its grid reaches the drive.
         /// </summary>
         [Fact]
@@ -239,6 +257,7 @@ namespace Servo.Libs.Tests.Wpf
             vm.Init();
             Assert.Contains(vm.Parameters, x => x.RealPara.SerialNumber == "PA-01.0");
             Assert.Contains(vm.Parameters, x => x.RealPara.SerialNumber == "PA-05");
+            Assert.Contains(vm.Parameters, x => x.RealPara.SerialNumber == "PA-56");
         }
 
         /// <summary>
