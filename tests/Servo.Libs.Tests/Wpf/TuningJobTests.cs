@@ -57,6 +57,14 @@ namespace Servo.Libs.Tests.Wpf
             Assert.NotEmpty(d.Frequence);
             Assert.Equal(new short[] { 7, 0 }, p.ReadVals(0x210E, 1).Concat(p.ReadVals(0x0B00, 1)));
 
+            // Saved as .svp (SaveFile), the capture opens again (MainWindowModel.OpenFile).
+            var svp = System.IO.Path.Combine(System.IO.Path.GetTempPath(), $"mech-{System.Environment.ProcessId}.svp");
+            XmlHelper.WriteXml(d, svp);
+            var back = XmlHelper.LoadXml<SampData>(svp);
+            System.IO.File.Delete(svp);
+            Assert.False(back.IsDataZone());
+            Assert.Equal(d.DataSampled[1], back.DataSampled[1]);
+
             ProjectManager.Instance.DisConnectCurrent();
         }
 
