@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO.Compression;
 using MotorSelection;
 using MotorSelection.ComponentCalculation;
@@ -44,6 +45,27 @@ namespace Servo.Libs.Tests.MotorSelection
                 Component = Clone.SerialClone(DataInteraction.PartInfo.Parts.Find(p => p.Num == num)),
                 Calculation = type == null ? null : (IDataProcess)Activator.CreateInstance(type)
             };
+        }
+
+        /// <summary>
+        /// Makes the current project motor -> reducer 1:2 -> timing belt -> horizontal ball screw,
+        /// moved at 250 mm/s with 0.1 s ramps in a 1 s step; returns that step.
+        /// </summary>
+        public static MotionInfo ScrewBeltReducerProject()
+        {
+            var reducer = Part(10, "Reducer");
+            reducer.Component.SetMembersVal("减速比", 2);
+            MotorProject.CurProject = new global::MotorSelection.Definition.Class.Project
+            {
+                PartInfos = new List<PartInfo> { Part(0, null), reducer, Part(12, "SynchronousToothedBelt"), Part(1, "ScrewLevel") },
+                MotionInfos = new List<MotionInfo>(),
+                IsSpeedModel = false
+            };
+            MotorProject.CurProject.InitLevelSet();
+            var step = new MotionInfo { TimeInterval = 1, AccelerationTime = 0.1, DecelerationTime = 0.1 };
+            step.ChangeLoadSpeed(250, MotorProject.CurProject.MotorShaftData.V);
+            MotorProject.CurProject.MotionInfos.Add(step);
+            return step;
         }
     }
 }

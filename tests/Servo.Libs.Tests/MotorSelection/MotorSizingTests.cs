@@ -20,19 +20,8 @@ namespace Servo.Libs.Tests.MotorSelection
         [Fact]
         public void SizesMotorForScrewBeltReducerChain()
         {
-            var reducer = MotorSelectionData.Part(10, "Reducer");
-            reducer.Component.SetMembersVal("减速比", 2);
-            MotorProject.CurProject = new Project
-            {
-                PartInfos = new List<PartInfo> { MotorSelectionData.Part(0, null), reducer, MotorSelectionData.Part(12, "SynchronousToothedBelt"), MotorSelectionData.Part(1, "ScrewLevel") },
-                MotionInfos = new List<MotionInfo>(),
-                IsSpeedModel = false
-            };
-            MotorProject.CurProject.InitLevelSet();
+            var step = MotorSelectionData.ScrewBeltReducerProject();
             var accept = MotorProject.CurProject.MotorShaftData;
-            var step = new MotionInfo { TimeInterval = 1, AccelerationTime = 0.1, DecelerationTime = 0.1 };
-            step.ChangeLoadSpeed(250, accept.V);
-            MotorProject.CurProject.MotionInfos.Add(step);
 
             // JL = ((10·(P/2π)² + J_screw) + 2·J_pulley + m_belt·d²/4) / 2² + J_reducer, in kg·cm².
             Assert.Equal(1.977827, accept.JL, 1e-5);

@@ -1,15 +1,11 @@
-using System.Collections.Generic;
 using System.Linq;
 using MotorSelection;
-using MotorSelection.Definition.Class;
 using Servo.Libs.Tests.MotorSelection;
 using Servo.ViewModel.MotorSelection;
 using Xunit;
 
 namespace Servo.Libs.Tests.Wpf
 {
-    using Project = global::MotorSelection.Definition.Class.Project;
-
     [Collection("MotorSelection")]
     public class MotorSelectJobTests
     {
@@ -20,18 +16,7 @@ namespace Servo.Libs.Tests.Wpf
         [Fact]
         public void Determination_ListsPassingMotors()
         {
-            var reducer = MotorSelectionData.Part(10, "Reducer");
-            reducer.Component.SetMembersVal("减速比", 2);
-            MotorProject.CurProject = new Project
-            {
-                PartInfos = new List<PartInfo> { MotorSelectionData.Part(0, null), reducer, MotorSelectionData.Part(12, "SynchronousToothedBelt"), MotorSelectionData.Part(1, "ScrewLevel") },
-                MotionInfos = new List<MotionInfo>(),
-                IsSpeedModel = false
-            };
-            MotorProject.CurProject.InitLevelSet();
-            var step = new MotionInfo { TimeInterval = 1, AccelerationTime = 0.1, DecelerationTime = 0.1 };
-            step.ChangeLoadSpeed(250, MotorProject.CurProject.MotorShaftData.V);
-            MotorProject.CurProject.MotionInfos.Add(step);
+            MotorSelectionData.ScrewBeltReducerProject();
             MotorInformation.Init();
 
             var vm = new MotorSelectViewModel();
