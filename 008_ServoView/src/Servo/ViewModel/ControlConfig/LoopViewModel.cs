@@ -53,17 +53,7 @@ namespace Servo.ViewModel.ControlConfig
                 return;
             }
             var list = project.GetParamsByName(Addresses, false) ?? new List<RealParaItem>();
-            if (project.IsRunning && list.Count > 0)
-            {
-                try
-                {
-                    project.ReadParams(ref list);
-                }
-                catch (Exception ex)
-                {
-                    LogHelper.Error(ex);
-                }
-            }
+            ServoView.ViewModel.Base.DriveValues.ReadIfOnline(project, list);
             Parameters.Clear();
             list.ForEach(x => Parameters.Add(x));
             RaisePropertyChanged(nameof(Parameters));

@@ -90,17 +90,7 @@ namespace Servo.ViewModel.ParamConfig
             if (project == null)
                 return;
             var list = project.GetParamsByName(Addresses, false) ?? new List<RealParaItem>();
-            if (project.IsRunning && list.Count > 0)
-            {
-                try
-                {
-                    project.ReadParams(ref list);
-                }
-                catch (Exception ex)
-                {
-                    LogHelper.Error(ex);
-                }
-            }
+            ServoView.ViewModel.Base.DriveValues.ReadIfOnline(project, list);
             list.ForEach(x => Parameters.Add(new ShowMotorInfo(x, true)));
             RaisePropertyChanged(nameof(Parameters));
         }

@@ -36,17 +36,7 @@ namespace ServoView.ViewModel.ControlConfig
                 return;
             var list = Names.SelectMany(x => project.SearchParams(x) ?? new List<RealParaItem>())
                 .GroupBy(x => x.SerialNumber).Select(x => x.First()).ToList();
-            if (project.IsRunning && list.Count > 0)
-            {
-                try
-                {
-                    project.ReadParams(ref list);
-                }
-                catch (Exception ex)
-                {
-                    LogHelper.Error(ex);
-                }
-            }
+            ServoView.ViewModel.Base.DriveValues.ReadIfOnline(project, list);
             list.ForEach(x => Parameters.Add(x));
             RaisePropertyChanged(nameof(Parameters));
         }

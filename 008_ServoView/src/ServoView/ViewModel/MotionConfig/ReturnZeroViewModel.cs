@@ -86,17 +86,7 @@ namespace ServoView.ViewModel.MotionConfig
                 return;
             var list = Keys.SelectMany(k => project.SearchParams(k) ?? new List<RealParaItem>())
                 .GroupBy(x => x.SerialNumber).Select(x => x.First()).ToList();
-            if (project.IsRunning && list.Count > 0)
-            {
-                try
-                {
-                    project.ReadParams(ref list);
-                }
-                catch (Exception ex)
-                {
-                    LogHelper.Error(ex);
-                }
-            }
+            ServoView.ViewModel.Base.DriveValues.ReadIfOnline(project, list);
             _startItem = list.FirstOrDefault(x => x.Name?.Contains("启动") == true);
             _modeItem = list.FirstOrDefault(x => x != _startItem && x.Items?.Count > 0);
             list.Where(x => x != _startItem).ToList().ForEach(x => Parameters.Add(x));
