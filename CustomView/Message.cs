@@ -39,7 +39,21 @@ namespace CustomView
             return show();
         }
 
-        internal static Window ActiveOwner()
+        /// <summary>
+        /// A message window: sized to its text, centred on the active window of the program.
+        /// </summary>
+        internal static void AsDialog(Window window)
+        {
+            window.SizeToContent = SizeToContent.WidthAndHeight;
+            window.ResizeMode = ResizeMode.NoResize;
+            window.ShowInTaskbar = false;
+            window.MinWidth = 300;
+            window.MaxWidth = 600;
+            window.Owner = ActiveOwner();
+            window.WindowStartupLocation = window.Owner != null ? WindowStartupLocation.CenterOwner : WindowStartupLocation.CenterScreen;
+        }
+
+        private static Window ActiveOwner()
         {
             var app = Application.Current;
             if (app == null) return null;

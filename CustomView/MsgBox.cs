@@ -12,13 +12,7 @@ namespace CustomView
 
         public MsgBox(string text, string chkText, bool isChecked)
         {
-            SizeToContent = SizeToContent.WidthAndHeight;
-            ResizeMode = ResizeMode.NoResize;
-            ShowInTaskbar = false;
-            MinWidth = 300;
-            MaxWidth = 600;
-            Owner = Message.ActiveOwner();
-            WindowStartupLocation = Owner != null ? WindowStartupLocation.CenterOwner : WindowStartupLocation.CenterScreen;
+            Message.AsDialog(this);
 
             var body = new StackPanel { Margin = new Thickness(16) };
             body.Children.Add(new TextBlock { Text = text ?? "", TextWrapping = TextWrapping.Wrap });
