@@ -98,7 +98,8 @@ namespace Servo.Project.Common
 
         /// <summary>
         /// Builds read frames from the parameters that have a Modbus address in items; unknown keys
-        /// are skipped. Each frame is read in one request and then split back into its parameters.
+        /// are skipped, a bit field is read as its word. Each frame is read in one request and then
+        /// split back into its parameters.
         /// </summary>
         private void ReadAllParams(Dictionary<string, RealParaItem> items, ConnManager conn,
             ref Dictionary<string, ServoParaVal> dic, bool showProcess = false, bool onlyRead = false)
@@ -108,8 +109,8 @@ namespace Servo.Project.Common
             {
                 try
                 {
-                    if (!items.ContainsKey(item.Key)) continue;
-                    var pitem = items[item.Key];
+                    if (!items.ContainsKey(KeyOf(item.Key))) continue;
+                    var pitem = items[KeyOf(item.Key)];
                     var vl = pitem.ValueLength;
 
                     gi.Add(new GroupItem(item.Key, pitem.ModbusAddress, vl));
@@ -155,7 +156,7 @@ namespace Servo.Project.Common
                             LogHelper.Error("ReadAllParams err 1");
                             continue;
                         }
-                        RealParaItem pitem = items[item.Key];
+                        RealParaItem pitem = items[KeyOf(item.Key)];
                         // Only lengths 1, 2 and 4 are copied; other lengths leave the value
                         // unchanged.
                         if (item.Value.Item2 == 1)
@@ -478,27 +479,28 @@ namespace Servo.Project.Common
 
         /// <summary>
         /// Unknown keys are added by reference. Known keys have their value copied into the
-        /// existing object.
+        /// existing object; a bit field ("P4-03.0") updates its whole word.
         /// </summary>
         public void UpdateRealParas(ServoParaVal sp, bool onlyRead = false)
         {
             bool flag = false;
-            if (!RealParas.ContainsKey(sp.SerialNumber))
+            var key = KeyOf(sp.SerialNumber);
+            if (!RealParas.ContainsKey(key))
             {
-                RealParas.Add(sp.SerialNumber, sp);
+                RealParas.Add(key, sp);
                 flag = true;
             }
             else
             {
-                flag = CompareParam(RealParas[sp.SerialNumber].ShortsValue, sp.ShortsValue);
-                RealParas[sp.SerialNumber].SetValue(sp.ShortsValue);
+                flag = CompareParam(RealParas[key].ShortsValue, sp.ShortsValue);
+                RealParas[key].SetValue(sp.ShortsValue);
             }
             if (!onlyRead)
             {
-                if (ModifiedParas.ContainsKey(sp.SerialNumber))
+                if (ModifiedParas.ContainsKey(key))
                 {
                     flag = true;
-                    ModifiedParas.Remove(sp.SerialNumber);
+                    ModifiedParas.Remove(key);
                 }
             }
             if (flag)

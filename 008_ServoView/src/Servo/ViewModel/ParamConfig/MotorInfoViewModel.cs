@@ -91,7 +91,8 @@ namespace Servo.ViewModel.ParamConfig
                 return;
             var list = project.GetParamsByName(Addresses, false) ?? new List<RealParaItem>();
             ServoView.ViewModel.Base.DriveValues.ReadIfOnline(project, list);
-            list.ForEach(x => Parameters.Add(new ShowMotorInfo(x, true)));
+            // The value column shows the row's text: the drive's value, in the unit column's unit.
+            list.ForEach(x => Parameters.Add(new ShowMotorInfo(x) { ShowValue = x.ShowValue }));
             RaisePropertyChanged(nameof(Parameters));
         }
 

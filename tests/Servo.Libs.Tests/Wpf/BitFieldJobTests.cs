@@ -1,0 +1,204 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Servo.BaseTool;
+using Servo.BaseTool.Tools;
+using Servo.Libs.Tests.Drive;
+using Servo.Libs.Tests.Projects;
+using Servo.Project.Utility;
+using Servo.ViewModel.ParamConfig;
+using ServoView;
+using ServoView.ViewModel.ParamConfig;
+using Xunit;
+
+namespace Servo.Libs.Tests.Wpf
+{
+    /// <summary>
+    /// The WPF pages that read and write bit-field parameters ("PA-02.1", "P5-35.0～1") by name,
+    /// against the drive stand-in: each field lands in its word, the word's other digits kept. The
+    /// view models hang handlers on the static events, so the events are put back after each test.
+    /// </summary>
+    [Collection("ProjectManager")]
+    public sealed class BitFieldJobTests : IDisposable
+    {
+        readonly ProjectDrive _drive;
+        readonly Dictionary<FieldInfo, object> _events;
+
+        public BitFieldJobTests(ProjectDrive drive)
+        {
+            _drive = drive;
+            _drive.Reset();
+            _events = typeof(ServoEvents).GetFields(BindingFlags.Static | BindingFlags.Public)
+                .Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType)).ToDictionary(f => f, f => f.GetValue(null));
+        }
+
+        public void Dispose()
+        {
+            foreach (var e in _events) e.Key.SetValue(null, e.Value);
+            if (ProjectManager.Instance.CurrentProject?.IsRunning == true) ProjectManager.Instance.DisConnectCurrent();
+            while (ProjectManager.Instance.CurrentProject != null) ProjectManager.Instance.CloseProject();
+        }
+
+        static List<ServoParaVal> Vals(params string[] names) => names.Select(x => new ServoParaVal(x)).ToList();
+
+        /// <summary>
+        /// Motor identification, second page (IdentifyPage2 over IdentifyConfigViewModel, whose timers
+        /// are WPF) on a linear drive: the encoder read, ABZ picked, the page's rows built from the
+        /// drive, PA-02.1, PA-04 and PA-02.2 entered; Write sends the rows and the encoder type.
+        /// </summary>
+        [Fact]
+        public void IdentifyPage2_LinearDriveWritesItsRowsAndTheEncoderType()
+        {
+            var run = Path.Combine(Path.GetTempPath(), "servodrive-linear-" + Environment.ProcessId);
+            var port = Path.Combine(run, "ttyUSB-linear");
+            Directory.CreateDirectory(run);
+            var driveTxt = Path.Combine(run, "drive.txt");
+            File.WriteAllText(driveTxt, File.ReadAllText(Path.Combine(DriveScript.Root, "stubs/ServoDrive/drive.txt")).Replace("0x1201 = 51", "0x1201 = 70"));
+            Assert.Equal(port, DriveScript.Run("start", port, run, driveTxt, Path.Combine(DriveScript.Root, "data/ParaLib/DL6-20P4-PTA/3710/AllPara.xml")));
+            try
+            {
+                var p = _drive.Online(port);
+                Assert.Equal("DL6-20P4-PTA", p.DeviceInfo.Servotype);
+                p.WriteSingle(0x0A01, (short)0x0020);
+                p.WriteSingle(0x0A02, (short)0x0103);
+                // InitValues: no encoder yet; the user picks ABZ (1) and ResetItems builds the rows
+                Assert.Equal(0, p.ReadParam(new ServoParaVal("PA-01.0")).Value);
+                var page2 = new List<ShowMotorInfo> { new(p.LoadParamBySerialNumber(p.ReadParam(new ServoParaVal("PA-55")).SerialNumber)) };
+                page2.AddRange(p.ReadParams(Vals("PA-02.1", "PA-04")).Select(x => new ShowMotorInfo(p.LoadParamBySerialNumber(x.SerialNumber))));
+                var pa05To10 = p.ReadParams(Vals("PA-05", "PA-06", "PA-07", "PA-08", "PA-09", "PA-02.2"))
+                    .Select(x => new ShowMotorInfo(p.LoadParamBySerialNumber(x.SerialNumber))).ToList();
+                page2[1].ShowValue = "3";
+                page2[2].ShowValue = "250";
+                pa05To10[5].ShowValue = "2";
+                // WriteDatas
+                p.WriteParams(page2.Select(x => x.RealPara));
+                p.WriteParams(pa05To10.Select(x => x.RealPara));
+                p.WriteSingle(new ServoParaVal("PA-01.0", 1), false);
+                Assert.Equal(new short[] { 0x0021, 0x0233 }, p.ReadVals(0x0A01, 2));
+                Assert.Equal(250, p.ReadVals(0x0A04, 1)[0]);
+            }
+            finally
+            {
+                ProjectManager.Instance.DisConnectCurrent();
+                DriveScript.Run("stop", port, run);
+                Directory.Delete(run, true);
+            }
+        }
+
+        /// <summary>
+        /// Fast control, speed mode (FastControlViewModel.Write, whose list refresh and message are
+        /// WPF): the page's speed set, P2-04.2 entered, Write and its read-back; every row keeps a
+        /// value; P2-04.3 entered and a second Write: both digits on the drive, the others kept.
+        /// </summary>
+        [Fact]
+        public void FastControl_WriteReadBackAndWriteAgain()
+        {
+            var p = Online();
+            p.WriteSingle(0x0204, (short)0x1234);
+            var vm = new FastControlViewModel();
+            vm.InitDatas();
+            List<RealParaItem> Items(string name) => (List<RealParaItem>)typeof(FastControlViewModel).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(vm);
+            var speeds = Items("_speedItems");
+            RealParaItem Row(string sn) => speeds.First(x => x.SerialNumber == sn);
+            void Write()
+            {
+                p.WriteSingle(new ServoParaVal("P0-01", 3), true);
+                p.WriteSingle(new ServoParaVal("P5-29.0～1", 16), false);
+                p.WriteParams(speeds.Where(x => !new[] { "P1-00", "P1-01", "P1-02", "P2-35" }.Contains(x.SerialNumber)).ToList());
+                var toqures = Items("_toqureItems");
+                p.ReadParams(ref toqures, false);
+                p.ReadParams(ref speeds, false);
+            }
+            Row("P2-04.2").ShowValue = "3";
+            Write();
+            Assert.All(new[] { "P1-26.0", "P2-04.2", "P2-04.3" }, x => Assert.Single(Row(x).Shorts));
+            Assert.Equal("3", Row("P2-04.2").ShowValue);
+            Row("P2-04.3").ShowValue = "2";
+            Write();
+            Assert.Equal(0x2334, p.ReadVals(0x0204, 1)[0]);
+        }
+
+        /// <summary>
+        /// Jog page (DottingViewModel, whose timer is WPF): on open it keeps the drive's settings
+        /// (_saveParameter, bit fields of P4-03 and P5-35 included) and writes its jog set-up, the
+        /// user turns repeat on; on close it stops and puts every kept setting back.
+        /// </summary>
+        [Fact]
+        public void Dotting_CloseRestoresTheSettingsItKept()
+        {
+            var p = Online();
+            p.WriteSingle(0x0403, (short)0x0212);
+            p.WriteSingle(0x0523, (short)0x0105);
+            var p0 = p.ReadVals(0x0000, 4);
+            var p4 = p.ReadVals(0x0400, 24);
+            // InitData
+            var save = Clone.DeepClone(p.ReadParams(Vals("P4-10～P4-11", "P4-17～P4-18", "P0-00", "P0-01", "P0-03", "P4-03.0", "P4-03.1", "P4-03.2",
+                "P4-04", "P4-08", "P4-12", "P4-13", "P4-14", "P4-16", "P4-19", "P4-20", "P4-21", "P4-23", "P5-35.0～1", "P5-35.2", "P5-35.3")));
+            foreach (var (a, v) in new (ushort, short)[] { (1, 5), (3, 2), (1027, 0x130), (1032, 1), (1027, 0x130), (1028, 2), (1036, 1000), (1043, 1000),
+                (1037, 1000), (1038, 1000), (1044, 1000), (1045, 1000), (1040, 2000), (1047, 2000), (1027, 0x100), (1028, 2) })
+                p.WriteSingle(a, v);
+            p.WriteSingle(new ServoParaVal("P4-10～P4-11", 24000), true);
+            p.WriteSingle(new ServoParaVal("P4-17～P4-18", -24000), true);
+            // Dispose: Stop, ExitJog, the kept settings
+            p.WriteSingle(8453, (short)0);
+            p.WriteSingle(0x2100, (short)0);
+            p.WriteParams(save, true);
+            Assert.Equal(p0, p.ReadVals(0x0000, 4));
+            Assert.Equal(p4, p.ReadVals(0x0400, 24));
+            Assert.Equal(0x0105, p.ReadVals(0x0523, 1)[0]);
+        }
+
+        /// <summary>
+        /// Motor information page (MotorInfoViewModel): the drive's motor parameters with their
+        /// values; values entered and kept as a motor (the shown rows, as Save keeps them); Write
+        /// puts the motor on the drive, the encoder type and motor setting in their digits of PA-01
+        /// and PA-02, and the page shows the drive's values again.
+        /// </summary>
+        [Fact]
+        public void MotorInfo_WritesAStoredMotorAndShowsTheDrivesValues()
+        {
+            var p = Online();
+            p.WriteSingle(0x0A01, (short)0x0020);
+            p.WriteSingle(0x0A02, (short)0x0103);
+            p.WriteSingle(0x0A38, (short)13);
+            var vm = new MotorInfoViewModel();
+            vm.Init();
+            ShowMotorInfo Row(string sn) => vm.Parameters.First(x => x.RealPara.SerialNumber == sn);
+            Assert.Equal(new[] { "0", "0", "13" }, new[] { "PA-01.0", "PA-02.1", "PA-56" }.Select(x => Row(x).ShowValue));
+            Row("PA-01.0").ShowValue = "1";
+            Row("PA-02.1").ShowValue = "2";
+            Row("PA-46").ShowValue = "280";
+            var motor = new NewMotorInfo { Name = "M1", Page1 = vm.Parameters.Select(x => ShowMotorInfo.GetParaItem(x.RealPara)).ToList() };
+            ((List<NewMotorInfo>)typeof(MotorInfoViewModel).GetField("_motors", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(vm)).Add(motor);
+            vm.SelectedMotor = "M1";
+            vm.WriteCommand.Execute(null);
+            Assert.Equal(new short[] { 0x0021, 0x0123 }, p.ReadVals(0x0A01, 2));
+            Assert.Equal(280, p.ReadVals(0x0A2E, 1)[0]);
+            Assert.Equal(new[] { "1", "2", "280" }, new[] { "PA-01.0", "PA-02.1", "PA-46" }.Select(x => Row(x).ShowValue));
+        }
+
+        /// <summary>
+        /// Thermal protection page (ThermalProtectionConfig over NewMotorMainViewModel): its rows
+        /// PA-58..PA-62 and the smoothing digit P0-69.1 read from the drive, values entered, Write.
+        /// </summary>
+        [Fact]
+        public void ThermalProtection_WritesItsRowsAndTheSmoothingDigit()
+        {
+            var p = Online();
+            p.WriteSingle(0x0045, (short)0x0001);
+            var vm = new NewMotorMainViewModel();
+            vm.ReadAllPage3();
+            var rows = vm.ParametersPage3;
+            Assert.Equal(new[] { "PA-58", "PA-59", "PA-60", "PA-61", "PA-62", "P0-69.1" }, rows.Select(x => x.RealPara.SerialNumber));
+            var entered = new[] { "100", "200", "5000", "300", "1000", "1" };
+            for (var i = 0; i < rows.Count; i++) rows[i].ShowValue = entered[i];
+            Assert.True(vm.WritePage3());
+            Assert.Equal(new short[] { 100, 200, 5000, 300, 1000 }, p.ReadVals(0x0A3A, 5));
+            Assert.Equal(0x0011, p.ReadVals(0x0045, 1)[0]);
+        }
+
+        Servo.Project.Project Online() => _drive.Online();
+    }
+}
