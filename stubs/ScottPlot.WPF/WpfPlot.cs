@@ -1,5 +1,5 @@
 // Stand-in for ScottPlot.WpfPlot (package ScottPlot.WPF 4, not served): shows the plot's bitmap in
-// an Image and turns mouse input into pan, zoom, line dragging and the right-click menu.
+// an Image and turns mouse input into pan, zoom to a rectangle, line dragging and the right-click event.
 using System;
 using System.IO;
 using System.Linq;
@@ -25,15 +25,12 @@ namespace ScottPlot
         private AxisLine _dragLine;
         private System.Windows.Shapes.Rectangle _zoomRect = new System.Windows.Shapes.Rectangle { Stroke = Brushes.Gray, StrokeDashArray = new DoubleCollection { 2, 2 }, Visibility = Visibility.Collapsed, HorizontalAlignment = HorizontalAlignment.Left, VerticalAlignment = VerticalAlignment.Top, IsHitTestVisible = false };
 
-        public Plot Plot { get; private set; }
+        public Plot Plot { get; }
         public Configuration Configuration { get; } = new Configuration();
         public ControlBackEnd Backend { get; } = new ControlBackEnd();
 
-        /// <summary>Raised by a right click without drag; DefaultRightClickEvent shows the built-in menu.</summary>
+        /// <summary>Raised by a right click without drag.</summary>
         public event RoutedEventHandler RightClicked;
-
-        /// <summary>Raised after the mouse changed the axis limits.</summary>
-        public event EventHandler AxesChanged;
 
         public WpfPlot() : this(new Plot())
         {
@@ -47,16 +44,9 @@ namespace ScottPlot
             grid.Children.Add(_zoomRect);
             Content = grid;
             RightClicked += DefaultRightClickEvent;
-            Backend.CursorChanged += (s, e) => Cursor = ToWpfCursor(Backend.Cursor);
+            Backend.CursorChanged += (s, e) => Cursor = Cursors.Arrow;
             SizeChanged += (s, e) => Refresh();
             Loaded += (s, e) => Refresh();
-        }
-
-        /// <summary>Shows another plot in this control.</summary>
-        public void Reset(Plot plot)
-        {
-            Plot = plot;
-            Refresh();
         }
 
         public void Refresh(bool lowQuality = false)
@@ -103,22 +93,9 @@ namespace ScottPlot
                 Plot.SaveFig(dlg.FileName);
         }
 
+        /// <summary>The built-in right-click handler; DefaultPlot, the product's plot, replaces it with its own menu.</summary>
         public void DefaultRightClickEvent(object sender, RoutedEventArgs e)
         {
-            var menu = new ContextMenu();
-            var save = new MenuItem { Header = "Save Image" };
-            save.Click += (o, a) => SaveAsImage();
-            menu.Items.Add(save);
-            var copy = new MenuItem { Header = "Copy Image" };
-            copy.Click += (o, a) => { using var bmp = Plot.Render(); Clipboard.SetImage(BmpImageFromBmp(bmp)); };
-            menu.Items.Add(copy);
-            var auto = new MenuItem { Header = "Zoom to Fit Data" };
-            auto.Click += (o, a) => { Plot.AxisAuto(); Refresh(); };
-            menu.Items.Add(auto);
-            var open = new MenuItem { Header = "Open in New Window" };
-            open.Click += (o, a) => new WpfPlotViewer(Plot).Show();
-            menu.Items.Add(open);
-            menu.IsOpen = true;
         }
 
         /// <summary>Axis units under the mouse.</summary>
@@ -152,12 +129,6 @@ namespace ScottPlot
             _downLimits = Plot.GetSettings(false).Axes.Select(a => (a.Dims.Min, a.Dims.Max)).ToArray();
             _dragLine = _down.LeftWasJustPressed ? HitLine(_down.X, _down.Y) : null;
             CaptureMouse();
-            if (_down.MiddleWasJustPressed && Configuration.MiddleClickAutoAxis)
-            {
-                Plot.AxisAuto();
-                Refresh();
-                AxesChanged?.Invoke(this, EventArgs.Empty);
-            }
         }
 
         protected override void OnMouseMove(MouseEventArgs e)
@@ -166,7 +137,7 @@ namespace ScottPlot
             var input = GetInputState(e);
             if (_down == null)
             {
-                Cursor = HitLine(input.X, input.Y) is AxisLine l ? (l is HLine ? Cursors.SizeNS : Cursors.SizeWE) : ToWpfCursor(Backend.Cursor);
+                Cursor = HitLine(input.X, input.Y) is AxisLine l ? (l is HLine ? Cursors.SizeNS : Cursors.SizeWE) : Cursors.Arrow;
                 return;
             }
             var axes = Plot.GetSettings(false).Axes;
@@ -193,19 +164,6 @@ namespace ScottPlot
                     var a = axes[i];
                     double units = a.IsHorizontal ? -(input.X - _down.X) * a.Dims.UnitsPerPx : (input.Y - _down.Y) * a.Dims.UnitsPerPx;
                     a.Dims.SetAxis(_downLimits[i].Item1 + units, _downLimits[i].Item2 + units);
-                }
-                Refresh(true);
-            }
-            else if (input.RightWasJustPressed && Configuration.RightClickDragZoom)
-            {
-                for (int i = 0; i < axes.Count && i < _downLimits.Length; i++)
-                {
-                    var a = axes[i];
-                    double px = a.IsHorizontal ? input.X - _down.X : _down.Y - input.Y;
-                    double fraction = Math.Pow(10, px / 250);
-                    double span = (_downLimits[i].Item2 - _downLimits[i].Item1) / fraction;
-                    double center = (_downLimits[i].Item1 + _downLimits[i].Item2) / 2;
-                    a.Dims.SetAxis(center - span / 2, center + span / 2);
                 }
                 Refresh(true);
             }
@@ -237,24 +195,6 @@ namespace ScottPlot
                 RightClicked?.Invoke(this, new RoutedEventArgs());
             _dragLine = null;
             Refresh();
-            if (moved)
-                AxesChanged?.Invoke(this, EventArgs.Empty);
-        }
-
-        protected override void OnMouseWheel(MouseWheelEventArgs e)
-        {
-            base.OnMouseWheel(e);
-            if (!Configuration.ScrollWheelZoom) return;
-            var input = GetInputState(e, e.Delta);
-            double fraction = input.WheelScrolledUp ? 1 + Configuration.ScrollWheelZoomFraction : input.WheelScrolledDown ? 1 / (1 + Configuration.ScrollWheelZoomFraction) : 1;
-            foreach (var a in Plot.GetSettings(false).Axes)
-            {
-                if (input.CtrlDown && a.IsHorizontal) continue;
-                if (input.ShiftDown && !a.IsHorizontal) continue;
-                a.Dims.Zoom(fraction, a.Dims.GetUnit(a.IsHorizontal ? input.X : input.Y));
-            }
-            Refresh(true);
-            AxesChanged?.Invoke(this, EventArgs.Empty);
         }
 
         private AxisLine HitLine(float x, float y)
@@ -270,19 +210,6 @@ namespace ScottPlot
                     return line;
             }
             return null;
-        }
-
-        private static System.Windows.Input.Cursor ToWpfCursor(Cursor cursor)
-        {
-            switch (cursor)
-            {
-                case ScottPlot.Cursor.Hand: return Cursors.Hand;
-                case ScottPlot.Cursor.SizeAll: return Cursors.SizeAll;
-                case ScottPlot.Cursor.SizeWE: return Cursors.SizeWE;
-                case ScottPlot.Cursor.SizeNS: return Cursors.SizeNS;
-                case ScottPlot.Cursor.Cross: return Cursors.Cross;
-                default: return Cursors.Arrow;
-            }
         }
     }
 

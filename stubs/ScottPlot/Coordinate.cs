@@ -16,8 +16,6 @@ namespace ScottPlot
         }
 
         public bool IsFinite() => !double.IsNaN(X) && !double.IsNaN(Y) && !double.IsInfinity(X) && !double.IsInfinity(Y);
-
-        public override string ToString() => $"({X}, {Y})";
     }
 
     public enum MarkerShape
@@ -30,16 +28,10 @@ namespace ScottPlot
     {
         Solid,
         Dash,
-        Dot,
     }
 
     public enum Cursor
     {
         Arrow,
-        Hand,
-        SizeAll,
-        SizeWE,
-        SizeNS,
-        Cross,
     }
 }

@@ -25,11 +25,7 @@ namespace ScottPlot
         public List<Axis> Axes { get; } = new List<Axis>();
         public List<IPlottable> Plottables { get; } = new List<IPlottable>();
 
-        /// <summary>Data area of the last render, in pixels.</summary>
-        public RectangleF DataArea { get; internal set; }
-
         public List<Axis> VerticalAxes => Axes.Where(a => !a.IsHorizontal).ToList();
-        public List<Axis> HorizontalAxes => Axes.Where(a => a.IsHorizontal).ToList();
 
         public Axis GetXAxis(int axisIndex) => Axes.FirstOrDefault(a => a.IsHorizontal && a.AxisIndex == axisIndex);
         public Axis GetYAxis(int axisIndex) => Axes.FirstOrDefault(a => !a.IsHorizontal && a.AxisIndex == axisIndex);
@@ -51,13 +47,9 @@ namespace ScottPlot
         }
 
         public Axis BottomAxis => _settings.GetXAxis(0);
-        public Axis TopAxis => _settings.GetXAxis(1);
         public Axis LeftAxis => _settings.GetYAxis(0);
-        public Axis RightAxis => _settings.GetYAxis(1);
         public Axis XAxis => BottomAxis;
-        public Axis XAxis2 => TopAxis;
         public Axis YAxis => LeftAxis;
-        public Axis YAxis2 => RightAxis;
 
         public Settings GetSettings(bool showWarning = true) => _settings;
 
@@ -82,11 +74,9 @@ namespace ScottPlot
             lock (_sync) _settings.Plottables.Clear();
         }
 
-        public Axis AddAxis(Edge edge, int axisIndex, string title = null, Color? color = null)
+        public Axis AddAxis(Edge edge, int axisIndex)
         {
             var axis = new Axis(axisIndex, edge);
-            if (title != null) axis.Label(title);
-            if (color.HasValue) axis.Color(color.Value);
             _settings.Axes.Add(axis);
             return axis;
         }
@@ -122,13 +112,6 @@ namespace ScottPlot
         {
             _settings.GetXAxis(xAxisIndex)?.Dims.SetAxis(xMin, xMax);
             _settings.GetYAxis(yAxisIndex)?.Dims.SetAxis(yMin, yMax);
-        }
-
-        /// <summary>Fits every axis to the data on it.</summary>
-        public void AxisAuto(double horizontalMargin = .05, double verticalMargin = .1)
-        {
-            foreach (var axis in _settings.Axes)
-                AutoAxis(axis, axis.IsHorizontal ? horizontalMargin : verticalMargin);
         }
 
         public void AxisAutoX(double margin = .05, int xAxisIndex = 0)
@@ -199,7 +182,6 @@ namespace ScottPlot
             float left = Math.Max(Band(Edge.Left), 10), right = Math.Max(Band(Edge.Right), 15);
             float top = Math.Max(Band(Edge.Top), 10), bottom = Math.Max(Band(Edge.Bottom), 10);
             var data = new RectangleF(left, top, Math.Max(width - left - right, 1), Math.Max(height - top - bottom, 1));
-            s.DataArea = data;
             foreach (var axis in axes)
             {
                 axis.Dims.DataOffsetPx = axis.IsHorizontal ? data.Left : data.Top;

@@ -20,8 +20,6 @@ namespace Xceed.Wpf.AvalonDock
             set
             {
                 _layout = value;
-                if (_layout != null)
-                    _layout.Manager = this;
                 Child = _layout?.RootPanel?.CreateView(_layout);
             }
         }

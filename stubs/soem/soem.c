@@ -73,13 +73,6 @@ int ec_close(void)
 }
 
 uint32_t EctGetSlaveVendID(uint16_t slave) { return slave == 1 ? 1366 : 0; }
-uint32_t EctGetSlaveProductCode(uint16_t slave) { return slave == 1 ? 0x00000051 : 0; }
-uint32_t EctGetSlaveRevisionNum(uint16_t slave) { return slave == 1 ? 0x00003710 : 0; }
-int ec_writeeeprom(uint16_t slave, uint16_t eeproma, uint16_t data, int timeout)
-{
-    (void)eeproma; (void)data; (void)timeout;
-    return slave == 1 ? 1 : 0;
-}
 
 /* Carries out the operate word just written to sub 2. */
 static void operate(void)

@@ -25,22 +25,13 @@ namespace ScottPlot.Control
         public bool LeftClickDragPan { get; set; } = true;
         /// <summary>Left drag draws a rectangle and zooms to it (instead of panning).</summary>
         public bool LeftClickZoom { get; set; }
-        public bool RightClickDragZoom { get; set; } = true;
-        public bool ScrollWheelZoom { get; set; } = true;
-        public bool MiddleClickAutoAxis { get; set; } = true;
-        public double ScrollWheelZoomFraction { get; set; } = 0.15;
     }
 
     public class ControlBackEnd
     {
-        public Cursor Cursor { get; private set; } = Cursor.Arrow;
-
         public event EventHandler CursorChanged;
 
-        public void UpdateCursor(Cursor cursor)
-        {
-            Cursor = cursor;
-            CursorChanged?.Invoke(this, EventArgs.Empty);
-        }
+        /// <summary>Asks the control to show the cursor; Arrow is the only one the product sets.</summary>
+        public void UpdateCursor(Cursor cursor) => CursorChanged?.Invoke(this, EventArgs.Empty);
     }
 }

@@ -23,7 +23,6 @@ namespace ScottPlot.Plottable
         {
             var pen = new Pen(color, width);
             if (style == LineStyle.Dash) pen.DashStyle = System.Drawing.Drawing2D.DashStyle.Dash;
-            else if (style == LineStyle.Dot) pen.DashStyle = System.Drawing.Drawing2D.DashStyle.Dot;
             return pen;
         }
     }

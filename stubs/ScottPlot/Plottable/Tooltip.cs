@@ -15,8 +15,6 @@ namespace ScottPlot.Plottable
         public string Label { get; set; }
         public string LineName { get; set; }
         public int Index { get; set; }
-        public Color FillColor { get; set; } = Color.White;
-        public Color BorderColor { get; set; } = Color.DarkGray;
         public Drawing.Font Font { get; } = new Drawing.Font();
 
         public (double xMin, double xMax, double yMin, double yMax) GetAxisLimits() => (X, X, Y, Y);
@@ -31,8 +29,8 @@ namespace ScottPlot.Plottable
             float bx = x + 12, by = y - size.Height / 2;
             if (bx + size.Width + 6 > dataArea.Right) bx = x - 12 - size.Width - 6;
             var box = new RectangleF(bx, by, size.Width + 6, size.Height + 4);
-            using var fill = new SolidBrush(FillColor);
-            using var border = new Pen(BorderColor);
+            using var fill = new SolidBrush(Color.White);
+            using var border = new Pen(Color.DarkGray);
             using var text = new SolidBrush(Font.Color);
             g.FillRectangle(fill, box);
             g.DrawRectangle(border, box.X, box.Y, box.Width, box.Height);

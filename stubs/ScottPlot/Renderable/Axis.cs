@@ -45,13 +45,6 @@ namespace ScottPlot.Renderable
             HasBeenSet = true;
         }
 
-        public void Pan(double units) => SetAxis(Min + units, Max + units);
-
-        public void Zoom(double fraction, double center)
-        {
-            SetAxis(center - (center - Min) / fraction, center + (Max - center) / fraction);
-        }
-
         public float GetPixel(double unit)
         {
             double px = (unit - Min) * PxPerUnit;
@@ -71,7 +64,6 @@ namespace ScottPlot.Renderable
         public bool MinorGridVisible { get; set; }
         public Color MajorGridColor { get; set; } = Color.FromArgb(30, Color.Black);
         public Color MinorGridColor { get; set; } = Color.FromArgb(15, Color.Black);
-        public bool TicksVisible { get; set; } = true;
         public Color Color { get; set; } = Color.Black;
         public Func<double, string> LabelFormatter { get; set; }
         internal double[] ManualPositions;
@@ -132,8 +124,6 @@ namespace ScottPlot.Renderable
         {
             if (color.HasValue) AxisTicks.Color = color.Value;
         }
-
-        public void Ticks(bool enable) => AxisTicks.TicksVisible = enable;
 
         public void ManualTickPositions(double[] positions, string[] labels)
         {
@@ -218,7 +208,7 @@ namespace ScottPlot.Renderable
                         bool bottom = Edge == Edge.Bottom;
                         float y = bottom ? data.Bottom + offset : data.Top - offset;
                         g.DrawLine(pen, data.Left, y, data.Right, y);
-                        for (int i = 0; i < major.Length && AxisTicks.TicksVisible; i++)
+                        for (int i = 0; i < major.Length; i++)
                         {
                             float x = Dims.GetPixel(major[i]);
                             if (x < data.Left - 0.5f || x > data.Right + 0.5f) continue;
@@ -235,7 +225,7 @@ namespace ScottPlot.Renderable
                         bool left = Edge == Edge.Left;
                         float x = left ? data.Left - offset : data.Right + offset;
                         g.DrawLine(pen, x, data.Top, x, data.Bottom);
-                        for (int i = 0; i < major.Length && AxisTicks.TicksVisible; i++)
+                        for (int i = 0; i < major.Length; i++)
                         {
                             float y = Dims.GetPixel(major[i]);
                             if (y < data.Top - 0.5f || y > data.Bottom + 0.5f) continue;

@@ -17,24 +17,14 @@ namespace Xceed.Wpf.AvalonDock.Layout
     {
         public ObservableCollection<ILayoutPanelElement> Children { get; } = new ObservableCollection<ILayoutPanelElement>();
 
-        public Orientation Orientation { get; set; } = Orientation.Horizontal;
-
         public FrameworkElement CreateView(LayoutRoot root)
         {
             var grid = new Grid();
             for (int i = 0; i < Children.Count; i++)
             {
                 var view = Children[i].CreateView(root);
-                if (Orientation == Orientation.Horizontal)
-                {
-                    grid.ColumnDefinitions.Add(new ColumnDefinition());
-                    Grid.SetColumn(view, i);
-                }
-                else
-                {
-                    grid.RowDefinitions.Add(new RowDefinition());
-                    Grid.SetRow(view, i);
-                }
+                grid.ColumnDefinitions.Add(new ColumnDefinition());
+                Grid.SetColumn(view, i);
                 grid.Children.Add(view);
             }
             return grid;

@@ -13,8 +13,6 @@ namespace Xceed.Wpf.AvalonDock.Layout
 
         public ObservableCollection<LayoutFloatingWindow> FloatingWindows { get; } = new ObservableCollection<LayoutFloatingWindow>();
 
-        public DockingManager Manager { get; internal set; }
-
         internal LayoutDocumentPane FirstDocumentPane => RootPanel?.Children.OfType<LayoutDocumentPane>().FirstOrDefault();
     }
 }
