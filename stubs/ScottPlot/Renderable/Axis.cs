@@ -73,7 +73,6 @@ namespace ScottPlot.Renderable
     public class Axis
     {
         private string _label;
-        private Color _labelColor = System.Drawing.Color.Black;
 
         public Axis(int axisIndex, Edge edge)
         {
@@ -93,18 +92,6 @@ namespace ScottPlot.Renderable
         public float PixelSize => !IsVisible ? 0 : IsHorizontal ? (string.IsNullOrEmpty(_label) ? 22 : 40) : (string.IsNullOrEmpty(_label) ? 50 : 68);
 
         public void Label(string label) => _label = label;
-
-        public void Label(string label, Color color)
-        {
-            _label = label;
-            _labelColor = color;
-        }
-
-        public void Color(Color color)
-        {
-            _labelColor = color;
-            AxisTicks.Color = color;
-        }
 
         public void MajorGrid(bool? enable = null, Color? color = null)
         {
@@ -198,7 +185,7 @@ namespace ScottPlot.Renderable
             var (major, labels, _) = GetTicks();
             using var pen = new Pen(AxisTicks.Color);
             using var brush = new SolidBrush(AxisTicks.Color);
-            using var labelBrush = new SolidBrush(_labelColor);
+            using var labelBrush = new SolidBrush(Color.Black);
             var center = new StringFormat { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center };
             switch (Edge)
             {
