@@ -45,13 +45,6 @@ namespace ScottPlot.Renderable
             HasBeenSet = true;
         }
 
-        public void Pan(double units) => SetAxis(Min + units, Max + units);
-
-        public void Zoom(double fraction, double center)
-        {
-            SetAxis(center - (center - Min) / fraction, center + (Max - center) / fraction);
-        }
-
         public float GetPixel(double unit)
         {
             double px = (unit - Min) * PxPerUnit;
@@ -71,7 +64,6 @@ namespace ScottPlot.Renderable
         public bool MinorGridVisible { get; set; }
         public Color MajorGridColor { get; set; } = Color.FromArgb(30, Color.Black);
         public Color MinorGridColor { get; set; } = Color.FromArgb(15, Color.Black);
-        public bool TicksVisible { get; set; } = true;
         public Color Color { get; set; } = Color.Black;
         public Func<double, string> LabelFormatter { get; set; }
         internal double[] ManualPositions;
@@ -81,7 +73,6 @@ namespace ScottPlot.Renderable
     public class Axis
     {
         private string _label;
-        private Color _labelColor = System.Drawing.Color.Black;
 
         public Axis(int axisIndex, Edge edge)
         {
@@ -102,18 +93,6 @@ namespace ScottPlot.Renderable
 
         public void Label(string label) => _label = label;
 
-        public void Label(string label, Color color)
-        {
-            _label = label;
-            _labelColor = color;
-        }
-
-        public void Color(Color color)
-        {
-            _labelColor = color;
-            AxisTicks.Color = color;
-        }
-
         public void MajorGrid(bool? enable = null, Color? color = null)
         {
             if (enable.HasValue) AxisTicks.MajorGridVisible = enable.Value;
@@ -132,8 +111,6 @@ namespace ScottPlot.Renderable
         {
             if (color.HasValue) AxisTicks.Color = color.Value;
         }
-
-        public void Ticks(bool enable) => AxisTicks.TicksVisible = enable;
 
         public void ManualTickPositions(double[] positions, string[] labels)
         {
@@ -208,7 +185,7 @@ namespace ScottPlot.Renderable
             var (major, labels, _) = GetTicks();
             using var pen = new Pen(AxisTicks.Color);
             using var brush = new SolidBrush(AxisTicks.Color);
-            using var labelBrush = new SolidBrush(_labelColor);
+            using var labelBrush = new SolidBrush(Color.Black);
             var center = new StringFormat { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center };
             switch (Edge)
             {
@@ -218,7 +195,7 @@ namespace ScottPlot.Renderable
                         bool bottom = Edge == Edge.Bottom;
                         float y = bottom ? data.Bottom + offset : data.Top - offset;
                         g.DrawLine(pen, data.Left, y, data.Right, y);
-                        for (int i = 0; i < major.Length && AxisTicks.TicksVisible; i++)
+                        for (int i = 0; i < major.Length; i++)
                         {
                             float x = Dims.GetPixel(major[i]);
                             if (x < data.Left - 0.5f || x > data.Right + 0.5f) continue;
@@ -235,7 +212,7 @@ namespace ScottPlot.Renderable
                         bool left = Edge == Edge.Left;
                         float x = left ? data.Left - offset : data.Right + offset;
                         g.DrawLine(pen, x, data.Top, x, data.Bottom);
-                        for (int i = 0; i < major.Length && AxisTicks.TicksVisible; i++)
+                        for (int i = 0; i < major.Length; i++)
                         {
                             float y = Dims.GetPixel(major[i]);
                             if (y < data.Top - 0.5f || y > data.Bottom + 0.5f) continue;
