@@ -6,6 +6,7 @@
 // 0x2E01 or 0x2E02 fills the sample buffer at 0x4000 from the P8 channel setup and reports done;
 // from then on 0x1F13 is the record the sampling has reached in that buffer, read as a ring
 // (the real-time monitor), advancing at 36000 Hz / P8-17;
+// writing 1 to F0-00 (0x2000) clears the current alarm U1-00 (0x1100);
 // soft enable 0x2105 (when P0-03 is 2) switches the sub-state in 0x1F0A between idle and run,
 // and in a frequency sweep (F1-14 = 2, 3, 5) with no P8 channel set samples the loop's pair.
 // Usage: ServoDrive <tty device> [drive.txt] [AllPara.xml]
@@ -37,6 +38,8 @@ namespace ServoDrive
         const ushort SoftEnable = 0x2105;   // F1-05
         const ushort SubState = 0x1F0A;     // bits 1-3: 1 idle, 2 run
         const ushort EnableMode = 0x0003;   // P0-03, 2 = software enable
+        const ushort AlarmClear = 0x2000;   // F0-00
+        const ushort CurrentAlarm = 0x1100; // U1-00
         const int SampleBufferBytes = 0x8000;
         const ushort SweepMode = 0x210E;    // F1-14: the loop a frequency sweep excites
         // With no P8 channel set, a sweep samples the pair of its loop (current, mechanical, speed).
@@ -162,6 +165,7 @@ namespace ServoDrive
             Mem[addr] = val;
             if ((addr == SampleTrig || addr == SampleReload) && val == 1) Capture();
             else if (addr == SampleReload && val == 0) Mem[SampleStat] = 0;
+            else if (addr == AlarmClear && val == 1) Mem[CurrentAlarm] = 0;
             else if (addr == SoftEnable && Mem[EnableMode] == 2) Mem[SubState] = (ushort)((Mem[SubState] & ~0xE) | (val == 1 ? 2 : 1) << 1);
             if (addr == SoftEnable && val == 1 && SweepChannels.TryGetValue(Mem[SweepMode], out var pair)
                 && Enumerable.Range(0x0800, 16).All(a => Mem[a] == 0)) Capture(pair);

@@ -97,17 +97,19 @@ namespace Servo.ViewModel
                     }
                     else
                     {
-                        // Non-hex addresses are parameter names; if the name is not recognised,
-                        // Address stays 0.
+                        // Non-hex addresses are parameter names; a name that is not recognised
+                        // leaves no bit length, and its line is not sent.
                         ConvertSerial(address, ref model);
+                        if (model.BitLength == 0) continue;
                     }
 
                     // The value is parsed as hex when it has a 0X prefix and as decimal otherwise;
-                    // bad text throws and ends the whole parse.
+                    // bad text throws and ends the whole parse. A parameter of several words gets
+                    // them all, a two-word one in the drive's encoding for it.
                     long value = Convert.ToInt64(Value, Value.ToUpper().StartsWith("0X") ? 16 : 10);
-                    short[] shorts = new short[1];
+                    short[] shorts = new short[Math.Max(model.BitLength / 16, 1)];
                     WordsHelper.Long2Short(value, ref shorts);
-                    model.Value = shorts;
+                    model.Value = shorts.Length == 2 ? WordsHelper.WritePulseParas(address, (int)value) : shorts;
                 }
 
                 // The model is also added when the first token is neither SLEEP nor WRITE, in

@@ -183,6 +183,8 @@ namespace Servo.Application.Main
 
         private void ShowMsg(string msg)
         {
+            // Message.Show goes to the UI thread itself when called from another.
+            CustomView.Message.Show(msg);
         }
     }
 }

@@ -286,19 +286,18 @@ namespace Servo.ViewModel.ErrConfig
         }
 
         /// <summary>
-        /// Fills infos with items built from the parameters numbered start to end; existing items
-        /// are updated in place so the selection stays put.
+        /// Fills infos with items built from the nonzero parameters numbered start to end; existing
+        /// items are updated in place so the selection stays put, and items past the last are removed.
         /// </summary>
         private void LoadParams(int start, int end, ref ObservableCollection<AlarmInfos> infos,
             bool isEn, string startChar)
         {
+            int n = 0;
             for (int i = start; i <= end; i++)
             {
                 var param = this._params.FirstOrDefault(x => x.SerialNumber.Equals("U1-" + i.ToString("00")));
                 if (param == null) continue;
-                // Zero means an empty slot and is skipped. Skipped slots shift later entries, so
-                // positions are reused by index, and stale entries past the last nonzero slot
-                // remain.
+                // Zero means an empty slot and is skipped.
                 if (param.Value == 0) continue;
                 var val = ProjectManager.Instance.CurrentProject.LoadParamBySerialNumber(param.SerialNumber);
                 val.SetShowValue(param.ShortsValue, false);
@@ -306,7 +305,7 @@ namespace Servo.ViewModel.ErrConfig
                 string errCode = startChar + "-" + param.Value.ToString("000");
                 string describe = LanguageManager.Instance.GetResoucesString(val.Description.Replace("\n", "\r\n"));
                 var servoAlarm = _alarmInfo.AlarmLists.FirstOrDefault(x => x.ErrorCode == errCode);
-                if (infos.Count <= i - start)
+                if (infos.Count <= n)
                 {
                     var newItem = new AlarmInfos()
                     {
@@ -318,11 +317,13 @@ namespace Servo.ViewModel.ErrConfig
                 }
                 else
                 {
-                    infos[i - start].ErrorCode = errCode;
-                    infos[i - start].Describe = describe;
-                    infos[i - start].TipInfo = isEn ? servoAlarm?.ErrorDescription_En : servoAlarm?.ErrorDescription;
+                    infos[n].ErrorCode = errCode;
+                    infos[n].Describe = describe;
+                    infos[n].TipInfo = isEn ? servoAlarm?.ErrorDescription_En : servoAlarm?.ErrorDescription;
                 }
+                n++;
             }
+            while (infos.Count > n) infos.RemoveAt(n);
         }
 
         public void DisposeData()

@@ -619,16 +619,16 @@ namespace Servo.ViewModel.OscillogramConfig
                 try
                 {
                     var haveReadLength = channel.GetOffset(SampleTime, _max);
-                    // Integer division happens first, so any SampleTime not divisible by _max
-                    // loses its remainder before the multiply.
-                    var length = SampleTime / _max * channel.SumLength;
-                    // Reads no more than one full buffer per pass, and no more than the words the
-                    // drive reports as newly written; the halving suggests GetOffset and SumLength
-                    // are in bytes while ReadVals counts 16-bit words.
+                    // The ring holds SampleTime / _max records of SumLength bytes, counted here in
+                    // 16-bit words; integer division happens first, so any SampleTime not divisible
+                    // by _max loses its remainder before the multiply.
+                    var length = SampleTime / _max * channel.SumLength / 2;
+                    // Reads no more than one full buffer per pass, and no more than the words of
+                    // the records the drive reports as newly written (GetOffset counts records).
                     var readLength = (ushort)Math.Min(haveReadLength * channel.SumLength / 2, length);
-                    // The ring buffer starts at word address 16384 and holds length words, where
-                    // length is SampleTime / _max * SumLength; e.g. SampleTime 100, _max 2,
-                    // SumLength 4 gives 50 * 4 = 200 words, so the end address is 16584.
+                    // The ring buffer starts at word address 16384 and holds length words; e.g.
+                    // SampleTime 100, _max 2, SumLength 8 gives 50 * 8 / 2 = 200 words, so the end
+                    // address is 16584.
                     var endAddress = (ushort)(16384 + length);//计算出最大的地址
 
                     short[] time = new short[readLength];
