@@ -143,5 +143,18 @@ namespace ServoTests
             Assert.Equal("False", shown["connected"]);
             Assert.Equal("通信状态：离线", shown["toolStripStatusLabel1"]);
         }
+
+        [Fact]
+        public void ConnectWithNoDriveShowsTheFailureInTheDialogWhichStaysUsableAndExitEnds()
+        {
+            Drive("stop");
+
+            var shown = Job("noconnect");
+
+            // Enter (Connect) twice in the dialog, each failure shown by it; Escape (Cancel); File > Exit
+            Assert.Equal("No such file or directory\nNo such file or directory\n确定关闭软件？", shown["msg"]);
+            Assert.Equal("False", shown["connected"]);
+            Assert.Equal("exit", shown["end"]);
+        }
     }
 }

@@ -27,7 +27,9 @@ namespace ServoTests
             var main = typeof(Servo.MainForm).Assembly.GetType("Servo.Program")
                 .GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static);
             main.Invoke(null, new object[] { args });
-            return 1;
+            // the program ended by its own File > Exit
+            Console.WriteLine("end=exit");
+            return 0;
         }
 
         private static void Report(object sender, EventArgs e)
@@ -71,6 +73,11 @@ namespace ServoTests
             Application.Idle += AnswerDialogs;
             if (RunOfflineAdjustJob(form, Environment.GetEnvironmentVariable("SERVO_TEST_JOB"))) End();
             if (RunUpdateJob(form, Environment.GetEnvironmentVariable("SERVO_TEST_JOB"))) End();
+            if (Environment.GetEnvironmentVariable("SERVO_TEST_JOB") == "noconnect")
+            {
+                Application.Idle -= AnswerDialogs;
+                Application.Idle += AnswerWithKeys;
+            }
             // the user's serial settings: the stand-in's device link
             ServoProject.SpConfig.PortName = Environment.GetEnvironmentVariable("SERVO_PORT");
             Click(form, "toolStripDriverCom_Click");
@@ -79,7 +86,9 @@ namespace ServoTests
             if (!ServoProject.SerialPortState)
             {
                 Print(form);
-                End();
+                if (Environment.GetEnvironmentVariable("SERVO_TEST_JOB") != "noconnect") End();
+                Click(form, "退出XToolStripMenuItem_Click");
+                return;
             }
             Console.WriteLine("pcount=" + ServoProject.BackgroundProject.PgroupInfo.Count);
             Console.WriteLine("ucount=" + ServoProject.UgroupInfo.Count);
@@ -172,6 +181,30 @@ namespace ServoTests
                     f.Close();
                 }
             }
+        }
+
+        private static int _keys;
+
+        /// <summary>
+        /// The connect dialog answered from the keyboard, as the message loop passes a key on:
+        /// Enter (Connect) twice, then Escape (Cancel); message boxes are printed and answered OK.
+        /// </summary>
+        private static void AnswerWithKeys(object sender, EventArgs e)
+        {
+            var box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm");
+            if (box != null)
+            {
+                if (box.Visible && box.DialogResult == DialogResult.None)
+                {
+                    Console.WriteLine("msg=" + box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box));
+                    box.DialogResult = DialogResult.OK;
+                }
+                return;
+            }
+            var dialog = Application.OpenForms.OfType<ServoCommunication>().FirstOrDefault(f => f.Visible);
+            if (dialog == null) return;
+            var key = Message.Create(dialog.Handle, 0x100 /* WM_KEYDOWN */, (IntPtr)(_keys++ < 2 ? Keys.Enter : Keys.Escape), IntPtr.Zero);
+            dialog.PreProcessMessage(ref key);
         }
 
         private static void Wait(int ms)

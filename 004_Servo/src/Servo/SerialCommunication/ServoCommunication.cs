@@ -64,10 +64,11 @@ namespace Servo.SerialCommunication
                 ServoInformation.ReadDeviceInfo();
                 _project.SData.Init();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
                 SerialPortsConfig.Disconnect(ServoProject.SerialPort);
-                throw;
+                CommonLib.Utility.ShowErrMsg(ex is TimeoutException ? Lang.Tr("通讯超时。") : ex.Message);
+                return;
             }
             finally
             {
