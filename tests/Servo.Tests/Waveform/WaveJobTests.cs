@@ -82,6 +82,15 @@ namespace ServoTests
             Assert.Equal(shown["virtual"], shown["revirtual"]);
         }
 
+        [Fact]
+        public void CaptureWithNoChannelIsRefused()
+        {
+            var shown = WaveJob("capturenone");
+
+            Assert.Equal("请选择需要监控的通道！", shown["msg"]);
+            Assert.Equal("True", shown["start"]);
+        }
+
         private static double[][] Points(string shown, string name)
         {
             return Curve(shown.Replace(',', ';'), name).Select((v, i) => new[] { v, i }).GroupBy(p => (int)p[1] / 2)

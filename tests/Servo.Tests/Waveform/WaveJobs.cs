@@ -76,6 +76,14 @@ namespace ServoTests
                     PrintCurves("reopened", "zedGraphControl1");
                     PrintCurves("revirtual", "zedGraphControl2");
                     break;
+                case "capturenone":
+                    Click(form, "曲线采集ToolStripMenuItem_Click");
+                    Wait(300);
+                    var none = Field<ParaConfig>(CurveInterface.Instance, "paraConfig1");
+                    Field<List<ComboBox>>(none, "_channels").ForEach(c => Choose(c, "不采样"));
+                    Field<Button>(none, "_btnStart").PerformClick();
+                    Console.WriteLine("start=" + Field<Button>(none, "_btnStart").Enabled);
+                    break;
                 case "rtmonitor":
                     // the record question is answered with OK (AnswerFileDialog)
                     Application.Idle -= AnswerDialogs;

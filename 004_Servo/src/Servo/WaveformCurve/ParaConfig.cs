@@ -169,6 +169,11 @@ namespace Servo.WaveformCurve
                 return;
             }
             var config = CurrentConfig();
+            if (!config.ChannelConfig.Exists(val => val > 0))
+            {
+                Utility.ShowInfoMsg(Lang.Tr("请选择需要监控的通道！"));
+                return;
+            }
             SampleConfig.SaveConfig = config;
             SampleConfig.WriteSample(config);
             ChannelAssignment();
