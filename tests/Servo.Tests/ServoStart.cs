@@ -237,6 +237,19 @@ namespace ServoTests
             }
         }
 
+        /// <summary>
+        /// Runs the message loop until done holds, for at most 45 s.
+        /// </summary>
+        private static void WaitUntil(Func<bool> done)
+        {
+            var end = DateTime.Now.AddSeconds(45);
+            while (!done() && DateTime.Now < end)
+            {
+                Application.DoEvents();
+                Thread.Sleep(20);
+            }
+        }
+
         private static T Field<T>(object o, string name)
         {
             return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);

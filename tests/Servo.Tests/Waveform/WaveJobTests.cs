@@ -103,9 +103,9 @@ namespace ServoTests
             var shown = WaveJob("rtmonitor");
 
             // 100 points/s from the drive's ring buffer of 200 records: one sine period of
-            // amplitude 100 every 2 s, drawn at x = seconds
+            // amplitude 100 every 2 s, drawn at x = seconds, recorded past the 2 s window
             var live = Points(shown["live"], "速度指令");
-            Assert.InRange(live.Length, 150, 300);
+            Assert.True(live.Length > 210);
             Assert.All(live.Select((p, i) => new { p, i }), v =>
             {
                 Assert.Equal(v.i * 0.01, v.p[0], 6);
@@ -117,11 +117,14 @@ namespace ServoTests
             var record = file.saveSampData.Single();
             Assert.Equal(new[] { "1537", "0", "0", "0" }, record.ChannelSet);
             Assert.Equal(100, record.sampFreq);
-            Assert.Equal(live.Select(p => p[1]).Take(150), record.SampData[0].Take(150), new Near());
-            // replayed from the file: the recorded values at 100 points/s
+            Assert.Equal(live.Select(p => p[1]), record.SampData[0], new Near());
+            // replayed from the file: the recorded values at 100 points/s from x = 0, inside the
+            // chart's visible X range
             var replay = Points(shown["replay"], "速度指令");
-            Assert.NotEmpty(replay);
+            Assert.True(replay.Length >= 100);
             Assert.Equal(live.Take(replay.Length).Select(p => p[0] + "," + p[1]), replay.Select(p => p[0] + "," + p[1]));
+            var visible = shown["replayX"].Split(',').Select(double.Parse).ToArray();
+            Assert.All(replay, p => Assert.InRange(p[0], visible[0], visible[1]));
         }
     }
 }

@@ -100,16 +100,19 @@ namespace ServoTests
                         Field<NumericUpDown>(monitor, "nudSampleFre").Value = 100;
                         Field<NumericUpDown>(monitor, "nudSampleTime").Value = 200;
                         var start = Field<Button>(monitor, "StartBtn");
+                        var pane = Field<Servo.ZedGraphControl>(monitor, "zedGraphControl1").GraphPane;
                         start.PerformClick();
                         Field<ToolStripButton>(monitor, "toolRecord").PerformClick();
-                        Wait(2500);
+                        // recorded past the 2 s the chart shows, so that the live view has moved on
+                        WaitUntil(() => pane.CurveList[0].Points.Count > 210);
                         PrintRealTime(monitor, "live");
                         _dialogFile = Path.Combine(dir, "monitor.rsvm");
                         start.PerformClick();
                         Field<ToolStripButton>(monitor, "toolOpen").PerformClick();
                         Field<ToolStripButton>(monitor, "toolStop").PerformClick();
-                        Wait(1500);
+                        WaitUntil(() => pane.CurveList.Count > 0 && pane.CurveList[0].Points.Count >= 100);
                         PrintRealTime(monitor, "replay");
+                        Console.WriteLine("replayX=" + pane.XAxis.Scale.Min + "," + pane.XAxis.Scale.Max);
                         monitor.Close();
                     };
                     Application.Idle += run;

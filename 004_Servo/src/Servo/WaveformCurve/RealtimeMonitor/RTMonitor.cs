@@ -302,13 +302,16 @@ namespace Servo.WaveformCurve.RealtimeMonitor
         }
 
         /// <summary>
-        /// 横轴恢复为当前窗口，纵轴按数据自动
+        /// 监控时横轴恢复为当前窗口（回放时横轴由回放移动），纵轴按数据自动
         /// </summary>
         public static void ZedGraphResetScale(ZedGraphControl z, EventArgs e)
         {
             var pane = z.GraphPane;
-            pane.XAxis.Scale.Min = ScaleMin;
-            pane.XAxis.Scale.Max = ScaleMax;
+            if (MonitorFlag)
+            {
+                pane.XAxis.Scale.Min = ScaleMin;
+                pane.XAxis.Scale.Max = ScaleMax;
+            }
             foreach (var axis in pane.YAxisList)
             {
                 axis.Scale.MinAuto = true;
