@@ -76,6 +76,14 @@ namespace ServoTests
                     PrintCurves("reopened", "zedGraphControl1");
                     PrintCurves("revirtual", "zedGraphControl2");
                     break;
+                case "capturenone":
+                    Click(form, "曲线采集ToolStripMenuItem_Click");
+                    Wait(300);
+                    var none = Field<ParaConfig>(CurveInterface.Instance, "paraConfig1");
+                    Field<List<ComboBox>>(none, "_channels").ForEach(c => Choose(c, "不采样"));
+                    Field<Button>(none, "_btnStart").PerformClick();
+                    Console.WriteLine("start=" + Field<Button>(none, "_btnStart").Enabled);
+                    break;
                 case "rtmonitor":
                     // the record question is answered with OK (AnswerFileDialog)
                     Application.Idle -= AnswerDialogs;
@@ -92,16 +100,19 @@ namespace ServoTests
                         Field<NumericUpDown>(monitor, "nudSampleFre").Value = 100;
                         Field<NumericUpDown>(monitor, "nudSampleTime").Value = 200;
                         var start = Field<Button>(monitor, "StartBtn");
+                        var pane = Field<Servo.ZedGraphControl>(monitor, "zedGraphControl1").GraphPane;
                         start.PerformClick();
                         Field<ToolStripButton>(monitor, "toolRecord").PerformClick();
-                        Wait(2500);
+                        // recorded past the 2 s the chart shows, so that the live view has moved on
+                        WaitUntil(() => pane.CurveList[0].Points.Count > 210);
                         PrintRealTime(monitor, "live");
                         _dialogFile = Path.Combine(dir, "monitor.rsvm");
                         start.PerformClick();
                         Field<ToolStripButton>(monitor, "toolOpen").PerformClick();
                         Field<ToolStripButton>(monitor, "toolStop").PerformClick();
-                        Wait(1500);
+                        WaitUntil(() => pane.CurveList.Count > 0 && pane.CurveList[0].Points.Count >= 100);
                         PrintRealTime(monitor, "replay");
+                        Console.WriteLine("replayX=" + pane.XAxis.Scale.Min + "," + pane.XAxis.Scale.Max);
                         monitor.Close();
                     };
                     Application.Idle += run;
