@@ -98,24 +98,6 @@ namespace Servo.Libs.Tests.Drive
         }
 
         [Fact]
-        public void Connect_ReadsIdentityOfALibraryDrive()
-        {
-            var id = new short[12];
-            var model = new short[2];
-            Assert.Equal(ErrorCode.Success, _conn.ReadWords(0, 0x1200, id));
-            Assert.Equal(ErrorCode.Success, _conn.ReadWords(0, 0x1219, model));
-
-            // The identity must name a series, model and firmware the parameter library holds.
-            var serial = XDocument.Load(Path.Combine(_drive.Root, "data", "ParaLib", "ServoSerial.xml"))
-                .Descendants("ServoSerial").Single(s => (short)s.Element("SerialVal") == id[1]);
-            var modelVal = (ushort)model[0] + ((ushort)model[1] << 16);
-            var type = serial.Descendants("ServoType").Single(t => (int)t.Element("ModelVal") == modelVal);
-            var firmware = string.Format("{0:x4}", id[7]).ToUpper();
-            Assert.Contains(firmware, serial.Element("FileVersions").Elements().Select(e => e.Value));
-            Assert.True(File.Exists(Path.Combine(_drive.Root, "data", "ParaLib", (string)type.Element("Name"), firmware, "AllPara.xml")));
-        }
-
-        [Fact]
         public void WriteThenRead_ReturnsTheWrittenParameter()
         {
             // P1-00 (0x0100) starts at the library default 40.

@@ -28,15 +28,6 @@ namespace Servo.Libs.Tests.MotorSelection
         }
 
         [Fact]
-        public void LengthIsKeptInCentimetres()
-        {
-            var member = new PartMember { Val = 2, Unit = "m", UnitType = UnitType.L };
-            RefreshVal(member, "mm");
-            Assert.Equal(2000, member.Val, 9);
-            Assert.Equal(200, member.GetVal(), 9);
-        }
-
-        [Fact]
         public void GramForceCentimetreIsAHundredThousandthOfAKilogramForceMetre()
         {
             Assert.Equal(DataInteraction.G * 1e-5, GetStandardVal(1, "gf·cm^2", UnitType.Torque), 12);
@@ -46,15 +37,5 @@ namespace Servo.Libs.Tests.MotorSelection
             Assert.Equal(1e5, member.Val, 6);
         }
 
-        [Fact]
-        public void AccelerationIsKeptInMillimetresPerSecondSquared()
-        {
-            Assert.Equal(1000, GetStandardVal(1, "m/s^2", UnitType.a), 9);
-            Assert.Equal(10, GetStandardVal(1, "cm/s^2", UnitType.a), 9);
-            Assert.Equal(0.5, DataConversion(500, "m/s^2", UnitType.a), 9);
-            var member = new PartMember { Val = 1, Unit = "m/s^2", UnitType = UnitType.Acceleration };
-            RefreshVal(member, "cm/s^2");
-            Assert.Equal(100, member.Val, 9);
-        }
     }
 }

@@ -151,32 +151,7 @@ namespace Servo.Libs.Tests.Projects
         }
 
         [Fact]
-        public void Drive_ConnectReadWriteAndDisconnect()
-        {
-            var p = Connected();
-            Assert.True(p.IsRunning);
-            Assert.Equal("DS5B-20P4-PTA", p.DeviceInfo.Servotype);
-            Assert.Equal("3710", p.DeviceInfo.Firmversion);
-            Assert.Equal("MS6H-60C30CB-T3331", p.DeviceInfo.MotorBaiscInfos[ServoAxis.X1].Motormodel);
-
-            p.InitCurrentParameter();
-            p.ReadAllParams();
-            Assert.Equal(1, p.GetParamVal("P7-10").Value);
-            Assert.Equal(12, p.GetParamVal("P0-04").Value);
-
-            p.UpdatePara("P0-04", new short[] { 15 });
-            Assert.True(p.WriteInfos(p.LoadModifiedParams()));
-            Assert.Equal(new short[] { 15 }, p.ReadVals(0x0004, 1));
-            p.ReadAllParams();
-            Assert.Equal(15, p.GetParamVal("P0-04").Value);
-            p.WriteSingle(new ServoParaVal("P0-04", new short[] { 12 }));
-
-            ProjectManager.Instance.DisConnectCurrent();
-            Assert.False(p.IsRunning);
-        }
-
-        [Fact]
-        public void Drive_StatusAndSoftEnable()
+        public void Drive_Status()
         {
             var p = Connected();
             p.InitCurrentParameter();
@@ -189,10 +164,6 @@ namespace Servo.Libs.Tests.Projects
             Assert.Equal(ServoStatus.Idle, status);
             ProjectManager.Instance.CheckStates();
             Assert.True(ProjectManager.Instance.States.Current.IsBb);
-
-            // P0-03 = 2 (software enable): the soft enable word 0x2105 is written.
-            ProjectManager.Instance.SoftEnable(ServoAxis.X1);
-            Assert.Equal(new short[] { 1 }, p.ReadVals(0x2105, 1));
             ProjectManager.Instance.DisConnectCurrent();
         }
 

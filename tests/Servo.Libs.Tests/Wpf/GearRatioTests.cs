@@ -1,8 +1,4 @@
-using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Reflection.Emit;
-using System.Runtime.Loader;
 using Servo.ViewModel;
 using Xunit;
 
@@ -10,29 +6,10 @@ namespace Servo.Libs.Tests.Wpf
 {
     /// <summary>
     /// Electronic gear ratio calculator (Tools menu, ElecGearRatioCalcViewModel). The view model holds
-    /// a System.Windows.Visibility and WPF does not load here, so the test hands the runtime a
-    /// PresentationCore holding only that enum; the view model's own calculation runs.
+    /// a System.Windows.Visibility, which <see cref="WpfTypes"/> gives it; its own calculation runs.
     /// </summary>
     public class GearRatioTests
     {
-        static GearRatioTests()
-        {
-            AssemblyLoadContext.Default.Resolving += (context, name) =>
-            {
-                if (name.Name != "PresentationCore") return null;
-                var builder = new PersistedAssemblyBuilder(new AssemblyName(name.Name) { Version = name.Version }, typeof(object).Assembly);
-                var visibility = builder.DefineDynamicModule(name.Name).DefineEnum("System.Windows.Visibility", TypeAttributes.Public, typeof(int));
-                visibility.DefineLiteral("Visible", 0);
-                visibility.DefineLiteral("Hidden", 1);
-                visibility.DefineLiteral("Collapsed", 2);
-                visibility.CreateType();
-                var image = new MemoryStream();
-                builder.Save(image);
-                image.Position = 0;
-                return context.LoadFromStream(image);
-            };
-        }
-
         /// <summary>
         /// Ball screw, 6 mm pitch, 1:1, unit 0.001 mm: 6000 units a turn. 17 bit: 131072/6000 =
         /// 8192/375 as 16- and 32-bit pair; 23 bit: 524288/375 overflows the 16-bit pair; the

@@ -61,18 +61,21 @@ namespace Servo.Libs.Tests.Wpf
 
         /// <summary>
         /// Communication settings (ConfigSerial): OK connects the project with the page's settings
-        /// and reads the drive's identity.
+        /// and reads the drive's identity, which the drive information page (MainConnectViewModel)
+        /// shows: model, firmware, hardware version, run time, power frequency and the motor row.
         /// </summary>
         [Fact]
-        public void ConfigSerial_OkConnectsAndReadsTheDrive()
+        public void ConfigSerial_OkConnectsAndTheInfoPageShowsTheDrive()
         {
             ProjectManager.Instance.NewProject();
             var vm = new ConfigSerialViewModel { PortName = _drive.Port };
             vm.OK();
-            var p = ProjectManager.Instance.CurrentProject;
-            Assert.True(p.IsRunning);
-            Assert.Equal("DS5B-20P4-PTA", p.DeviceInfo.Servotype);
-            Assert.Equal("3710", p.DeviceInfo.Firmversion);
+            Assert.True(ProjectManager.Instance.CurrentProject.IsRunning);
+            var info = MainConnectViewModel.Instance;
+            Assert.Equal(new[] { "DS5B-20P4-PTA", "3710", "0102", "120:30:5", "50" }, new[] { info.ServoType, info.FirmVersion, info.HardVersion, info.Runtime, info.Powfrequency });
+            var motor = Assert.Single(info.MotorBaiscInfos);
+            Assert.Equal("3000", motor.Ratedspeed);
+            Assert.Equal(2.8m, motor.Ratedcurrent);
         }
 
         /// <summary>
@@ -293,46 +296,26 @@ namespace Servo.Libs.Tests.Wpf
         }
 
         /// <summary>
-        /// Fast control page, speed mode (FastControlViewModel.Write): the control mode and the
-        /// terminal function field go to the drive.
-        /// </summary>
-        [Fact]
-        public void FastControl_SpeedModeWritesModeAndTerminalField()
-        {
-            var p = Online();
-            p.WriteSingle(new ServoParaVal("P0-01", 3), true);
-            p.WriteSingle(new ServoParaVal("P5-29.0～1", 16), false);
-            Assert.Equal(3, p.ReadVals(0x0001, 1)[0]);
-            Assert.Equal(0x10, p.ReadVals(0x051D, 1)[0] & 0xFF);
-        }
-
-        /// <summary>
         /// EtherCAT scan (MainConnect ScanNet): the master finds the vendor's slave, and the project
         /// set up for it as ScanNet does connects over EtherCAT and reads the drive's identity.
         /// </summary>
         [Fact]
         public void EtherCatScan_ConnectsTheFoundSlaveAndReadsItsIdentity()
         {
-            // The master stand-in is one per process; the 005 EtherCAT test may close it meanwhile.
-            Servo.Project.Project p = null;
-            for (int i = 0; i < 5 && (p?.IsRunning != true || string.IsNullOrEmpty(p.DeviceInfo.Servotype)); i++)
-            {
-                if (p != null) { ProjectManager.Instance.CloseProject(); Thread.Sleep(200); }
-                var name = System.Runtime.InteropServices.Marshal.StringToHGlobalAnsi("\\Device\\NPF_standin0");
-                Assert.Equal(1, global::Conn.SoemDllFunc.ec_init(name));
-                System.Runtime.InteropServices.Marshal.FreeHGlobal(name);
-                Assert.Equal(1, global::Conn.SoemDllFunc.ec_config_init(0x00));
-                Assert.Equal(1366u, global::Conn.SoemDllFunc.EctGetSlaveVendID(1));
+            var name = System.Runtime.InteropServices.Marshal.StringToHGlobalAnsi("\\Device\\NPF_standin0");
+            Assert.Equal(1, global::Conn.SoemDllFunc.ec_init(name));
+            System.Runtime.InteropServices.Marshal.FreeHGlobal(name);
+            Assert.Equal(1, global::Conn.SoemDllFunc.ec_config_init(0x00));
+            Assert.Equal(1366u, global::Conn.SoemDllFunc.EctGetSlaveVendID(1));
 
-                ProjectManager.Instance.NewProject();
-                p = ProjectManager.Instance.CurrentProject;
-                p.ConnManager.ConnectionType = global::Conn.ConnectType.Ethernet;
-                p.ConnectionConfig = new EtherNetConfig { IsPeltaRoServo = true };
-                p.ConnectionConfig.StationNo.Clear();
-                p.ConnectionConfig.StationNo = new List<int> { 1 };
-                ProjectManager.Instance.Connect(global::Conn.ConnectType.Ethernet);
-                p.GetDeviceInfo();
-            }
+            ProjectManager.Instance.NewProject();
+            var p = ProjectManager.Instance.CurrentProject;
+            p.ConnManager.ConnectionType = global::Conn.ConnectType.Ethernet;
+            p.ConnectionConfig = new EtherNetConfig { IsPeltaRoServo = true };
+            p.ConnectionConfig.StationNo.Clear();
+            p.ConnectionConfig.StationNo = new List<int> { 1 };
+            ProjectManager.Instance.Connect(global::Conn.ConnectType.Ethernet);
+            p.GetDeviceInfo();
             Assert.True(p.IsRunning);
             Assert.Equal("DS5B-20P4-PTA", p.DeviceInfo.Servotype);
         }

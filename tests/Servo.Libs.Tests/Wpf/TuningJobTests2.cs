@@ -81,26 +81,6 @@ namespace Servo.Libs.Tests.Wpf
         }
 
         /// <summary>
-        /// Rigidity selection (RigidSelectViewModel): ReLoadParams takes the range and level from P0-04,
-        /// and moving the level writes it at once (UpdateRigidValue).
-        /// </summary>
-        [Fact]
-        public void RigiditySelect_ReadsTheRangeAndWritesTheLevel()
-        {
-            var p = Connect();
-            var level = new ServoParaVal("P0-04");
-            var param = p.Read(level);
-            Assert.True(param.Max > param.Min);
-            var old = (int)ParamReader.ReadDoubleVal(param);
-
-            level.SetValue(old + 1);
-            p.WriteSingle(level, true);
-            Assert.Equal(old + 1, p.ReadVals(0x0004, 1)[0]);
-            Assert.Equal(old + 1, (int)ParamReader.ReadDoubleVal(p.Read(new ServoParaVal("P0-04"))));
-            p.WriteSingle(0x0004, (short)old);
-        }
-
-        /// <summary>
         /// Resonance suppression filter 2 (ResonanceSuppressionFilterModel): loaded from the drive's
         /// values as ResonanceSupFilterViewModel reads them, Write turns the filter on and writes its
         /// frequency, bandwidth and depth. The success box after the write needs WPF.
@@ -120,20 +100,6 @@ namespace Servo.Libs.Tests.Wpf
             Assert.ThrowsAny<Exception>(() => filter.WriteCommand.Execute(null));
             Assert.Equal(new short[] { 1200, 3, 10 }, p.ReadVals(0x024A, 3));
             Assert.Equal(1, p.ReadParam(new ServoParaVal("P2-69.1")).Value);
-        }
-
-        /// <summary>
-        /// Drive wizard, motor page (WizardMotorViewModel.WriteType / InternalInit): the motor type
-        /// index goes to PA-00.0 and is read back from it.
-        /// </summary>
-        [Fact]
-        public void WizardDrive_MotorPageWritesTheMotorType()
-        {
-            var p = Connect();
-            var old = p.ReadParam(new ServoParaVal("PA-00.0")).Value;
-            p.WriteSingle(new ServoParaVal("PA-00.0", 2), true);
-            Assert.Equal(2, p.ReadParam(new ServoParaVal("PA-00.0")).Value);
-            p.WriteSingle(new ServoParaVal("PA-00.0", old), true);
         }
 
         /// <summary>

@@ -1,0 +1,92 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Reflection.Emit;
+using System.Runtime.CompilerServices;
+using System.Runtime.Loader;
+
+namespace Servo.Libs.Tests.Wpf
+{
+    /// <summary>
+    /// WPF does not run here. So that view models holding or calling a few WPF types load, the
+    /// runtime is handed, for the whole test run, assemblies of the WPF names holding only these:
+    /// PresentationCore: Visibility; PresentationFramework: Application (Current is one instance,
+    /// its Dispatcher runs calls at once); WindowsBase is tests/WpfTypes. Anything else of WPF
+    /// still fails to load, as before.
+    /// </summary>
+    static class WpfTypes
+    {
+        const MethodAttributes Accessor = MethodAttributes.Public | MethodAttributes.HideBySig | MethodAttributes.SpecialName;
+
+        [ModuleInitializer]
+        internal static void Install() => AssemblyLoadContext.Default.Resolving += (context, name) => name.Name switch
+        {
+            "PresentationCore" => Load(context, name, PresentationCore),
+            "PresentationFramework" => Load(context, name, PresentationFramework),
+            _ => null
+        };
+
+        /// <summary>
+        /// The timer in the named field of a view model.
+        /// </summary>
+        public static System.Windows.Threading.DispatcherTimer Timer(object vm, string field = "_timer") =>
+            (System.Windows.Threading.DispatcherTimer)vm.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(vm);
+
+        static Assembly Load(AssemblyLoadContext context, AssemblyName name, Action<ModuleBuilder> define)
+        {
+            var builder = new PersistedAssemblyBuilder(new AssemblyName(name.Name) { Version = name.Version }, typeof(object).Assembly);
+            define(builder.DefineDynamicModule(name.Name));
+            var image = new MemoryStream();
+            builder.Save(image);
+            image.Position = 0;
+            return context.LoadFromStream(image);
+        }
+
+        static void PresentationCore(ModuleBuilder module)
+        {
+            var visibility = module.DefineEnum("System.Windows.Visibility", TypeAttributes.Public, typeof(int));
+            visibility.DefineLiteral("Visible", 0);
+            visibility.DefineLiteral("Hidden", 1);
+            visibility.DefineLiteral("Collapsed", 2);
+            visibility.CreateType();
+        }
+
+        static void PresentationFramework(ModuleBuilder module)
+        {
+            var owner = typeof(System.Windows.Threading.DispatcherObject);
+            var app = module.DefineType("System.Windows.Application", TypeAttributes.Public, owner);
+            var ctor = Constructor(app, owner.GetConstructor(BindingFlags.Instance | BindingFlags.NonPublic, Type.EmptyTypes));
+            var current = app.DefineField("_current", app, FieldAttributes.Private | FieldAttributes.Static);
+            Body(app.DefineTypeInitializer(), il =>
+            {
+                il.Emit(OpCodes.Newobj, ctor);
+                il.Emit(OpCodes.Stsfld, current);
+            });
+            var get = app.DefineMethod("get_Current", Accessor | MethodAttributes.Static, app, Type.EmptyTypes);
+            Body(get, il => il.Emit(OpCodes.Ldsfld, current));
+            app.DefineProperty("Current", PropertyAttributes.None, app, null).SetGetMethod(get);
+            app.CreateType();
+        }
+
+        static ConstructorBuilder Constructor(TypeBuilder type, ConstructorInfo baseCtor, MethodAttributes access = MethodAttributes.Public)
+        {
+            var ctor = type.DefineConstructor(access | MethodAttributes.HideBySig | MethodAttributes.SpecialName | MethodAttributes.RTSpecialName, CallingConventions.Standard, Type.EmptyTypes);
+            Body(ctor.GetILGenerator(), il =>
+            {
+                il.Emit(OpCodes.Ldarg_0);
+                il.Emit(OpCodes.Call, baseCtor);
+            });
+            return ctor;
+        }
+
+        static void Body(MethodBuilder m, Action<ILGenerator> emit) => Body(m.GetILGenerator(), emit);
+
+        static void Body(ConstructorBuilder m, Action<ILGenerator> emit) => Body(m.GetILGenerator(), emit);
+
+        static void Body(ILGenerator il, Action<ILGenerator> emit)
+        {
+            emit(il);
+            il.Emit(OpCodes.Ret);
+        }
+    }
+}
