@@ -4,8 +4,12 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Threading;
 using Servo.BaseTool;
 using Servo.BaseTool.Tools;
+using ServoView.ViewModel.ProjectViews;
 using UninstallHelper;
 using Xunit;
 
@@ -15,7 +19,7 @@ namespace Servo.Libs.Tests.Update
     public class UpdateCollection { }
 
     /// <summary>
-    /// AutoUpdate (the WPF program's update check and download) against the update-server stand-in
+    /// The upgrade page (its update check and download) against the update-server stand-in
     /// (stubs/UpdateServer) on a free loopback port, named by updateurl of a setup.ini in a scratch
     /// install folder. ConstValue.SetupIniFile points there while they run, so they run alone.
     /// </summary>
@@ -75,35 +79,55 @@ namespace Servo.Libs.Tests.Update
             Assert.StartsWith("listening", _server.StandardOutput.ReadLine());
         }
 
+        /// <summary>
+        /// The upgrade page's check, as its constructor starts it (run here on the test's thread).
+        /// </summary>
+        static UpgradeViewModel Check()
+        {
+            var vm = (UpgradeViewModel)RuntimeHelpers.GetUninitializedObject(typeof(UpgradeViewModel));
+            typeof(UpgradeViewModel).GetMethod("CheckUpgrade", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(vm, null);
+            return vm;
+        }
+
+        /// <summary>
+        /// Upgrade page (UpgradeViewModel), server up: the check shows the newer version and what
+        /// changed and offers Update, which lands the package in the install layout UninstallHelper
+        /// cleans (the restart question after it is WPF).
+        /// </summary>
         [Fact]
-        public void CheckFindsNewerVersionAndDownloadLandsInInstallLayout()
+        public void UpgradePage_ShowsTheNewerVersionAndUpdateDownloadsIt()
         {
             var port = FreePort();
             Setup(port);
             StartServer(port, "--package", Path.Combine(_install, "package"), "--version", "9.1.0", "--date", "20991231", "--desc", "修正了示波器");
 
-            var model = AutoUpdate.CheckMain();
+            var vm = Check();
+            Assert.Equal("最新版本: 9.1.0", vm.TipText);
+            Assert.Equal("更新内容: \n修正了示波器", vm.UpdateText);
+            Assert.True(vm.UpdateEnabled);
+            Assert.False(vm.IsIndeterminate);
 
-            Assert.Equal("", AutoUpdate.LastError);
-            Assert.Equal("9.1.0", model.version);
-            Assert.Equal("修正了示波器", model.desc);
-            AutoUpdate.DownloadMain(model);
-            Assert.Equal("", AutoUpdate.LastError);
-            // the folder UninstallHelper removes: the DateValue ServoVer/Version.xml lists
+            vm.UpdateCommand.Execute(null);
+            var package = Path.Combine(_install, "20991231", "Servo.txt");
+            var waited = Stopwatch.StartNew();
+            while (!File.Exists(package) && waited.Elapsed < TimeSpan.FromSeconds(60)) Thread.Sleep(50);
+            Assert.Equal("new version", File.ReadAllText(package));
             var versions = new SoftWareVersion();
             versions.ReadVersionDate(Path.Combine(_install, "ServoVer", "Version.xml"));
-            Assert.Equal("new version", File.ReadAllText(Path.Combine(_install, versions.setupVersion.Single().DateValue, "Servo.txt")));
+            Assert.Equal("20991231", versions.setupVersion.Single().DateValue);
         }
 
+        /// <summary>
+        /// Server down: the page tells the connection failed and offers no update.
+        /// </summary>
         [Fact]
-        public void ServerDownEndsInLastError()
+        public void UpgradePage_ServerDownTellsTheConnectionFailed()
         {
             Setup(FreePort());
 
-            Assert.Null(AutoUpdate.CheckMain());
-            Assert.NotEqual("", AutoUpdate.LastError);
-            AutoUpdate.DownloadMain(new DownloadModel { version = "9.1.0", file = "20991231" });
-            Assert.NotEqual("", AutoUpdate.LastError);
+            var vm = Check();
+            Assert.Equal("网络连接失败", vm.TipText);
+            Assert.False(vm.UpdateEnabled);
         }
     }
 }

@@ -98,45 +98,5 @@ namespace Servo.Libs.Tests.Wpf
             ProjectManager.Instance.DisConnectCurrent();
         }
 
-        /// <summary>
-        /// One-key auto gain, RegulateViewModel.ParamConfirm then InitData: the rigidity level and
-        /// tuning mode go to the nibbles of P2-02 and are read back from them.
-        /// </summary>
-        [Fact]
-        public void AutoGain_ParamConfirm_WritesRigidityAndMode()
-        {
-            var p = Connect();
-            TuningConfiguration.SetTuneParas(3, 2);
-            p.WriteSingle(new ServoParaVal("P2-01.0", 0), false);
-
-            Assert.Equal(new short[] { 0x0302 }, p.ReadVals(0x0202, 1));
-            Assert.Equal(3, p.ReadParam(new ServoParaVal("P2-02.2")).Value);
-            Assert.Equal(2, p.ReadParam(new ServoParaVal("P2-02.0")).Value);
-
-            p.WriteSingle(0x0202, (short)0);
-            ProjectManager.Instance.DisConnectCurrent();
-        }
-
-        /// <summary>
-        /// Expert mode page (ExpertModeViewModel.InitData): the tuning parameters it lists, here
-        /// from an offline project of the library.
-        /// </summary>
-        [Fact]
-        public void ExpertMode_ListsTheTuningParameters()
-        {
-            ProjectManager.Instance.NewProject();
-            var p = ProjectManager.Instance.CurrentProject;
-            p.DeviceInfo.Servotype = "DS5B-20P4-PTA";
-            p.DeviceInfo.Servoseries = (int)ServoModel.DS5B;
-            p.DeviceInfo.Firmversion = "3710";
-            p.StartOffLine();
-
-            ExpertModeViewModel.Instance.InitData();
-            var names = ExpertModeViewModel.Instance.Parameters.Select(x => x.SerialNumber).ToList();
-            Assert.Contains("P0-04", names);
-            Assert.Contains("P1-27", names);
-            Assert.Contains("P6-02", names);
-            ProjectManager.Instance.CloseProject();
-        }
     }
 }

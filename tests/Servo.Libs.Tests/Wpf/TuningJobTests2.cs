@@ -116,8 +116,8 @@ namespace Servo.Libs.Tests.Wpf
         }
 
         /// <summary>
-        /// Expert mode: an edit in its list (ExpertModeViewModel.UpdateParams on ParamsModified) is
-        /// written to the drive while online.
+        /// Expert mode (ExpertModeViewModel): lists the tuning parameters; an edit in its list
+        /// (UpdateParams on ParamsModified) is written to the drive while online.
         /// </summary>
         [Fact]
         public void ExpertMode_AnEditGoesToTheDrive()
@@ -128,6 +128,8 @@ namespace Servo.Libs.Tests.Wpf
             var vm = ExpertModeViewModel.Instance;
             vm.InitData();
             vm.InitEvents();
+            Assert.Contains(vm.Parameters, x => x.SerialNumber == "P0-04");
+            Assert.Contains(vm.Parameters, x => x.SerialNumber == "P6-02");
             vm.Parameters.First(x => x.SerialNumber == "P1-27").ShowValue = "120";
             vm.DisposeEvents();
             Assert.Equal(120, p.ReadVals(0x011B, 1)[0]);

@@ -26,7 +26,7 @@ namespace Servo.Libs.Tests.Wpf
     /// </summary>
     public sealed partial class JobsTests
     {
-        static object Call(object vm, string method, params object[] args)
+        internal static object Call(object vm, string method, params object[] args)
         {
             try
             {
@@ -38,7 +38,7 @@ namespace Servo.Libs.Tests.Wpf
             }
         }
 
-        static void Set(object vm, string field, object value) => vm.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(vm, value);
+        internal static void Set(object vm, string field, object value) => vm.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(vm, value);
 
         short Reg(int address) => ProjectManager.Instance.CurrentProject.ReadVals((ushort)address, 1)[0];
 

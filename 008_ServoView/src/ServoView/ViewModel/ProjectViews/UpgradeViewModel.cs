@@ -112,6 +112,11 @@ namespace ServoView.ViewModel.ProjectViews
                     UpdateEnabled = true;
                 });
             }
+            else if (!string.IsNullOrEmpty(AutoUpdate.LastError))
+            {
+                // The host answers the ping but its server does not: no version was read.
+                this.UpdateTextFunc(LanguageManager.Instance.GetResoucesString("网络连接失败"));
+            }
             else
             {
                 string version = InIHelper.ReadString("AboutForm", "ver", "1.0.0.0", ConstValue.SetupIniFile);
