@@ -68,9 +68,9 @@ namespace Servo.Libs.Tests.Wpf
             app.CreateType();
         }
 
-        static ConstructorBuilder Constructor(TypeBuilder type, ConstructorInfo baseCtor, MethodAttributes access = MethodAttributes.Public)
+        static ConstructorBuilder Constructor(TypeBuilder type, ConstructorInfo baseCtor)
         {
-            var ctor = type.DefineConstructor(access | MethodAttributes.HideBySig | MethodAttributes.SpecialName | MethodAttributes.RTSpecialName, CallingConventions.Standard, Type.EmptyTypes);
+            var ctor = type.DefineConstructor(MethodAttributes.Public | MethodAttributes.HideBySig | MethodAttributes.SpecialName | MethodAttributes.RTSpecialName, CallingConventions.Standard, Type.EmptyTypes);
             Body(ctor.GetILGenerator(), il =>
             {
                 il.Emit(OpCodes.Ldarg_0);
