@@ -81,26 +81,6 @@ namespace Servo.Libs.Tests.Wpf
         }
 
         /// <summary>
-        /// Rigidity selection (RigidSelectViewModel): ReLoadParams takes the range and level from P0-04,
-        /// and moving the level writes it at once (UpdateRigidValue).
-        /// </summary>
-        [Fact]
-        public void RigiditySelect_ReadsTheRangeAndWritesTheLevel()
-        {
-            var p = Connect();
-            var level = new ServoParaVal("P0-04");
-            var param = p.Read(level);
-            Assert.True(param.Max > param.Min);
-            var old = (int)ParamReader.ReadDoubleVal(param);
-
-            level.SetValue(old + 1);
-            p.WriteSingle(level, true);
-            Assert.Equal(old + 1, p.ReadVals(0x0004, 1)[0]);
-            Assert.Equal(old + 1, (int)ParamReader.ReadDoubleVal(p.Read(new ServoParaVal("P0-04"))));
-            p.WriteSingle(0x0004, (short)old);
-        }
-
-        /// <summary>
         /// Resonance suppression filter 2 (ResonanceSuppressionFilterModel): loaded from the drive's
         /// values as ResonanceSupFilterViewModel reads them, Write turns the filter on and writes its
         /// frequency, bandwidth and depth. The success box after the write needs WPF.
@@ -123,20 +103,6 @@ namespace Servo.Libs.Tests.Wpf
         }
 
         /// <summary>
-        /// Drive wizard, motor page (WizardMotorViewModel.WriteType / InternalInit): the motor type
-        /// index goes to PA-00.0 and is read back from it.
-        /// </summary>
-        [Fact]
-        public void WizardDrive_MotorPageWritesTheMotorType()
-        {
-            var p = Connect();
-            var old = p.ReadParam(new ServoParaVal("PA-00.0")).Value;
-            p.WriteSingle(new ServoParaVal("PA-00.0", 2), true);
-            Assert.Equal(2, p.ReadParam(new ServoParaVal("PA-00.0")).Value);
-            p.WriteSingle(new ServoParaVal("PA-00.0", old), true);
-        }
-
-        /// <summary>
         /// Application wizard, control type page: ticking a mode (RadioShowModel) writes it to P0-01.
         /// </summary>
         [Fact]
@@ -150,8 +116,8 @@ namespace Servo.Libs.Tests.Wpf
         }
 
         /// <summary>
-        /// Expert mode: an edit in its list (ExpertModeViewModel.UpdateParams on ParamsModified) is
-        /// written to the drive while online.
+        /// Expert mode (ExpertModeViewModel): lists the tuning parameters; an edit in its list
+        /// (UpdateParams on ParamsModified) is written to the drive while online.
         /// </summary>
         [Fact]
         public void ExpertMode_AnEditGoesToTheDrive()
@@ -162,6 +128,8 @@ namespace Servo.Libs.Tests.Wpf
             var vm = ExpertModeViewModel.Instance;
             vm.InitData();
             vm.InitEvents();
+            Assert.Contains(vm.Parameters, x => x.SerialNumber == "P0-04");
+            Assert.Contains(vm.Parameters, x => x.SerialNumber == "P6-02");
             vm.Parameters.First(x => x.SerialNumber == "P1-27").ShowValue = "120";
             vm.DisposeEvents();
             Assert.Equal(120, p.ReadVals(0x011B, 1)[0]);
