@@ -199,8 +199,9 @@ namespace Servo.Project.Common
         /// <returns>将参数内容按16位字转换为短整型序列</returns>
         public short[] GetCurrentFormData(ServoAxis slaveAdd, string serialName)
         {
-            // A pending edit takes priority over the value last read from the drive. If the name
-            // is in neither set, an empty array is returned.
+            // A pending edit takes priority over the value last read from the drive; a bit field
+            // gives its whole word. If the name is in neither set, an empty array is returned.
+            serialName = _Paras[slaveAdd].KeyOf(serialName);
             if (_Paras[slaveAdd].ModifiedParas.ContainsKey(serialName))
             {
                 return _Paras[slaveAdd].ModifiedParas[serialName].ShortsValue;

@@ -392,7 +392,7 @@ namespace Servo.Project.Common
             return fit;
         }
 
-        private string KeyOf(string serialNumber) => !RealParas.ContainsKey(serialNumber) && serialNumber.Length > 5 && serialNumber[5] == '.' ? serialNumber[..5] : serialNumber;
+        internal string KeyOf(string serialNumber) => !RealParas.ContainsKey(serialNumber) && serialNumber.Length > 5 && serialNumber[5] == '.' ? serialNumber[..5] : serialNumber;
 
         public void ModifyParam(string serialNumber, short[] value)
         {

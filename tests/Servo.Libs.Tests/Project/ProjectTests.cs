@@ -195,6 +195,27 @@ namespace Servo.Libs.Tests.Projects
             ProjectManager.Instance.DisConnectCurrent();
         }
 
+        /// <summary>
+        /// A bit field read by name from the form data (GetFormVal, as the DDR motor pages read
+        /// PA-23.0 for the unit of PA-52) is its digit of the word the drive holds.
+        /// </summary>
+        [Fact]
+        public void FormValueOfABitFieldIsItsDigitOfTheWord()
+        {
+            var p = _drive.Online();
+            try
+            {
+                p.WriteSingle(new ServoParaVal("PA-23", new short[] { 0x0021 }));
+                Assert.Equal(1, p.GetFormVal("PA-23.0").Value);
+                Assert.Equal(2, p.GetFormVal("PA-23.1").Value);
+            }
+            finally
+            {
+                p.WriteSingle(new ServoParaVal("PA-23", new short[] { 0 }));
+                ProjectManager.Instance.DisConnectCurrent();
+            }
+        }
+
         [Fact]
         public void LibraryTables_AlarmMonitorTuningAndSampling()
         {
