@@ -118,7 +118,8 @@ namespace Servo.ViewModel
             }
 
             // The lines are carried out in order: SLEEP waits its count in ms, a field shorter than
-            // a word is written into the word read back, anything else is written as it stands.
+            // a word is written into the word read back, anything else is written as it stands; a
+            // line that is neither holds no value and is not sent.
             var project = ProjectManager.Instance.CurrentProject;
             foreach (var model in inputModelList)
             {
@@ -131,7 +132,7 @@ namespace Servo.ViewModel
                     var cur = project.ReadVals(model.Address, 1);
                     project.WriteSingle(model.Address, cur[0].BitWrite(model.Value[0], model.SubAddressStart, model.BitLength, false));
                 }
-                else
+                else if (model.Value != null)
                 {
                     project.WriteSingle(model.Address, model.Value);
                 }
