@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using Servo.BaseTool;
-using Servo.BaseTool.Tools;
 using Servo.Libs.Tests.Drive;
 using Servo.Libs.Tests.Projects;
 using Servo.Project.Utility;
@@ -41,12 +40,10 @@ namespace Servo.Libs.Tests.Wpf
             while (ProjectManager.Instance.CurrentProject != null) ProjectManager.Instance.CloseProject();
         }
 
-        static List<ServoParaVal> Vals(params string[] names) => names.Select(x => new ServoParaVal(x)).ToList();
-
         /// <summary>
-        /// Motor identification, second page (IdentifyPage2 over IdentifyConfigViewModel, whose timers
-        /// are WPF) on a linear drive: the encoder read, ABZ picked, the page's rows built from the
-        /// drive, PA-02.1, PA-04 and PA-02.2 entered; Write sends the rows and the encoder type.
+        /// Motor identification, second page (IdentifyPage2 over IdentifyConfigViewModel) on a linear
+        /// drive: no encoder read, ABZ picked, the page's rows built from the drive, PA-02.1, PA-04
+        /// and PA-02.2 entered; Write sends the rows and the encoder type (its success box is WPF).
         /// </summary>
         [Fact]
         public void IdentifyPage2_LinearDriveWritesItsRowsAndTheEncoderType()
@@ -63,19 +60,15 @@ namespace Servo.Libs.Tests.Wpf
                 Assert.Equal("DL6-20P4-PTA", p.DeviceInfo.Servotype);
                 p.WriteSingle(0x0A01, (short)0x0020);
                 p.WriteSingle(0x0A02, (short)0x0103);
-                // InitValues: no encoder yet; the user picks ABZ (1) and ResetItems builds the rows
-                Assert.Equal(0, p.ReadParam(new ServoParaVal("PA-01.0")).Value);
-                var page2 = new List<ShowMotorInfo> { new(p.LoadParamBySerialNumber(p.ReadParam(new ServoParaVal("PA-55")).SerialNumber)) };
-                page2.AddRange(p.ReadParams(Vals("PA-02.1", "PA-04")).Select(x => new ShowMotorInfo(p.LoadParamBySerialNumber(x.SerialNumber))));
-                var pa05To10 = p.ReadParams(Vals("PA-05", "PA-06", "PA-07", "PA-08", "PA-09", "PA-02.2"))
-                    .Select(x => new ShowMotorInfo(p.LoadParamBySerialNumber(x.SerialNumber))).ToList();
-                page2[1].ShowValue = "3";
-                page2[2].ShowValue = "250";
-                pa05To10[5].ShowValue = "2";
-                // WriteDatas
-                p.WriteParams(page2.Select(x => x.RealPara));
-                p.WriteParams(pa05To10.Select(x => x.RealPara));
-                p.WriteSingle(new ServoParaVal("PA-01.0", 1), false);
+                var vm = new IdentifyConfigViewModel();
+                vm.InitValues();
+                Assert.Equal(0, (int)vm.EncoderItem.Value);
+                vm.EncoderItem = vm.EncoderTypes[1];
+                ShowMotorInfo Row(string sn) => vm.ParametersPage2.Concat(vm.ShowPA05To10).First(x => x.RealPara.SerialNumber == sn);
+                Row("PA-02.1").ShowValue = "3";
+                Row("PA-04").ShowValue = "250";
+                Row("PA-02.2").ShowValue = "2";
+                Assert.ThrowsAny<Exception>(() => vm.WriteCommand.Execute(null));
                 Assert.Equal(new short[] { 0x0021, 0x0233 }, p.ReadVals(0x0A01, 2));
                 Assert.Equal(250, p.ReadVals(0x0A04, 1)[0]);
             }
@@ -88,9 +81,9 @@ namespace Servo.Libs.Tests.Wpf
         }
 
         /// <summary>
-        /// Fast control, speed mode (FastControlViewModel.Write, whose list refresh and message are
-        /// WPF): the page's speed set, P2-04.2 entered, Write and its read-back; every row keeps a
-        /// value; P2-04.3 entered and a second Write: both digits on the drive, the others kept.
+        /// Fast control, speed mode (FastControlViewModel): P2-04.2 entered and Write; its success
+        /// box is WPF, so Write's read-back after it is done here on the page's own rows: every row
+        /// keeps a value; P2-04.3 entered and a second Write: both digits on the drive, the others kept.
         /// </summary>
         [Fact]
         public void FastControl_WriteReadBackAndWriteAgain()
@@ -99,55 +92,17 @@ namespace Servo.Libs.Tests.Wpf
             p.WriteSingle(0x0204, (short)0x1234);
             var vm = new FastControlViewModel();
             vm.InitDatas();
-            List<RealParaItem> Items(string name) => (List<RealParaItem>)typeof(FastControlViewModel).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(vm);
-            var speeds = Items("_speedItems");
-            RealParaItem Row(string sn) => speeds.First(x => x.SerialNumber == sn);
-            void Write()
-            {
-                p.WriteSingle(new ServoParaVal("P0-01", 3), true);
-                p.WriteSingle(new ServoParaVal("P5-29.0～1", 16), false);
-                p.WriteParams(speeds.Where(x => !new[] { "P1-00", "P1-01", "P1-02", "P2-35" }.Contains(x.SerialNumber)).ToList());
-                var toqures = Items("_toqureItems");
-                p.ReadParams(ref toqures, false);
-                p.ReadParams(ref speeds, false);
-            }
+            vm.CheckSpeed = true;
+            RealParaItem Row(string sn) => vm.Parameters.First(x => x.SerialNumber == sn);
             Row("P2-04.2").ShowValue = "3";
-            Write();
+            Assert.ThrowsAny<Exception>(() => vm.WriteCommand.Execute(null));
+            var speeds = (List<RealParaItem>)typeof(FastControlViewModel).GetField("_speedItems", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(vm);
+            p.ReadParams(ref speeds, false);
             Assert.All(new[] { "P1-26.0", "P2-04.2", "P2-04.3" }, x => Assert.Single(Row(x).Shorts));
             Assert.Equal("3", Row("P2-04.2").ShowValue);
             Row("P2-04.3").ShowValue = "2";
-            Write();
+            Assert.ThrowsAny<Exception>(() => vm.WriteCommand.Execute(null));
             Assert.Equal(0x2334, p.ReadVals(0x0204, 1)[0]);
-        }
-
-        /// <summary>
-        /// Jog page (DottingViewModel, whose timer is WPF): on open it keeps the drive's settings
-        /// (_saveParameter, bit fields of P4-03 and P5-35 included) and writes its jog set-up, the
-        /// user turns repeat on; on close it stops and puts every kept setting back.
-        /// </summary>
-        [Fact]
-        public void Dotting_CloseRestoresTheSettingsItKept()
-        {
-            var p = Online();
-            p.WriteSingle(0x0403, (short)0x0212);
-            p.WriteSingle(0x0523, (short)0x0105);
-            var p0 = p.ReadVals(0x0000, 4);
-            var p4 = p.ReadVals(0x0400, 24);
-            // InitData
-            var save = Clone.DeepClone(p.ReadParams(Vals("P4-10～P4-11", "P4-17～P4-18", "P0-00", "P0-01", "P0-03", "P4-03.0", "P4-03.1", "P4-03.2",
-                "P4-04", "P4-08", "P4-12", "P4-13", "P4-14", "P4-16", "P4-19", "P4-20", "P4-21", "P4-23", "P5-35.0～1", "P5-35.2", "P5-35.3")));
-            foreach (var (a, v) in new (ushort, short)[] { (1, 5), (3, 2), (1027, 0x130), (1032, 1), (1027, 0x130), (1028, 2), (1036, 1000), (1043, 1000),
-                (1037, 1000), (1038, 1000), (1044, 1000), (1045, 1000), (1040, 2000), (1047, 2000), (1027, 0x100), (1028, 2) })
-                p.WriteSingle(a, v);
-            p.WriteSingle(new ServoParaVal("P4-10～P4-11", 24000), true);
-            p.WriteSingle(new ServoParaVal("P4-17～P4-18", -24000), true);
-            // Dispose: Stop, ExitJog, the kept settings
-            p.WriteSingle(8453, (short)0);
-            p.WriteSingle(0x2100, (short)0);
-            p.WriteParams(save, true);
-            Assert.Equal(p0, p.ReadVals(0x0000, 4));
-            Assert.Equal(p4, p.ReadVals(0x0400, 24));
-            Assert.Equal(0x0105, p.ReadVals(0x0523, 1)[0]);
         }
 
         /// <summary>

@@ -6,7 +6,7 @@ namespace Servo.Libs.Tests.Wpf
 {
     /// <summary>
     /// Electronic gear ratio calculator (Tools menu, ElecGearRatioCalcViewModel). The view model holds
-    /// a System.Windows.Visibility, which <see cref="WpfTypes"/> gives it; its own calculation runs.
+    /// a System.Windows.Visibility, which tests/WpfTypes gives it; its own calculation runs.
     /// </summary>
     public class GearRatioTests
     {

@@ -1,15 +1,20 @@
 using System;
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Threading;
+using ScottPlot.Plottable;
 using Servo.BaseTool;
 using Servo.BaseTool.Tools;
 using Servo.Libs.Tests.Projects;
 using Servo.Project.Config;
 using Servo.Project.Utility;
 using Servo.ViewModel;
+using Servo.ViewModel.ErrConfig;
+using Servo.ViewModel.OscillogramConfig;
 using ServoView;
+using ServoView.ViewModel.OscillogramConfig;
 using Xunit;
 
 namespace Servo.Libs.Tests.Wpf
@@ -36,79 +41,68 @@ namespace Servo.Libs.Tests.Wpf
         }
 
         /// <summary>
-        /// Real-time scope (ConOscillogramViewModel, whose chart is WPF): two lines on axis 0
-        /// (motor speed, current feedback), Freq 50, SampleTime 100; Start writes the channels and
-        /// the rate as CalcFreq does and resets the sampling, then ReadCacheData's passes run until
-        /// the reads have gone past one full pass of the drive's buffer. Every value read is the
-        /// stand-in's sample of that record.
+        /// Real-time scope (ConOscillogramViewModel): two lines on axis 0 (motor speed, current
+        /// feedback), Freq 50, SampleTime 100. Start draws on the WPF chart, so the page is set as
+        /// Start leaves it (its chart holding just the two lines), CalcFreq writes the rate, and
+        /// ReadCacheData, which the read thread runs, runs pass by pass until the lines have gone
+        /// past one full pass of the drive's buffer. Every value plotted is the stand-in's sample
+        /// of that record.
         /// </summary>
         [Fact]
         public void RealTimeScope_ReadsPastOneFullPassOfTheRing()
         {
             var p = _drive.Online();
-            int freq = 50, sampleTime = 100, max = 2;
+            var vm = ConOscillogramViewModel.Instance;
             var regs = RegConfig.Instance.Serials[1].Regs;
-            var lines = new[] { Convert.ToInt16(regs[0].Value, 16), Convert.ToInt16(regs[3].Value, 16) };
+            var lines = new List<LineConfigViewModel> { new() { Channels = regs, SelectedIndex = 0 }, new() { Index = 1, Channels = regs, SelectedIndex = 3 } };
             var channel = new ChannelConfigAndData { Axis = 0 };
-            for (int i = 0; i < lines.Length; i++)
+            foreach (var line in lines)
             {
-                p.WriteSingle(0, p.GetParamInfo("P8-0" + i).ModbusAddress, new[] { (ushort)lines[i] });
-                channel.ChannelConfig.Add(new ChannelConfigInfo { ChannelConfig = lines[i], ByteLength = CurveData.GetLengthByDataType(CurveData.GetDataTypeByChannelType(lines[i])), TotalIndex = i, PartIndex = i });
+                p.WriteSingle(0, p.GetParamInfo("P8-0" + line.Index).ModbusAddress, new[] { (ushort)line.CurrentValue });
+                channel.ChannelConfig.Add(new ChannelConfigInfo { ChannelConfig = line.CurrentValue, ByteLength = CurveData.GetLengthByDataType(CurveData.GetDataTypeByChannelType(line.CurrentValue)), TotalIndex = line.Index, PartIndex = line.Index });
             }
-            p.WriteParams(new List<ServoParaVal> { new("P8-16", new short[] { 1 }), new("P8-17", new short[] { (short)(p.DeviceInfo.NaturalFrequency / (freq / max)) }), new("P8-18", new short[] { (short)(sampleTime / max) }) }, true);
+            var plotted = new List<DataLogger> { new(), new() };
+            var chart = RuntimeHelpers.GetUninitializedObject(Field(vm, "_chart").FieldType);
+            foreach (var (name, value) in new (string, object)[] { ("_lock", new object()), ("_xUnits", new List<double> { 1, 1 }), ("<Lines>k__BackingField", plotted) })
+                Field(chart, name).SetValue(chart, value);
+            foreach (var (name, value) in new (string, object)[] { ("_chart", chart), ("_runSlaves", lines), ("_slaves", new List<byte> { 0 }), ("_channelConfig", new List<ChannelConfigAndData> { channel }), ("_max", 2), ("_totalNum", new Dictionary<int, int> { [0] = 0, [1] = 0 }) })
+                Field(vm, name).SetValue(vm, value);
+            vm.Freq = 50;
+            vm.SampleTime = 100;
+            vm.CalcFreq(lines);
             p.SampleReset();
-            var curves = new[] { new List<double>(), new List<double>() };
             var guard = System.Diagnostics.Stopwatch.StartNew();
             try
             {
-                while (curves[0].Count <= sampleTime / max + 10 && guard.Elapsed.TotalSeconds < 60)
+                Field(vm, "_isStart").SetValue(vm, true);
+                while (plotted[0].Count <= 60 && guard.Elapsed.TotalSeconds < 60)
                 {
-                    // One pass of ReadCacheData
-                    var haveReadLength = channel.GetOffset(sampleTime, max);
-                    var length = sampleTime / max * channel.SumLength / 2;
-                    var readLength = (ushort)Math.Min(haveReadLength * channel.SumLength / 2, length);
-                    var endAddress = (ushort)(16384 + length);
-                    short[] time = new short[readLength];
-                    if ((ushort)(channel.Address + readLength) < endAddress)
-                    {
-                        time = p.ReadVals(0, channel.Address, readLength);
-                        channel.Address = (ushort)(channel.Address + readLength);
-                    }
-                    else
-                    {
-                        short[] tailData = p.ReadVals(0, channel.Address, (ushort)(endAddress - channel.Address));
-                        channel.Address = 16384;
-                        short[] headData = p.ReadVals(0, channel.Address, (ushort)(time.Length - tailData.Length));
-                        channel.Address = (ushort)(channel.Address + headData.Length);
-                        if (time.Length >= tailData.Length) Array.Copy(tailData, 0, time, 0, tailData.Length);
-                        if (time.Length >= headData.Length + tailData.Length) Array.Copy(headData, 0, time, tailData.Length, headData.Length);
-                    }
-                    channel.RawData = time.ShortArrayToByteArray();
-                    channel.CalcCurveData();
-                    for (int j = 0; j < 2; j++) curves[j].AddRange(channel.GetCurveDataList(j));
+                    JobsTests.Call(vm, "ReadCacheData");
                     Thread.Sleep(1);
                 }
             }
             finally
             {
+                Field(vm, "_isStart").SetValue(vm, false);
+                Field(vm, "_chart").SetValue(vm, null);
                 p.WriteParams(new List<ServoParaVal> { new("P8-00", new short[] { 0 }), new("P8-01", new short[] { 0 }) }, true);
             }
-            // The stand-in's record r of P: channel c holds 100 (c + 1) sin(2 pi (c + 1) r / P).
-            int points = sampleTime / max;
-            Assert.True(curves[0].Count > points);
-            for (int k = 0; k < curves[0].Count; k++)
+            // The stand-in's record r of 50: channel c holds 100 (c + 1) sin(2 pi (c + 1) r / 50).
+            Assert.True(plotted[0].Count > 50);
+            for (int k = 0; k < plotted[0].Count; k++)
             {
-                double a = 2 * Math.PI * (k % points) / points;
-                Assert.Equal((float)(100 * Math.Sin(a)), curves[0][k], 3);
-                Assert.Equal((int)(200 * Math.Sin(2 * a)), curves[1][k]);
+                double a = 2 * Math.PI * (k % 50) / 50;
+                Assert.Equal((float)(100 * Math.Sin(a)), plotted[0].Data[k].Y, 3);
+                Assert.Equal((int)(200 * Math.Sin(2 * a)), plotted[1].Data[k].Y);
             }
         }
 
+        static FieldInfo Field(object o, string name) => o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic);
+
         /// <summary>
-        /// Alarm view (ErrAlarmViewModel, whose brushes and timer are WPF): the drive holds current
-        /// alarm E-002 and past alarms E-002, E-007; the lists are read as InitParams / LoadParams
-        /// do, then Clear writes the clear word and reads again: the current list is empty, the
-        /// past list is what the drive holds.
+        /// Alarm page (ErrAlarmViewModel): the drive holds current alarm E-002 and past alarms
+        /// E-002, E-007; the page lists them, then Clear clears the drive and reads again: the
+        /// current list is empty, the past list is what the drive holds.
         /// </summary>
         [Fact]
         public void AlarmView_AfterClearListsWhatTheDriveHolds()
@@ -116,50 +110,18 @@ namespace Servo.Libs.Tests.Wpf
             var p = _drive.Online();
             p.WriteSingle(0x1100, (short)2);
             p.WriteSingle(0x1110, new short[] { 2, 7 });
-            var currentAlarm = new ObservableCollection<AlarmInfos>();
-            var historyAlarm = new ObservableCollection<AlarmInfos>();
-            void InitParams()
-            {
-                var paras = p.ReadParams(Enumerable.Range(0, 48).Select(i => new ServoParaVal("U1-" + i.ToString("00"))).ToList());
-                void LoadParams(int start, int end, ObservableCollection<AlarmInfos> infos, string startChar)
-                {
-                    int n = 0;
-                    for (int i = start; i <= end; i++)
-                    {
-                        var param = paras.FirstOrDefault(x => x.SerialNumber.Equals("U1-" + i.ToString("00")));
-                        if (param == null) continue;
-                        if (param.Value == 0) continue;
-                        var val = p.LoadParamBySerialNumber(param.SerialNumber);
-                        val.SetShowValue(param.ShortsValue, false);
-                        string errCode = startChar + "-" + param.Value.ToString("000");
-                        string describe = LanguageManager.Instance.GetResoucesString(val.Description.Replace("\n", "\r\n"));
-                        var servoAlarm = AllServoAlarm.Instance.AlarmLists.FirstOrDefault(x => x.ErrorCode == errCode);
-                        if (infos.Count <= n) infos.Add(new AlarmInfos { ErrorCode = errCode, Describe = describe, TipInfo = servoAlarm?.ErrorDescription });
-                        else
-                        {
-                            infos[n].ErrorCode = errCode;
-                            infos[n].Describe = describe;
-                            infos[n].TipInfo = servoAlarm?.ErrorDescription;
-                        }
-                        n++;
-                    }
-                    while (infos.Count > n) infos.RemoveAt(n);
-                }
-                LoadParams(0, 0, currentAlarm, "E");
-                LoadParams(16, 31, historyAlarm, "E");
-            }
+            var vm = new ErrAlarmViewModel();
             try
             {
-                InitParams();
-                Assert.Equal(new[] { "E-002" }, currentAlarm.Select(x => x.ErrorCode));
-                // Clear
-                p.WriteSingle((ushort)0x2000, (short)1);
-                InitParams();
-                Assert.Empty(currentAlarm);
-                Assert.Equal(new[] { "E-002", "E-007" }, historyAlarm.Select(x => x.ErrorCode));
+                vm.InitData();
+                Assert.Equal(new[] { "E-002" }, vm.CurrentAlarm.Select(x => x.ErrorCode));
+                vm.ClearAlarm.Execute(null);
+                Assert.Empty(vm.CurrentAlarm);
+                Assert.Equal(new[] { "E-002", "E-007" }, vm.HistoryAlarm.Select(x => x.ErrorCode));
             }
             finally
             {
+                vm.DisposeData();
                 p.WriteSingle(0x1100, (short)0);
                 p.WriteSingle(0x1110, new short[] { 0, 0 });
             }

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using Servo.BaseTool;
+using Servo.BaseTool.Enum;
 using Servo.Project.Config;
 using Servo.Project.Utility;
 using Servo.ViewModel.ControlConfig;
@@ -44,15 +45,16 @@ namespace Servo.Libs.Tests.Wpf
 
         /// <summary>
         /// The jog page (DottingViewModel) on an idle drive in position mode (P0-00 = 0, P0-01 = 0: the page
-        /// refuses position jog in bus mode, the library's default); its handler of drive state
-        /// changes is left out (it would write on states the test does not set).
+        /// refuses position jog in bus mode, the library's default), opened after <paramref name="before"/>;
+        /// its handler of drive state changes is left out (it would write on states the test does not set).
         /// </summary>
-        DottingViewModel Jog()
+        DottingViewModel Jog(Action<Servo.Project.Project> before = null)
         {
             var p = Online();
             p.WriteSingle(0, 0x1F0A, new short[] { 1 << 1 });
             p.WriteSingle(0x0000, (short)0);
             p.WriteSingle(0x0001, (short)0);
+            before?.Invoke(p);
             ProjectManager.Instance.CheckStates();
             var states = ServoEvents.PrjStatesChanged;
             var vm = new DottingViewModel();
@@ -64,12 +66,20 @@ namespace Servo.Libs.Tests.Wpf
         /// <summary>
         /// Speed jog: the speed goes to both jog speeds in 0.1 rpm; Start enters JOG (0x2100 = 1) and
         /// enables (0x2105), the CW button turns (2) while held and stops (4) on release, Start off
-        /// disables and leaves JOG; closing the page puts back the control mode it changed.
+        /// disables and leaves JOG; closing the page puts back every setting it kept on opening
+        /// (_saveParameter): the control modes and jog words, and the bit fields of P4-03 and P5-35
+        /// with the rest of each word kept.
         /// </summary>
         [Fact]
-        public void SpeedJog_EnablesTurnsStopsAndExits()
+        public void SpeedJog_EnablesTurnsStopsAndCloseRestoresTheSettingsItKept()
         {
-            var vm = Jog();
+            short[] p0 = null, p4 = null;
+            var vm = Jog(p =>
+            {
+                p.WriteSingle(0x0403, (short)0x0212);
+                p.WriteSingle(0x0523, (short)0x0105);
+                (p0, p4) = (p.ReadVals(0x0000, 4), p.ReadVals(0x0400, 24));
+            });
             Assert.Equal(5, Reg(0x0001));
             vm.Speed = 300;
             Assert.Equal(new short[] { 3000, 3000 }, new[] { Reg(1036), Reg(1043) });
@@ -85,7 +95,26 @@ namespace Servo.Libs.Tests.Wpf
             Assert.Equal(new short[] { 0, 0 }, new[] { Reg(0x2100), Reg(0x2105) });
 
             vm.Dispose();
-            Assert.Equal(0, Reg(0x0001));
+            var drive = ProjectManager.Instance.CurrentProject;
+            Assert.Equal(p0, drive.ReadVals(0x0000, 4));
+            Assert.Equal(p4, drive.ReadVals(0x0400, 24));
+            Assert.Equal(0x0105, Reg(0x0523));
+        }
+
+        /// <summary>
+        /// Developer login (DeveloperLoginViewModel.CheckPwd): a wrong password leaves the access
+        /// level (the page stops at its WPF error box); the developer password sets the developer
+        /// level, then the page stops at the left menu it refreshes, a WPF control not shown here.
+        /// </summary>
+        [Fact]
+        public void DeveloperLogin_PasswordSetsTheAccessLevel()
+        {
+            var vm = Activator.CreateInstance(typeof(ViewHelper).Assembly.GetType("ServoView.ViewModel.Controls.DeveloperLoginViewModel"), true);
+            var level = ProjectManager.Instance.AuthorityLevel;
+            Assert.ThrowsAny<Exception>(() => Call(vm, "CheckPwd", "000000"));
+            Assert.Equal(level, ProjectManager.Instance.AuthorityLevel);
+            Assert.Throws<NullReferenceException>(() => Call(vm, "CheckPwd", ConstValue.DeveloperPwd));
+            Assert.Equal(AuthorityType.Developer, ProjectManager.Instance.AuthorityLevel);
         }
 
         /// <summary>

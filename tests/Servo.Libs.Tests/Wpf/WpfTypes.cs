@@ -10,9 +10,10 @@ namespace Servo.Libs.Tests.Wpf
     /// <summary>
     /// WPF does not run here. So that view models holding or calling a few WPF types load, the
     /// runtime is handed, for the whole test run, assemblies of the WPF names holding only these:
-    /// PresentationCore: Visibility; PresentationFramework: Application (Current is one instance,
-    /// its Dispatcher runs calls at once); WindowsBase is tests/WpfTypes. Anything else of WPF
-    /// still fails to load, as before.
+    /// PresentationFramework: Application (Current is one instance, its Dispatcher runs calls at
+    /// once) and an empty UserControl (so that controls a view model holds, as the scope's Chart,
+    /// load); System.Xaml: IComponentConnector, which those controls implement. WindowsBase and
+    /// PresentationCore are tests/WpfTypes. Anything else of WPF still fails to load, as before.
     /// </summary>
     static class WpfTypes
     {
@@ -21,8 +22,8 @@ namespace Servo.Libs.Tests.Wpf
         [ModuleInitializer]
         internal static void Install() => AssemblyLoadContext.Default.Resolving += (context, name) => name.Name switch
         {
-            "PresentationCore" => Load(context, name, PresentationCore),
             "PresentationFramework" => Load(context, name, PresentationFramework),
+            "System.Xaml" => Load(context, name, SystemXaml),
             _ => null
         };
 
@@ -42,15 +43,6 @@ namespace Servo.Libs.Tests.Wpf
             return context.LoadFromStream(image);
         }
 
-        static void PresentationCore(ModuleBuilder module)
-        {
-            var visibility = module.DefineEnum("System.Windows.Visibility", TypeAttributes.Public, typeof(int));
-            visibility.DefineLiteral("Visible", 0);
-            visibility.DefineLiteral("Hidden", 1);
-            visibility.DefineLiteral("Collapsed", 2);
-            visibility.CreateType();
-        }
-
         static void PresentationFramework(ModuleBuilder module)
         {
             var owner = typeof(System.Windows.Threading.DispatcherObject);
@@ -66,6 +58,18 @@ namespace Servo.Libs.Tests.Wpf
             Body(get, il => il.Emit(OpCodes.Ldsfld, current));
             app.DefineProperty("Current", PropertyAttributes.None, app, null).SetGetMethod(get);
             app.CreateType();
+            var control = module.DefineType("System.Windows.Controls.UserControl", TypeAttributes.Public, owner);
+            Constructor(control, owner.GetConstructor(BindingFlags.Instance | BindingFlags.NonPublic, Type.EmptyTypes));
+            control.CreateType();
+        }
+
+        static void SystemXaml(ModuleBuilder module)
+        {
+            var connector = module.DefineType("System.Windows.Markup.IComponentConnector", TypeAttributes.Public | TypeAttributes.Interface | TypeAttributes.Abstract);
+            const MethodAttributes member = MethodAttributes.Public | MethodAttributes.Abstract | MethodAttributes.Virtual | MethodAttributes.HideBySig | MethodAttributes.NewSlot;
+            connector.DefineMethod("Connect", member, typeof(void), new[] { typeof(int), typeof(object) });
+            connector.DefineMethod("InitializeComponent", member, typeof(void), Type.EmptyTypes);
+            connector.CreateType();
         }
 
         static ConstructorBuilder Constructor(TypeBuilder type, ConstructorInfo baseCtor)
