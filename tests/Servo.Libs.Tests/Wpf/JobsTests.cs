@@ -284,18 +284,6 @@ namespace Servo.Libs.Tests.Wpf
         }
 
         /// <summary>
-        /// Fast write (tool menu): the WRITE lines reach the drive.
-        /// </summary>
-        [Fact]
-        public void FastWrite_WritesTheLines()
-        {
-            var p = Online();
-            var vm = new FastWriteViewModel { InputText = "WRITE P1-00 66\r\nSLEEP 1\r\nWRITE 0x0101 0x12" };
-            vm.WriteDataCommand.Execute(null);
-            Assert.Equal(new short[] { 66, 0x12 }, p.ReadVals(0x0100, 2));
-        }
-
-        /// <summary>
         /// EtherCAT scan (MainConnect ScanNet): the master finds the vendor's slave, and the project
         /// set up for it as ScanNet does connects over EtherCAT and reads the drive's identity.
         /// </summary>

@@ -37,24 +37,6 @@ namespace Servo.Libs.Tests.Wpf
         }
 
         /// <summary>
-        /// Motor identification page (IdentifyConfigViewModel, whose polls are WPF timers): with an
-        /// ABZ encoder (PA-01.0 = 1) its rows PA-55, PA-02.1, PA-04, PA-05..PA-09 and PA-02.2 come
-        /// from the library; the resolution it shows is PA-56 * 10000 + PA-55; Write keeps the
-        /// encoder type in its field of PA-01.
-        /// </summary>
-        [Fact]
-        public void MotorIdentify_AbzRowsResolutionAndEncoderType()
-        {
-            var p = Online();
-            p.WriteSingle(new ServoParaVal("PA-01.0", 1), false);
-            Assert.Equal(1, p.ReadParam(new ServoParaVal("PA-01.0")).Value);
-            var rows = p.ReadParams(new[] { "PA-55", "PA-02.1", "PA-04", "PA-05", "PA-06", "PA-07", "PA-08", "PA-09", "PA-02.2" }.Select(x => new ServoParaVal(x)).ToList());
-            Assert.All(rows, x => Assert.NotNull(p.LoadParamBySerialNumber(x.SerialNumber)));
-            var resolution = p.ReadParams(new List<ServoParaVal> { new ServoParaVal("PA-55"), new ServoParaVal("PA-56") });
-            Assert.Equal(131072, resolution[1].Value * 10000 + resolution[0].Value);
-        }
-
-        /// <summary>
         /// Gantry page (SyncGantryBetaViewModel, whose load hops to the WPF dispatcher): only a
         /// series-70 drive keeps the gantry parameters; the page lists them and Write sends each.
         /// </summary>

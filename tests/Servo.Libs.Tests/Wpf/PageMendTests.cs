@@ -129,21 +129,25 @@ namespace Servo.Libs.Tests.Wpf
 
         /// <summary>
         /// Fast write (FastWriteViewModel): a two-word parameter gets both words as ServoParaVal
-        /// encodes them; a line naming no parameter the parser knows is not sent.
+        /// encodes them, a hex address its word; a line naming no parameter the parser knows, or neither WRITE nor SLEEP,
+        /// is not sent.
         /// </summary>
         [Fact]
         public void FastWrite_WritesBothWordsAndSkipsUnknownNames()
         {
             var p = _drive.Online();
             var mode = p.ReadVals(0x0000, 1);
+            var p101 = p.ReadVals(0x0101, 1);
             try
             {
-                new FastWriteViewModel { InputText = "WRITE P4-10～P4-11 70000\r\nWRITE Q1-00 9" }.WriteDataCommand.Execute(null);
+                new FastWriteViewModel { InputText = "WRTIE P0-00 9\r\nWRITE P4-10～P4-11 70000\r\nSLEEP 1\r\nWRITE 0x0101 0x12\r\nWRITE Q1-00 9" }.WriteDataCommand.Execute(null);
                 Assert.Equal(new ServoParaVal("P4-10～P4-11", 70000).ShortsValue, p.ReadVals(0x040A, 2));
+                Assert.Equal(new short[] { 0x12 }, p.ReadVals(0x0101, 1));
                 Assert.Equal(mode, p.ReadVals(0x0000, 1));
             }
             finally
             {
+                p.WriteSingle(0x0101, p101);
                 p.WriteSingle(new ServoParaVal("P4-10～P4-11", 10000), true);
                 p.WriteSingle(0x0000, mode);
             }
