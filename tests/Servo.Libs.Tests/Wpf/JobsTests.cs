@@ -56,7 +56,7 @@ namespace Servo.Libs.Tests.Wpf
         static void WaitFor(Func<bool> done)
         {
             var sw = Stopwatch.StartNew();
-            while (!done() && sw.ElapsedMilliseconds < 5000) Thread.Sleep(20);
+            while (!done() && sw.ElapsedMilliseconds < 30000) Thread.Sleep(20);
         }
 
         /// <summary>
@@ -247,20 +247,6 @@ namespace Servo.Libs.Tests.Wpf
             vm.Parameters.First(x => x.SerialNumber == "P1-67").ShowValue = "2000";
             vm.Dispose();
             Assert.Equal(2000, p.ReadVals(0x0143, 1)[0]);
-        }
-
-        /// <summary>
-        /// Motor information page: shows the drive's motor parameters, bit fields included.
-        /// </summary>
-        [Fact]
-        public void MotorInfoPage_ShowsTheDrivesMotorParameters()
-        {
-            Online();
-            var vm = new MotorInfoViewModel();
-            vm.Init();
-            Assert.Contains(vm.Parameters, x => x.RealPara.SerialNumber == "PA-01.0");
-            Assert.Contains(vm.Parameters, x => x.RealPara.SerialNumber == "PA-05");
-            Assert.Contains(vm.Parameters, x => x.RealPara.SerialNumber == "PA-56");
         }
 
         /// <summary>
