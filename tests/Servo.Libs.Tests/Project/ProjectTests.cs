@@ -64,6 +64,20 @@ namespace Servo.Libs.Tests.Projects
             return p;
         }
 
+        /// <summary>
+        /// Starts a second stand-in in run answering as a series-70 linear drive (the DL6 table),
+        /// and gives its port.
+        /// </summary>
+        public static string StartLinear(string run)
+        {
+            var port = Path.Combine(run, "ttyUSB-linear");
+            Directory.CreateDirectory(run);
+            var driveTxt = Path.Combine(run, "drive.txt");
+            File.WriteAllText(driveTxt, File.ReadAllText(Path.Combine(DriveScript.Root, "stubs/ServoDrive/drive.txt")).Replace("0x1201 = 51", "0x1201 = 70"));
+            Assert.Equal(port, DriveScript.Run("start", port, run, driveTxt, Path.Combine(DriveScript.Root, "data/ParaLib/DL6-20P4-PTA/3710/AllPara.xml")));
+            return port;
+        }
+
         public void Dispose()
         {
             DriveScript.Run("stop", Port, _run);

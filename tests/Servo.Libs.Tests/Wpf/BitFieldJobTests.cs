@@ -49,11 +49,7 @@ namespace Servo.Libs.Tests.Wpf
         public void IdentifyPage2_LinearDriveWritesItsRowsAndTheEncoderType()
         {
             var run = Path.Combine(Path.GetTempPath(), "servodrive-linear-" + Environment.ProcessId);
-            var port = Path.Combine(run, "ttyUSB-linear");
-            Directory.CreateDirectory(run);
-            var driveTxt = Path.Combine(run, "drive.txt");
-            File.WriteAllText(driveTxt, File.ReadAllText(Path.Combine(DriveScript.Root, "stubs/ServoDrive/drive.txt")).Replace("0x1201 = 51", "0x1201 = 70"));
-            Assert.Equal(port, DriveScript.Run("start", port, run, driveTxt, Path.Combine(DriveScript.Root, "data/ParaLib/DL6-20P4-PTA/3710/AllPara.xml")));
+            var port = ProjectDrive.StartLinear(run);
             try
             {
                 var p = _drive.Online(port);

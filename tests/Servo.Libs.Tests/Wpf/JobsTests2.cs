@@ -44,11 +44,7 @@ namespace Servo.Libs.Tests.Wpf
         public void GantryPage_ListsAndWritesTheGantryParametersOfALinearDrive()
         {
             var run = Path.Combine(Path.GetTempPath(), "servodrive-gantry-" + Environment.ProcessId);
-            var port = Path.Combine(run, "ttyUSB-gantry");
-            Directory.CreateDirectory(run);
-            var driveTxt = Path.Combine(run, "drive.txt");
-            File.WriteAllText(driveTxt, File.ReadAllText(Path.Combine(Drive.DriveScript.Root, "stubs/ServoDrive/drive.txt")).Replace("0x1201 = 51", "0x1201 = 70"));
-            Assert.Equal(port, Drive.DriveScript.Run("start", port, run, driveTxt, Path.Combine(Drive.DriveScript.Root, "data/ParaLib/DL6-20P4-PTA/3710/AllPara.xml")));
+            var port = Projects.ProjectDrive.StartLinear(run);
             try
             {
                 var p = _drive.Online(port);
