@@ -17,29 +17,10 @@ namespace Servo.Libs.Tests.Wpf
     /// <summary>
     /// The WPF pages that read and write bit-field parameters ("PA-02.1", "P5-35.0～1") by name,
     /// against the drive stand-in: each field lands in its word, the word's other digits kept. The
-    /// view models hang handlers on the static events, so the events are put back after each test.
+    /// view models hang handlers on the static events, which JobsTests puts back after each test.
     /// </summary>
-    [Collection("ProjectManager")]
-    public sealed class BitFieldJobTests : IDisposable
+    public sealed partial class JobsTests
     {
-        readonly ProjectDrive _drive;
-        readonly Dictionary<FieldInfo, object> _events;
-
-        public BitFieldJobTests(ProjectDrive drive)
-        {
-            _drive = drive;
-            _drive.Reset();
-            _events = typeof(ServoEvents).GetFields(BindingFlags.Static | BindingFlags.Public)
-                .Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType)).ToDictionary(f => f, f => f.GetValue(null));
-        }
-
-        public void Dispose()
-        {
-            foreach (var e in _events) e.Key.SetValue(null, e.Value);
-            if (ProjectManager.Instance.CurrentProject?.IsRunning == true) ProjectManager.Instance.DisConnectCurrent();
-            while (ProjectManager.Instance.CurrentProject != null) ProjectManager.Instance.CloseProject();
-        }
-
         /// <summary>
         /// Motor identification, second page (IdentifyPage2 over IdentifyConfigViewModel) on a linear
         /// drive: no encoder read, ABZ picked, the page's rows built from the drive, PA-02.1, PA-04
@@ -149,7 +130,5 @@ namespace Servo.Libs.Tests.Wpf
             Assert.Equal(new short[] { 100, 200, 5000, 300, 1000 }, p.ReadVals(0x0A3A, 5));
             Assert.Equal(0x0011, p.ReadVals(0x0045, 1)[0]);
         }
-
-        Servo.Project.Project Online() => _drive.Online();
     }
 }

@@ -23,23 +23,8 @@ namespace Servo.Libs.Tests.Wpf
     /// The real-time scope's ring read, the alarm lists after a clear and fast write, against the
     /// drive stand-in.
     /// </summary>
-    [Collection("ProjectManager")]
-    public sealed class PageMendTests : IDisposable
+    public sealed partial class JobsTests
     {
-        readonly ProjectDrive _drive;
-
-        public PageMendTests(ProjectDrive drive)
-        {
-            _drive = drive;
-            _drive.Reset();
-        }
-
-        public void Dispose()
-        {
-            if (ProjectManager.Instance.CurrentProject?.IsRunning == true) ProjectManager.Instance.DisConnectCurrent();
-            while (ProjectManager.Instance.CurrentProject != null) ProjectManager.Instance.CloseProject();
-        }
-
         /// <summary>
         /// Real-time scope (ConOscillogramViewModel): two lines on axis 0 (motor speed, current
         /// feedback), Freq 50, SampleTime 100. Start draws on the WPF chart, so the page is set as
