@@ -86,7 +86,8 @@ namespace Servo.Libs.Tests.Wpf
         /// Motor information page (MotorInfoViewModel): the drive's motor parameters with their
         /// values; values entered and kept as a motor (the shown rows, as Save keeps them); Write
         /// puts the motor on the drive, the encoder type and motor setting in their digits of PA-01
-        /// and PA-02, and the page shows the drive's values again.
+        /// and PA-02, and the page shows the drive's values again. Selecting the motor shows its
+        /// values (a current stored in mA in Arms, the unit column's unit) and leaves no edit pending.
         /// </summary>
         [Fact]
         public void MotorInfo_WritesAStoredMotorAndShowsTheDrivesValues()
@@ -103,8 +104,15 @@ namespace Servo.Libs.Tests.Wpf
             Row("PA-02.1").ShowValue = "2";
             Row("PA-46").ShowValue = "280";
             var motor = new NewMotorInfo { Name = "M1", Page1 = vm.Parameters.Select(x => ShowMotorInfo.GetParaItem(x.RealPara)).ToList() };
+            motor.Page1.First(x => x.SerialNumber == "PA-05").SetShorts(new short[] { 1500 });
+            motor.Page1.First(x => x.SerialNumber == "PA-05").Unit = "mA";
             ((List<NewMotorInfo>)typeof(MotorInfoViewModel).GetField("_motors", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(vm)).Add(motor);
+            vm.Init();
+            Assert.False(p.CheckCurrentModified());
             vm.SelectedMotor = "M1";
+            Assert.Equal(new[] { "1", "2", "280", "1.5" }, new[] { "PA-01.0", "PA-02.1", "PA-46", "PA-05" }.Select(x => Row(x).ShowValue));
+            Assert.Equal("Arms", Row("PA-05").Unit);
+            Assert.False(p.CheckCurrentModified());
             vm.WriteCommand.Execute(null);
             Assert.Equal(new short[] { 0x0021, 0x0123 }, p.ReadVals(0x0A01, 2));
             Assert.Equal(280, p.ReadVals(0x0A2E, 1)[0]);

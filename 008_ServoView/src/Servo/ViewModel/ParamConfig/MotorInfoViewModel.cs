@@ -101,7 +101,15 @@ namespace Servo.ViewModel.ParamConfig
             if (info == null)
                 return;
             Parameters.Clear();
-            AllItems(info).ForEach(x => Parameters.Add(new ShowMotorInfo(x.Convert(), true)));
+            AllItems(info).ForEach(x =>
+            {
+                // The stored words are only shown: nothing goes to the open project.
+                var rpi = x.Convert(false);
+                rpi.SetShowValue(x.Shorts, true);
+                var row = new ShowMotorInfo(rpi, true);
+                row.ShowOwnValue();
+                Parameters.Add(row);
+            });
             RaisePropertyChanged(nameof(Parameters));
         }
 

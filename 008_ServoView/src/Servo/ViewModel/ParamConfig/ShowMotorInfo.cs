@@ -129,6 +129,18 @@ namespace Servo.ViewModel.ParamConfig
         }
 
         /// <summary>
+        /// Shows RealPara's own value in the unit column's unit; only the text is set, nothing is
+        /// pushed into RealPara or the project.
+        /// </summary>
+        public void ShowOwnValue()
+        {
+            _showValue = RealPara.ShowValue;
+            if (IsFloat && double.TryParse(_showValue, out double v))
+                _showValue = (v / Units[_oldUnit].Item2).ToString();
+            RaisePropertyChanged(nameof(ShowValue));
+        }
+
+        /// <summary>
         /// Clears IsFloat for units missing from the table so ShowValue then passes text through
         /// unchanged.
         /// </summary>
