@@ -213,16 +213,30 @@ namespace MotorSelection
         public static ValuePair GetIntervalTorqueSpeedList(ValuePair speedList, ValuePair torquesList)
         {
             ValuePair valuePairs = new();
-            // Pairs points by index, so the speed and torque lists must line up point for point.
-            // Any extra points on either side are dropped.
-            for (int i = 0; i < torquesList.Count && i < speedList.Count; i++)
+            // Pairs each torque point with the speed at the same time on the speed ramp.
+            for (int i = 0; i < torquesList.Count; i++)
             {
+                double speed = GetSpeedAtTime(speedList, torquesList[i].Item1, i % 2 == 0);
                 // Absolute values put both directions into the first quadrant of the
                 // torque-frequency curve.
-                valuePairs.Add((Math.Abs(speedList[i].Item2), Math.Abs(torquesList[i].Item2)));
+                valuePairs.Add((Math.Abs(speed), Math.Abs(torquesList[i].Item2)));
             }
 
             return valuePairs;
+        }
+
+        private static double GetSpeedAtTime(ValuePair speedList, double time, bool atStart)
+        {
+            if (speedList.Count == 0) return 0;
+            for (int j = 0; j + 1 < speedList.Count; j++)
+            {
+                double t0 = speedList[j].Item1, t1 = speedList[j + 1].Item1;
+                if (t1 <= t0) continue;
+                bool inside = atStart ? time >= t0 && time < t1 : time > t0 && time <= t1;
+                if (inside)
+                    return speedList[j].Item2 + (speedList[j + 1].Item2 - speedList[j].Item2) * (time - t0) / (t1 - t0);
+            }
+            return time <= speedList[0].Item1 ? speedList[0].Item2 : speedList[speedList.Count - 1].Item2;
         }
 
         /// <summary>
