@@ -62,7 +62,7 @@ public class Part
     /// <param name="val"></param>
     public void SetVal(string name, double val)
     {
-        if (CalcMembers?.Count <= 0)
+        if (CalcMembers == null || CalcMembers.Count <= 0)
         {
             return;
         }
