@@ -170,8 +170,8 @@ namespace Servo.Application.Main
         private void CurrentDomain_UnhandledException(object sender, UnhandledExceptionEventArgs e)
         {
             // This event cannot cancel termination. It only gets a chance to log.
-            LogHelper.Error(e?.ToString() ?? "");
-            ShowMsg(e.ToString());
+            LogHelper.Error(e?.ExceptionObject?.ToString() ?? "");
+            ShowMsg(e?.ExceptionObject?.ToString() ?? "");
         }
         private void TaskScheduler_UnobservedTaskException(object sender, System.Threading.Tasks.UnobservedTaskExceptionEventArgs e)
         {
