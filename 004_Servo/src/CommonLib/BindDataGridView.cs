@@ -299,9 +299,9 @@ namespace CommonLib
             }
 
             //恢复选择
-            if (saveRow < _DG.RowCount)
+            if (saveRow < _DG.RowCount && saveCol < _DG.ColumnCount)
             {
-                // Only the row is checked; a saved column beyond the new column count throws.
+                // The selection is restored only when both row and column still exist.
                 _DG.CurrentCell = _DG[saveCol, saveRow];
             }
         }
@@ -315,8 +315,8 @@ namespace CommonLib
         }
         void DG_CellBeginEdit(object sender, DataGridViewCellCancelEventArgs e)
         {
-            // Without a drop-down callback the edit-permission check is skipped too.
-            if (e.ColumnIndex < 0 || e.RowIndex < 0 || _getComboxItems == null)
+            // The edit-permission check runs whether or not there is a drop-down callback.
+            if (e.ColumnIndex < 0 || e.RowIndex < 0)
             {
                 return;
             }
@@ -324,6 +324,11 @@ namespace CommonLib
             if (_enableEdit != null && !_enableEdit(e.RowIndex, e.ColumnIndex))
             {
                 e.Cancel = true;
+                return;
+            }
+
+            if (_getComboxItems == null)
+            {
                 return;
             }
 
