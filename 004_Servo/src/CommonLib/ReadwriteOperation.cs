@@ -151,7 +151,7 @@ namespace CommonLib
         {
             // Most paired parameters are stored in decimal form, e.g. high 12 and low 3456 give
             // 123456; the three listed ones are plain binary high and low 16-bit halves.
-            return JudgeParaMergWay(serialnum) ? data + value * 10000 : data | value << 16;
+            return JudgeParaMergWay(serialnum) ? data + value * 10000 : (data & 0xffff) | value << 16;
         }
 
         //脉冲合并参数特例
