@@ -39,11 +39,11 @@ namespace CommonLib
                 num = Math.Abs(num) + 3;
             }
             // This check comes after the exponent step, so zero, NaN and infinity have already
-            // produced a non-finite exponent; that exponent is not finite-compared below and such
-            // a value is returned as 0 or rounded depending on how the comparison falls.
+            // produced a non-finite exponent; NaN and infinity are returned as 0 here before that
+            // exponent is used.
             if (double.IsInfinity(value) || double.IsNaN(value))
             {
-                value = 0;
+                return 0;
             }
             // Ten or more decimals means the value is below 1e-7 in size, and it is returned
             // unrounded because Math.Round only accepts up to 15 digits.
