@@ -109,7 +109,7 @@ namespace ElbeLia.ModBusComm
         {
             if ((ModbusComm.FitLength - 5) / 2 < 125)
             {
-                return (ModbusComm.FitLength - 4) / 2;
+                return (ModbusComm.FitLength - 5) / 2;
             }
             return 124;
 
