@@ -60,9 +60,9 @@ namespace ElbeLia.ModBusComm
         public static int CalcFitLength()
         {
             // Caps the write length at 123.
-            if (9 + ModbusComm.FitLength < 123)
+            if ((ModbusComm.FitLength - 9) / 2 < 123)
             {
-                return 9 + ModbusComm.FitLength;
+                return (ModbusComm.FitLength - 9) / 2;
             }
             return 123;
         }
