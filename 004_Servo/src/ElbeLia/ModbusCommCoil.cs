@@ -107,7 +107,7 @@ namespace ElbeLia
         {
             // Coils are packed 32 per int. BitConverter.GetBytes follows machine byte order, and
             // on a little-endian machine data byte k holds coils 8k to 8k+7. The byte count is
-            // rounded up to a multiple of 4, so 10 coils send 4 data bytes.
+            // ceil(num/8), so 10 coils send 2 data bytes.
             int[] WriteValues = new int[(num - 1) / 32 + 1];
             int i; int index;
             for (i = 0; i < val.Length; i++)
@@ -134,12 +134,14 @@ namespace ElbeLia
                 WriteBytesArray[i * 4 + 3] = bytes[3];
             }
 
+            Array.Resize(ref WriteBytesArray, (num + 7) / 8);
+
             MemoryStream memorystream = new MemoryStream(7 + WriteBytesArray.Length);
             memorystream.WriteByte(ModbusComm.ZH);
             memorystream.WriteByte(15);
             memorystream.Write(Utility.UshortToByteArray(addresss), 0, 2);
             memorystream.Write(Utility.UshortToByteArray(num), 0, 2);
-            // The count must fit one byte. 1968 coils pack into 62 ints, which is 248 bytes.
+            // The count must fit one byte. 1968 coils pack into 246 bytes.
             memorystream.WriteByte((byte)WriteBytesArray.Length);
             memorystream.Write(WriteBytesArray, 0, WriteBytesArray.Length);
             byte crc_H, crc_L;
