@@ -86,8 +86,8 @@ namespace Servo.AutomaticTuning
         private void InitAllControls()
         {
             this.Cursor = Cursors.Arrow;
-            trackBar1.Maximum = 1;
-            trackBar1.Minimum = -1;
+            trackBar1.Maximum = 100;
+            trackBar1.Minimum = 0;
             trackBar1.Value = 0;
             reverseLimitTbx.Text = "0";
             forwardLimitTbx.Text = "0";
@@ -468,6 +468,7 @@ namespace Servo.AutomaticTuning
             {
                 ServoComm.Write(new ServoParaVal("P0-07", Int32.Parse(numerUDInertia.Text)));
                 Utility.ShowInfoMsg(Lang.Tr("手动设置完成！"));
+                tabflag = 2;
                 tabControl1.SelectedIndex = 2;
             }
         }
@@ -549,6 +550,10 @@ namespace Servo.AutomaticTuning
         private void InstructionFreeTuning()
         {
             ProphaseSetting();
+            if (startBtn.Enabled)
+            {
+                return;
+            }
             ConfigurationLimit.SetTuneParas( Int32.Parse(initialInertiaTbx.Text),
                 Utility.GetCombBoxItemValue(rigidityLevelComb,rigidityLevelComb.Text),
                 Utility.GetCombBoxItemValue(tuneModeComb,tuneModeComb.Text) );
@@ -583,6 +588,10 @@ namespace Servo.AutomaticTuning
             ServoComm.Write(new ServoParaVal("P2-02.0", Utility.GetCombBoxItemValue(tuneModeComb, tuneModeComb.Text)));
             ServoComm.Write(new ServoParaVal("P2-01.0", 0));
             ProphaseSetting();
+            if (startBtn.Enabled)
+            {
+                return;
+            }
             ConfigurationLimit.SoftStaringServo();
             if (!ConfigurationLimit.SettingCondition())
             {
@@ -1085,8 +1094,8 @@ namespace Servo.AutomaticTuning
             {
                 Isupdate = false;
                 tuneresult = "";
-                f = false;
                 UpdataP0_07();
+                f = false;
                 timer4.Stop();
             }
         }
