@@ -156,6 +156,7 @@ namespace Servo.MechanicalProperties
         }
 
 		private int _beforeSampPercent;
+		private bool _sampPercentSaved;
 		/// <summary>
 		/// P8-23 is forced to 100 for the sweep. The value read before that is kept in
 		/// _beforeSampPercent for restoring on close.
@@ -259,9 +260,12 @@ namespace Servo.MechanicalProperties
                 return;
             }
             ServoComm.Write(_histortConfig);
-            // Restores the P8-23 value that was read just before enabling.
-            _p.Value = _beforeSampPercent;
-            ServoComm.Write(_p);
+            // Restores the P8-23 value that was read before the first enable, if there was one.
+            if (_sampPercentSaved)
+            {
+                _p.Value = _beforeSampPercent;
+                ServoComm.Write(_p);
+            }
         }
         /// <summary>
         /// 启动伺服使能
@@ -283,8 +287,12 @@ namespace Servo.MechanicalProperties
                 ServoPara.NotifyManager.ChangeControlState.Blanking_Label(sender,e);                
                 MechanicalProConfig.ClearData();
                 //设置采数据点
-                ServoComm.Read(_p);
-                _beforeSampPercent = _p.Value;
+                if (!_sampPercentSaved)
+                {
+                    ServoComm.Read(_p);
+                    _beforeSampPercent = _p.Value;
+                    _sampPercentSaved = true;
+                }
                 _p.Value = 100;
                 ServoComm.Write(_p);
                 if (ServoInformation.VersionAfter3730())
