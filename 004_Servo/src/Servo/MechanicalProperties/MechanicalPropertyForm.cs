@@ -173,15 +173,14 @@ namespace Servo.MechanicalProperties {
             var path = openFileDialog1.FileName;
             object data = new SampData();
             XMLFile.Read(ref data, path);
-            MechanicalProConfig.SamplingData = data as SampData;
-            NotifyManager.ChangeControlState.Show_FilePath(path);
-            if (MechanicalProConfig.SamplingData != null && MechanicalProConfig.SamplingData.Check()) {
+            if (!(data is SampData)) {
                 Utility.ShowErrMsg(Lang.Tr("该图表数据格式不正确，请重新选择文件！"));
                 return;
             }
-            // A file that does not deserialize as SampData leaves SamplingData null. Nothing is
-            // processed or drawn then.
-            if (MechanicalProConfig.SamplingData == null) {
+            MechanicalProConfig.SamplingData = (SampData)data;
+            NotifyManager.ChangeControlState.Show_FilePath(path);
+            if (MechanicalProConfig.SamplingData != null && MechanicalProConfig.SamplingData.Check()) {
+                Utility.ShowErrMsg(Lang.Tr("该图表数据格式不正确，请重新选择文件！"));
                 return;
             }
             // Processing has to run before smoothing, because smoothNumer_ValueChanged draws from
@@ -447,7 +446,10 @@ namespace Servo.MechanicalProperties {
                     Utility.ShowErrMsg(Lang.Tr("输入值不能为空！请重新输入"));
                     return;
                 }
-                var val = int.Parse(txtFreq.Text);
+                if (!int.TryParse(txtFreq.Text, out var val)) {
+                    Utility.ShowErrMsg(Lang.Tr("设置值超出范围！！！"));
+                    return;
+                }
                 // _r is the range of the selected notch's frequency parameter, loaded in
                 // cbxNotchfilter_SelectedIndexChanged.
                 if (val > _r.Max || val < _r.Min) {
