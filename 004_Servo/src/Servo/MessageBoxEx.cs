@@ -86,6 +86,8 @@ namespace Servo
 
         //钩子句柄 
         private static IntPtr hookHandle = IntPtr.Zero;
+        //保持钩子委托的引用，防止被垃圾回收
+        private static HookProc hookProc = new HookProc(CBTHookCallback);
         private const int WH_CBT = 5;
         private const int HCBT_ACTIVATE = 5;
         private const int GW_OWNER = 4;
@@ -154,7 +156,7 @@ namespace Servo
             IntPtr hinst = GetModuleHandle(null);
             //安委托参数安钩子,为CBTHookCallback钩子函数创建 消息提示框句柄，如果线程一直存在p/invokes安装程序钩子方法 
             hookHandle = SetWindowsHookEx(WH_CBT,            //CBT:作用是接收对窗口的操作，如创建、移动等。
-                                          new HookProc(CBTHookCallback),//(WH_CBT) 钩子类型   监听对窗口操作的钩子
+                                          hookProc,//(WH_CBT) 钩子类型   监听对窗口操作的钩子
                                           hinst,                                          //实例句柄>>hinst
                                           GetCurrentThreadId());             //监控当前线程
             // If installing the hook fails, hookHandle stays zero and the box appears at the
