@@ -254,7 +254,7 @@ namespace Servo.ParametersComparison
             data=sgd as Servo.ParameterConfiguration.SaveSevroPgroupData;
             // A file that loads but carries no firmware version is rejected, and the data set is
             // marked unusable.
-            if(data!=null&&string.IsNullOrEmpty(data.FileVersion))
+            if(data==null||string.IsNullOrEmpty(data.FileVersion))
             {
                 x.Text="";
                 Utility.ShowErrMsg(Lang.Tr("无法识别该文件，请重新选择文件"));
