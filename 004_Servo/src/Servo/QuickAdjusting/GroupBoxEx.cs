@@ -84,10 +84,10 @@ namespace Servo.QuickAdjusting
             {
                 Arc2Rect = default(Rectangle);
                 {
-                    // Corner and edge positions come from the clip rectangle, not the control
-                    // bounds; this draws the full border only when the whole control is repainted.
-                    Rectangle ClipRect = e.ClipRectangle;
-                    //创建一个矩形，其左上角位于 (e.ClipRectangle.Width - 11, nHalfHeight)，其宽度和高度均为 10
+                    // Corner and edge positions come from the control bounds, so the full border
+                    // is placed correctly even when only part of the control is repainted.
+                    Rectangle ClipRect = this.ClientRectangle;
+                    //创建一个矩形，其左上角位于 (this.ClientRectangle.Width - 11, nHalfHeight)，其宽度和高度均为 10
                     Arc2Rect.X = ClipRect.Width - 11; Arc2Rect.Y = nHalfHeight; Arc2Rect.Width = 10; Arc2Rect.Height = 10;
                 }
             }
@@ -95,7 +95,7 @@ namespace Servo.QuickAdjusting
             {
                 Arc3Rect = default(Rectangle);
                 {
-                    Rectangle ClipRect = e.ClipRectangle;
+                    Rectangle ClipRect = this.ClientRectangle;
                     Arc3Rect.X = 1;
                     Arc3Rect.Y = ClipRect.Height - 11;
                     Arc3Rect.Width = 10;
@@ -105,9 +105,9 @@ namespace Servo.QuickAdjusting
             Rectangle Arc4Rect;
             {
                 Arc4Rect = default(Rectangle);
-                Rectangle ClipRect = e.ClipRectangle;
+                Rectangle ClipRect = this.ClientRectangle;
                 Arc4Rect.X = ClipRect.Width - 11;
-                Rectangle ClipRect1 = e.ClipRectangle;
+                Rectangle ClipRect1 = this.ClientRectangle;
                 Arc4Rect.Y = ClipRect1.Height - 11; Arc4Rect.Width = 10; Arc4Rect.Height = 10;
             }
 
@@ -120,12 +120,12 @@ namespace Servo.QuickAdjusting
             // The top edge is split around the caption, which is drawn at x = 8; the line resumes
             // at the measured text width + 8 so it does not cross the text.
             e.Graphics.DrawLine(curPen, 6, nHalfHeight, 8, nHalfHeight);
-            e.Graphics.DrawLine(curPen, theSize.Width + 8, nHalfHeight, e.ClipRectangle.Width - 6, nHalfHeight);
+            e.Graphics.DrawLine(curPen, theSize.Width + 8, nHalfHeight, this.ClientRectangle.Width - 6, nHalfHeight);
             // Straight edges start and stop 5 pixels from each corner box, where the arcs meet
             // them; for example the left edge runs from nHalfHeight + 5 to Height - 6.
-            e.Graphics.DrawLine(curPen, 1, nHalfHeight + 5, 1, e.ClipRectangle.Height - 6);
-            e.Graphics.DrawLine(curPen, 6, e.ClipRectangle.Height - 1, e.ClipRectangle.Width - 6, e.ClipRectangle.Height - 1);
-            e.Graphics.DrawLine(curPen, e.ClipRectangle.Width - 1, nHalfHeight + 5, e.ClipRectangle.Width - 1, e.ClipRectangle.Height - 6);
+            e.Graphics.DrawLine(curPen, 1, nHalfHeight + 5, 1, this.ClientRectangle.Height - 6);
+            e.Graphics.DrawLine(curPen, 6, this.ClientRectangle.Height - 1, this.ClientRectangle.Width - 6, this.ClientRectangle.Height - 1);
+            e.Graphics.DrawLine(curPen, this.ClientRectangle.Width - 1, nHalfHeight + 5, this.ClientRectangle.Width - 1, this.ClientRectangle.Height - 6);
         }
         #endregion
 
