@@ -217,7 +217,10 @@ namespace Servo.QuickAdjusting
         {
             // 验证伺服驱动器是否处于RUN状态， 是否出现故障
             if (!ConfigurationLimit.ServoSelftuningCondition())
+            {
+                IsInertialMode = false;
                 return;
+            }
 
             // 获取P2_01_0的值
             ServoComm.Read(P2_01_0);
@@ -275,8 +278,8 @@ namespace Servo.QuickAdjusting
             RS232Log.RS232_Log("判断整定模式与使能状态\n");
             if (!ConfigurationLimit.ReadStatus())
             {
-                // When the status check fails, an enable attempt is made. A false result from
-                // SetServoEnable is returned as true, and that is the path taken onward.
+                // When the mode was entered (ReadStatus false), an enable attempt is made.
+                // SetServoEnable returns false on success, which is returned as true.
                 return !ConfigurationLimit.SetServoEnable() || ErrorStatus(false);
             }
             else
