@@ -88,6 +88,7 @@ namespace Servo.SerialCommunication
             Utility.SetUIControl(this.combBound, (int)this.m_spc.BaudRate);
             Utility.SetUIControl(this.combParity, (int)this.m_spc.Parity);
             Utility.SetUIControl(this.combStopBits, (int)this.m_spc.StopBits);
+            this.numericUpDownZH.Value = ElbeLia.ModbusComm.ZH;
         }
 
         private void Form1_Load(object sender, EventArgs e)
