@@ -64,15 +64,18 @@ namespace Servo.ServoAndMotorInfo
                     }
                     else
                     {
-                        // Find returns null when no series has this special number, and the next
-                        // line then throws.
+                        // Find returns null when no series has this special number; series and
+                        // model then keep their defaults.
                         ServoSerial serial = ServoProject.Serials.Find(item => item.SpecialNum == sp[0]);
                         //找到对应的驱动器系列
-                        SerMotInfo.Servoseries = serial.SerialVal;
-                        SerMotInfo.Servotype =
-                            serial.Types.Exists(item => item.ModelVal == servotypes)
-                                ? serial.Types.Find(item => item.ModelVal == servotypes).Name
-                                : string.Empty;
+                        if (serial != null)
+                        {
+                            SerMotInfo.Servoseries = serial.SerialVal;
+                            SerMotInfo.Servotype =
+                                serial.Types.Exists(item => item.ModelVal == servotypes)
+                                    ? serial.Types.Find(item => item.ModelVal == servotypes).Name
+                                    : string.Empty;
+                        }
                         // ZJNum is set only on the special-number path and keeps its default
                         // otherwise.
                         SerMotInfo.ZJNum = sp[0];
@@ -445,10 +448,10 @@ namespace Servo.ServoAndMotorInfo
                 {
                     p1val[i - 39] = parallist[i - 39];
                 }
-                // This writes indexes 0 to 3 again, over P1-39 to P1-42; indexes 12 to 15 stay 0.
+                // P1-51 to P1-54 come from the four words at 0x1325.
                 for (int i = 51; i <= 54; i++)
                 {
-                    p1val[i - 51] = idlist[i - 51];
+                    p1val[i - 39] = idlist[i - 51];
                 }
                 p1val[16] = 0;
                 p1val[17] = datalist[5];
