@@ -209,9 +209,9 @@ namespace Servo.Tool.ElectronicGearRatio
             // thousandths and is scaled by nudDeceRatMol. Screw default: 6 mm, 1 and 1, 0.001 mm
             // gives 6000/1.
             long val1 = (long)specification * 1000 * deceRatDen;
-            // The cast truncates toward zero after scaling, so 0.001 becomes 1 and 0.1 becomes
-            // 100.
-            long val2 = deceRatMol * (long)(commUnit * 1000);
+            // The value is rounded to the nearest whole thousandth after scaling, so 0.001 becomes
+            // 1 and 0.1 becomes 100.
+            long val2 = deceRatMol * (long)Math.Round(commUnit * 1000);
             if (isBeltPulley)
             {
                 // The diameter is scaled by 314/100 (3.14), keeping both terms integral. Belt
