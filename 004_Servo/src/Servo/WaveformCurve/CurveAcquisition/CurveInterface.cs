@@ -127,13 +127,17 @@ namespace Servo.WaveformCurve.CurveAcquisition
             List<List<bool>> showStatus = paraConfig1.GetShowStatus();
             List<List<bool>> showStatus2 = new List<List<bool>>();
 
-            // The loaded display-axis and show-state lists are cut to each tab's channel count.
+            // The show-state lists are cut to each tab's channel count. The loaded display-axis
+            // lists are kept; only a tab without one takes the panel's axes.
             for (int i = 0; i < ServoSaveData.ServoDatas.SampData.ChannelState.Count; i++)
             {
                 showStatus2.Add(showStatus[i]
                     .GetRange(0, ServoSaveData.ServoDatas.SampData.ChannelState[i].Count));
-                ServoSaveData.ServoDatas.SampData.DisplayAxis.Add(displayAxis[i]
-                    .GetRange(0, ServoSaveData.ServoDatas.SampData.ChannelState[i].Count));
+                if (i >= ServoSaveData.ServoDatas.SampData.DisplayAxis.Count)
+                {
+                    ServoSaveData.ServoDatas.SampData.DisplayAxis.Add(displayAxis[i]
+                        .GetRange(0, ServoSaveData.ServoDatas.SampData.ChannelState[i].Count));
+                }
             }
 
             ServoSaveData.ServoDatas.SampData.ChannelState = showStatus2;
@@ -747,7 +751,7 @@ namespace Servo.WaveformCurve.CurveAcquisition
             if (myPane.CurveList.Count != 0)
             {
                 AdjustYxisScaleRange(myPane, ServoSaveData.ServoDatas.SampData.DisplayAxis,
-                    _cruveAttribute.DisplayIndex);
+                    _cruveAttribute.PaneIndex - 1);
             }
 
             _zedList[_cruveAttribute.PaneIndex - 1].AxisChange();
@@ -896,8 +900,8 @@ namespace Servo.WaveformCurve.CurveAcquisition
 
             for (int i = 0; i < strs[tabControl1.SelectedIndex].Count; i++)
             {
-                tempstr += _channelconfignames[tabControl1.SelectedIndex][i];
-                if (i < _channelconfignames[tabControl1.SelectedIndex].Count - 1)
+                tempstr += strs[tabControl1.SelectedIndex][i];
+                if (i < strs[tabControl1.SelectedIndex].Count - 1)
                 {
                     tempstr += ",";
                 }
