@@ -603,6 +603,7 @@ namespace Servo.WaveformCurve.RealtimeMonitor
                 _stime.hour = int.Parse(DateTime.Now.Hour.ToString("D2"));
                 _stime.min = int.Parse(DateTime.Now.Minute.ToString("D2"));
                 _stime.sec = int.Parse(DateTime.Now.Second.ToString("D2"));
+                tickStart = 0;
                 InitSavedata();
                 toolRecord.Text = SFCModule.Utility.Lang.Tr("停止");
                 timer2.Start();
@@ -759,7 +760,15 @@ namespace Servo.WaveformCurve.RealtimeMonitor
             // bytes are reread as a signed 16-bit value. On little-endian Windows, "FFFF" gives
             // 65535, which becomes -1. That is the same signed form the item values are compared
             // with.
-            var i = BitConverter.ToInt16(BitConverter.GetBytes(Convert.ToInt32(a.Text, 16)), 0);
+            short i;
+            try
+            {
+                i = BitConverter.ToInt16(BitConverter.GetBytes(Convert.ToInt32(a.Text, 16)), 0);
+            }
+            catch (Exception)
+            {
+                return false;
+            }
             foreach (ItemStruct itemStruct in a.Items)
             {
                 if (itemStruct.Value.ToString() != i.ToString())
