@@ -86,10 +86,10 @@ namespace Servo.WaveformCurve
                     }
 
                     string s1;
-                    // Val is written as hexadecimal digits; its decimal text is reparsed as base
-                    // 16, so "100" becomes 256. A value with A to F throws a FormatException.
-                    int te = Convert.ToInt32(Serials[i].Regs[j].Val);
-                    s1 = Convert.ToInt32(te.ToString(), 16).ToString();
+                    // Val is written as hexadecimal digits and is parsed as base 16,
+                    // so "100" becomes 256.
+                    int te = Convert.ToInt32(Serials[i].Regs[j].Val, 16);
+                    s1 = te.ToString();
                     real1.CombReg.Add(new ItemStruct(s, s1));
                 }
                 real1.Serial = Serials[i].Serial;
