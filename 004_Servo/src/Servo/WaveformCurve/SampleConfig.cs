@@ -179,7 +179,7 @@ namespace Servo.WaveformCurve
                     value.Add(a.GetCombBoxItemValue(a.Text));
             }
             else if (a.Text != "0")
-                value.Add(short.Parse(Convert.ToInt32(Convert.ToInt32(a.Text).ToString(), 16).ToString()));
+                value.Add(short.Parse(a.Text, System.Globalization.NumberStyles.HexNumber));
         }
 
         private static void JudgeSave_Display(ICollection<bool> Value, ComboBox a, CheckBox c)
@@ -389,13 +389,13 @@ namespace Servo.WaveformCurve
                 return;
 
             // The drive stores a divider, not a frequency: NaturalFrequency / requested rate.
-            ParaWriteUpData(new ServoParaVal("P8-17", (ServoInformation.SerMotInfo.NaturalFrequency / int.Parse(str))));
+            ParaWriteUpData(new ServoParaVal("P8-17", Math.Max(1, ServoInformation.SerMotInfo.NaturalFrequency / int.Parse(str))));
         }
         //校验频率
 
         public static string CheckFre(string str)
         {
-            var Fre = ServoInformation.SerMotInfo.NaturalFrequency / int.Parse(str);
+            var Fre = Math.Max(1, ServoInformation.SerMotInfo.NaturalFrequency / int.Parse(str));
             var cal_str = ServoInformation.SerMotInfo.NaturalFrequency / Fre;
             if (int.Parse(str) != cal_str)
             {
@@ -432,9 +432,15 @@ namespace Servo.WaveformCurve
             // CRC checking is off for this write and the 1 s wait, since the drive may reply badly
             // while it restores; it is turned back on after.
             ModbusComm.IscheckCRC = false;
-            ModbusComm.WriteWords(8193, freqJudgeClr);
-            Thread.Sleep(1000);
-            ModbusComm.IscheckCRC = true;
+            try
+            {
+                ModbusComm.WriteWords(8193, freqJudgeClr);
+                Thread.Sleep(1000);
+            }
+            finally
+            {
+                ModbusComm.IscheckCRC = true;
+            }
         }
         #endregion
 
@@ -460,7 +466,7 @@ namespace Servo.WaveformCurve
                 data.Add(new ServoParaVal(string.Format("P8-{0:D2}", i), config.ChannelConfig[i] < 0 ? 0 : config.ChannelConfig[i]));
             }
             data.Add(new ServoParaVal("P8-16", config.SamplingMode));
-            data.Add(new ServoParaVal("P8-17", ServoInformation.SerMotInfo.NaturalFrequency / int.Parse(config.SamplingFre)));
+            data.Add(new ServoParaVal("P8-17", Math.Max(1, ServoInformation.SerMotInfo.NaturalFrequency / int.Parse(config.SamplingFre))));
             data.Add(new ServoParaVal("P8-18", Convert.ToInt32(MaxTimesByChannel(config.SamplingNum))));
             // P8-23 (ratio) is written only when VersionDs33220 returns false.
             if(ServoInformation.VersionDs33220()==false)
@@ -605,7 +611,7 @@ namespace Servo.WaveformCurve
         {
             // The top four bits of a channel type word give the data type; 0 or unknown codes give
             // FLOAT.
-            var bit12_15 = type >> 12;
+            var bit12_15 = (ushort)type >> 12;
             switch (bit12_15)
             {
                 case 0:
