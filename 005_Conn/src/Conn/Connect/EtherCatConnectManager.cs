@@ -138,7 +138,7 @@ namespace Conn.Connect
         {
             int num = 0;
             byte[] rbuf = new byte[s];
-            errCode = ErrorCode.Success;
+            errCode = ErrorCode.ConnError;
 
             try
             {
@@ -164,8 +164,10 @@ namespace Conn.Connect
                     Thread.Sleep(2);
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                LogHelper.Error(ex);
+                errCode = ErrorCode.ConnError;
                 Array.Resize<byte>(ref rbuf, 0);
             }
             return rbuf;
