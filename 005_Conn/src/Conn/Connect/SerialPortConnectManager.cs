@@ -434,7 +434,7 @@ internal class SerialPortConnectManager : IConnManager
                 return errorCode;
             // A write starting at this address also updates the local station mapping to the first
             // value written, so later calls reach the new address.
-            if (address == 1802 && vals.Length > 0)
+            if (address == 1802 && vals.Length > 0 && slaveAdd < ConnectionConfig.StationNo.Count)
             {
                 ConnectionConfig.StationNo[slaveAdd] = vals[0];
             }
