@@ -130,8 +130,8 @@ namespace USBConn
         }
 
         /// <summary>
-        /// Parity is not part of the comparison, so a config that changes only parity reuses the
-        /// open port.
+        /// Parity is part of the comparison, so a config that changes only parity rebuilds the
+        /// port.
         /// </summary>
         private bool CompareConfig(SerialPortConfig config)
         {
@@ -142,6 +142,7 @@ namespace USBConn
                 && _serialPort.BaudRate == config.BaudRate
                 && _serialPort.StopBits == config.StopBits
                 && _serialPort.PortName == config.PortName
+                && _serialPort.Parity == config.Parity
                 && _serialPort.WriteTimeout == config.WriteTimeout;
         }
 
@@ -160,6 +161,8 @@ namespace USBConn
         private void HandlingPort_DataReceived(object sender, SerialDataReceivedEventArgs e)
         {
             SerialPort port = sender as SerialPort;
+            if (port == null || !port.IsOpen)
+                return;
             do
             {
                 // 读取缓冲区大小的数据
@@ -176,11 +179,13 @@ namespace USBConn
         }
 
         /// <summary>
-        /// Asks for exactly the bytes already queued, so it waits only when the queue is empty and
-        /// then returns a zero-filled array after the timeout.
+        /// Drains the driver buffer into the queue when the queue is empty, then asks for exactly
+        /// the bytes queued.
         /// </summary>
         public byte[] ReceiveAll()
         {
+            if (_receiveBytes.IsEmpty && IsConnected)
+                HandlingPort_DataReceived(_serialPort, null);
             byte[] bytes = new byte[_receiveBytes.Count];
             ReceiveBytes(ref bytes);
             return bytes;
