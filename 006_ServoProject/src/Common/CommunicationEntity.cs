@@ -52,7 +52,7 @@ namespace Servo.Project.Common
         internal static List<WriteFraming> GroupWrite(List<CompareWirteEntity> writes, Dictionary<string, RealParaItem> paramsDic)
         {
             var list = new List<WriteFraming>();
-            writes.Sort((x1, x2) => x1.ModbusAddress > x2.ModbusAddress ? 1 : -1);
+            writes.Sort((x1, x2) => x1.ModbusAddress.CompareTo(x2.ModbusAddress));
 
             WriteFraming cache = null;
             foreach (var item in writes)
