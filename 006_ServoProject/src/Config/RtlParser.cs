@@ -287,7 +287,8 @@ namespace Servo.Project.Config
 
 
             // The file stays open for the whole read.
-            TextReader reader = new StreamReader(p);
+            using (TextReader reader = new StreamReader(p))
+            {
 
             var temp = reader.ReadLine().Trim();//读取一行
 
@@ -334,6 +335,7 @@ namespace Servo.Project.Config
                 }
 
                 temp = reader.ReadLine();
+            }
             }
 
             return dic;
