@@ -128,6 +128,8 @@ namespace Servo.Project
                     // The read-only archive is closed before it is reopened in Update mode below,
                     // because the same file cannot be open twice at once.
                     ParaLibZip.Dispose();
+                    try
+                    {
                     AllParameter ap = XmlHelper.LoadXml<AllParameter>(tmp);
                     if (ProjectManager.Instance.CurrentProject?.IsRunning??false)
                     {
@@ -149,12 +151,21 @@ namespace Servo.Project
                                 // Trims the end of group i until its last address plus length fits
                                 // starts[i]. Example: if the last item is P3-40 with length 1 and
                                 // starts[3] is 38, P3-40 and P3-39 are removed. If every item in
-                                // the group is removed, sublist.Last() throws.
+                                // the group is removed, the group is skipped.
                                 while (tuple.Item1 + tuple.Item2 > starts[i])
                                 {
                                     ap.Paras.Remove(sublist[sublist.Count - 1]);
                                     sublist.RemoveAt(sublist.Count - 1);
+                                    if (sublist.Count == 0)
+                                    {
+                                        break;
+                                    }
                                     tuple = GetAddrAndLength(sublist.Last());
+                                }
+
+                                if (sublist.Count == 0)
+                                {
+                                    continue;
                                 }
 
                                 // Pads a short group with "未定义" items that have the full 16-bit
@@ -197,6 +208,13 @@ namespace Servo.Project
                     // Init set up.
                     ParaLibZip = ZipFile.Open(ConstValue.XLibFile, ZipArchiveMode.Read);
                     result = ParaLibZip.GetEntry(fileName);
+                    }
+                    catch
+                    {
+                        ParaLibZip.Dispose();
+                        ParaLibZip = ZipFile.Open(ConstValue.XLibFile, ZipArchiveMode.Read);
+                        throw;
+                    }
                     // Failing to delete the temporary file is ignored, so the temp xml can be left
                     // in the working directory.
                     try
