@@ -106,8 +106,7 @@ namespace ServoView
 
         /// <summary>
         /// Polls every project once per call, from the timer thread or directly from the enable and
-        /// close paths. It runs without the lock apart from the reconnect block, so the shared miss
-        /// counters can see concurrent updates.
+        /// close paths. The shared miss counters are only read and changed under their own lock.
         /// </summary>
         public void CheckStates()
         {
@@ -133,15 +132,20 @@ namespace ServoView
                                 States[p.Key, pr.Key].ServoState = state | ServoStatus.UnComm;
                                 // Misses are counted per station, not per axis. Two failing axes
                                 // on one station therefore add two misses in a single poll.
-                                if (!_checkTimes.ContainsKey(p.Key))
-                                    _checkTimes.Add(p.Key, 1);
-                                else
-                                    _checkTimes[p.Key] = _checkTimes[p.Key] + 1;
+                                int misses;
+                                lock (_checkTimes)
+                                {
+                                    if (!_checkTimes.ContainsKey(p.Key))
+                                        _checkTimes.Add(p.Key, 1);
+                                    else
+                                        _checkTimes[p.Key] = _checkTimes[p.Key] + 1;
+                                    misses = _checkTimes[p.Key];
+                                }
                                 // After the fourth consecutive miss on a running link, the link is
                                 // dropped and automatic reconnect is turned off for that station.
                                 // The logged count shows the retry limit, not this threshold of
                                 // three.
-                                if (_checkTimes[p.Key] > 3)
+                                if (misses > 3)
                                 {
                                     p.Value.ConnManager.DisConnect();
                                     LogHelper.Info($"state check flag1 false for {_retryMax} times.");
@@ -153,8 +157,11 @@ namespace ServoView
                             {
                                 // Any successful read clears the counter, so only unbroken runs of
                                 // failures lead to a disconnect.
-                                if (_checkTimes.ContainsKey(p.Key))
-                                    _checkTimes[p.Key] = 0;
+                                lock (_checkTimes)
+                                {
+                                    if (_checkTimes.ContainsKey(p.Key))
+                                        _checkTimes[p.Key] = 0;
+                                }
                             }
                         }
                     }
@@ -206,10 +213,15 @@ namespace ServoView
                             // Reconnect attempts share the miss counter with status polling. After
                             // more than the retry limit (10) attempts without a link, reconnecting
                             // stops until it is turned on again by a manual or automatic connect.
-                            if (!_checkTimes.ContainsKey(p.Key))
-                                _checkTimes.Add(p.Key, 0);
-                            _checkTimes[p.Key] = _checkTimes[p.Key] + 1;
-                            if (_checkTimes[p.Key] > _retryMax)
+                            int attempts;
+                            lock (_checkTimes)
+                            {
+                                if (!_checkTimes.ContainsKey(p.Key))
+                                    _checkTimes.Add(p.Key, 0);
+                                _checkTimes[p.Key] = _checkTimes[p.Key] + 1;
+                                attempts = _checkTimes[p.Key];
+                            }
+                            if (attempts > _retryMax)
                             {
                                 if (p.Value.ConnManager?.Connection?.IsConnected != true)
                                 {
@@ -227,9 +239,12 @@ namespace ServoView
                 {
                     // Any failure while polling a station counts as one more miss, so repeated
                     // exceptions can also push it past the thresholds above.
-                    if (!_checkTimes.ContainsKey(p.Key))
-                        _checkTimes.Add(p.Key, 0);
-                    _checkTimes[p.Key] = _checkTimes[p.Key] + 1;
+                    lock (_checkTimes)
+                    {
+                        if (!_checkTimes.ContainsKey(p.Key))
+                            _checkTimes.Add(p.Key, 0);
+                        _checkTimes[p.Key] = _checkTimes[p.Key] + 1;
+                    }
                 }
             }
         }
@@ -281,10 +296,8 @@ namespace ServoView
                 _projects[CurrentStationNo].Dispose();
                 _projects.TryRemove(CurrentStationNo, out Project.Project p);
                 _stateCheckFlag.TryRemove(CurrentStationNo, out var b);
-                // The next current station is chosen from the count, not from existing keys, so it
-                // may name a station that has been removed. In that case CurrentProject returns
-                // null.
-                CurrentStationNo = _projects.Count > 1 ? (byte)(_projects.Count - 1) : (byte)0;
+                // The next current station is the highest remaining key, or 0 when none remain.
+                CurrentStationNo = (byte)(_projects.Count > 0 ? _projects.Keys.Max() : 0);
                 CheckStates();
             }
         }
@@ -310,9 +323,10 @@ namespace ServoView
             // the connection manager pause and resume the global checking.
             _stateCheckFlag[CurrentStationNo] = false;
             CurrentProject.ConnManager.ConnectionType = ConnectType.RS485;
-            // Auto-connect always starts from the file config. If no config file was read, this
-            // throws.
-            CurrentProject.ConnManager.ConnectionConfig = _xmlConfig.Clone();
+            // Auto-connect starts from the file config. If no config file was read, the current
+            // connection config is kept.
+            if (_xmlConfig != null)
+                CurrentProject.ConnManager.ConnectionConfig = _xmlConfig.Clone();
             // The scan runs on a task: the station's reconnect flag is set when it has found a drive.
             var staNo = CurrentStationNo;
             var project = CurrentProject;
