@@ -247,11 +247,11 @@ namespace Servo.Project.Utility {
                             // Out-of-range device values are clamped to the nearest limit and
                             // written back through SetValue, which also updates the project and
                             // raises SetValued.
-                            SetValue(Min.ToString(), out _);
+                            SetValue(Min.ToString(), out _, false);
                         }
                         //设置大于上限的值
                         else if(numvalue > Max) {
-                            SetValue(Max.ToString(), out _);
+                            SetValue(Max.ToString(), out _, false);
                         }
                         //输入值正常
                         else {
@@ -518,7 +518,7 @@ namespace Servo.Project.Utility {
                 StartBit = StartBit,
                 Type = Type,
                 Items = Items,
-                Item = Item,
+                _item = Item,
                 AdminType = AdminType,
                 Changed = Changed,
                 FormEnabled = FormEnabled
