@@ -641,6 +641,7 @@ namespace Servo.Project.Utility
                     errMsg1 = func(s, true);
                     if (!string.IsNullOrEmpty(errMsg1))
                     {
+                        errMsg += errMsg1;
                         break;
                     }
                 }
