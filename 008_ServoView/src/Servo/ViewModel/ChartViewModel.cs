@@ -60,9 +60,10 @@ namespace Servo.ViewModel
             var item = Labels.FirstOrDefault(x => x.Index == lineIndex);
             if (item != null)
             {
-                UpdateLineColor(color, lineIndex);
+                var position = Labels.IndexOf(item);
+                UpdateLineColor(color, position);
 
-                UpdateLineText(text, lineIndex);
+                UpdateLineText(text, position);
                 return;
             }
 
@@ -108,12 +109,14 @@ namespace Servo.ViewModel
             var brush = new SolidColorBrush(ColorConvertor.MediaColor(color));
             // Brush raises no change notification, so the colour is changed by swapping in a new
             // label. Its text and checked state are copied from the old one.
-            var lblItem = new LblItem(brush, Labels[index].Text, index, Labels[index].IsChecked);
+            var lblItem = new LblItem(brush, Labels[index].Text, Labels[index].Index, Labels[index].IsChecked);
             // A collection bound in WPF must be changed on the UI thread. Invoke blocks until the
             // change is done. Without an Application instance, nothing is changed.
             Application.Current?.Dispatcher.Invoke(() =>
             {
+                Labels[index].LblItemChanged -= LabelUpdateProperty;
                 Labels.RemoveAt(index);
+                lblItem.LblItemChanged += LabelUpdateProperty;
                 Labels.Insert(index, lblItem);
                 RaisePropertyChanged("Labels");
             });
