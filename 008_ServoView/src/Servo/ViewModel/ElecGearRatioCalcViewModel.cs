@@ -260,10 +260,10 @@ namespace Servo.ViewModel
         {
             List<long> res = new();
             // Multiplies by 1000 so a command unit with up to three decimals becomes an integer.
-            // Example: 6 mm at 0.001 mm gives 6000*1 / (1*1) = 6000 units per turn. These are int
-            // products, so very large specifications can overflow.
-            var tempSpec = specification * 1000 * deceRatDen;
-            var tempComm = deceRatMol * (int)(commUnit * 1000);
+            // Example: 6 mm at 0.001 mm gives 6000*1 / (1*1) = 6000 units per turn. These are long
+            // products.
+            var tempSpec = (long)specification * 1000 * deceRatDen;
+            var tempComm = (long)deceRatMol * (long)Math.Round(commUnit * 1000);
             if (isBeltPulley)
             {
                 // 314/100 approximates pi, so the pulley travel per turn is the diameter times
