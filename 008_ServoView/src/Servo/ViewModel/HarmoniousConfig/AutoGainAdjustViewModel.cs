@@ -444,6 +444,8 @@ namespace Servo.ViewModel.HarmoniousConfig
             ProjectManager.Instance.CurrentProject.WriteSingle(new ServoParaVal("P2-17", this.MaxSpeed), true);
             if (!TuningConfiguration.ServoSelftuningCondition(axisIndex))
             {
+                this.MonitorThread = false;
+                this.StartBtnEnabled = true;
                 return;
             }
 
@@ -497,8 +499,8 @@ namespace Servo.ViewModel.HarmoniousConfig
 
         /// <summary>
         /// Runs on the worker thread and polls until the status word reads 9 or _threadFlag is
-        /// cleared by StopAdjust or a failure. It always ends through AbortorEndSelftuning(false,
-        /// ...), which overwrites _tuneresult with the success text.
+        /// cleared by StopAdjust or a failure. Only a loop that ends with the flag still set goes
+        /// through AbortorEndSelftuning(false, ...), which writes the success text to _tuneresult.
         /// </summary>
         private void Judge(bool settingstatus)
         {
@@ -520,10 +522,13 @@ namespace Servo.ViewModel.HarmoniousConfig
             catch (Exception ex)
             {
                 LogHelper.Info($"{ex.Message}{ex.StackTrace}");
-                this._threadFlag = false;
+                this.AbortorEndSelftuning(true, settingstatus);
             }
 
-            this.AbortorEndSelftuning(false, settingstatus);
+            if (this._threadFlag)
+            {
+                this.AbortorEndSelftuning(false, settingstatus);
+            }
         }
 
         /// <summary>
@@ -634,6 +639,8 @@ namespace Servo.ViewModel.HarmoniousConfig
             byte axisIndex = (byte)ProjectManager.Instance.CurrentProject.CurrentAxis;
             if (!ProjectManager.Instance.CurrentProject.IsAllowCommandSetting(axisIndex))
             {
+                this.MonitorThread = false;
+                this.StartBtnEnabled = true;
                 return;
             }
 
