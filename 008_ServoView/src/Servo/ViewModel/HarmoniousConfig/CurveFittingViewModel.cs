@@ -433,7 +433,7 @@ namespace Servo.ViewModel.HarmoniousConfig
 
             var xData = samps[XSourceIndex].SampData[XLineIndex];
             var yData = samps[YSourceIndex].SampData[YLineIndex];
-            if (XStart + LengthPoint > xData.Count || YStart + LengthPoint > yData.Count)
+            if (LengthPoint <= 0 || XStart + LengthPoint > xData.Count || YStart + LengthPoint > yData.Count)
             {
                 MessageBox.Show(string.Format(Servo.Resources.Properties.Resources.XYDataOutRangeTip, xData.Count, yData.Count));
                 return;
