@@ -468,7 +468,8 @@ namespace Servo.ViewModel.HarmoniousConfig
             // not wait for the result. Only manual mode (index 1) continues below.
             if (InertiaIndex != 1)
             {
-                IsIdentification = false;
+                if (_thread == null || !_thread.IsAlive)
+                    IsIdentification = false;
                 return;
             }
 
@@ -702,6 +703,10 @@ namespace Servo.ViewModel.HarmoniousConfig
                     InitFormShow();
                 }
                 IsEnableChange = false;
+            }
+            finally
+            {
+                IsIdentification = false;
             }
         }
 
