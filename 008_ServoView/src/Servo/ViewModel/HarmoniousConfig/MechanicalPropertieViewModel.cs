@@ -1301,7 +1301,7 @@ namespace Servo.ViewModel.HarmoniousConfig
             SaveFileDialog sp = new SaveFileDialog()
             {
                 Filter = "SVP|*.svp",
-                FileName = ProjectManager.Instance.CurrentProject.GetSaveFileName()
+                FileName = ProjectManager.Instance.CurrentProject?.GetSaveFileName() ?? string.Empty
             };
             if (sp.ShowDialog() == true)
             {
@@ -1316,7 +1316,8 @@ namespace Servo.ViewModel.HarmoniousConfig
         public SampData GetSaveData()
         {
             var sd = _mConfig.SamplingData;
-            sd.AxisNum = (int)ProjectManager.Instance.CurrentProject.CurrentAxis;
+            if (ProjectManager.Instance.CurrentProject != null)
+                sd.AxisNum = (int)ProjectManager.Instance.CurrentProject.CurrentAxis;
             return sd;
         }
 
