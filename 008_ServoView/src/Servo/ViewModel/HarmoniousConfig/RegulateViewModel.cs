@@ -314,6 +314,8 @@ public class RegulateViewModel : BaseViewModel
         if (!TuningConfiguration.ServoSelftuningCondition(currentaxis))
         {
             _threadFlag = false;
+            MonitorThread = false;
+            StartBtnEnabled = true;
             return;
         }
         // The state timer starts before the mode is configured so live values show during setup.
@@ -377,10 +379,12 @@ public class RegulateViewModel : BaseViewModel
         {
             LogHelper.Info($"{e.Message}{e.StackTrace}");
             _threadFlag = false;
+            AbortorEndSelftuning(true, settingstatus);
         }
-        // This runs on every exit path, including after exceptions. On a plain exit it marks the
+        // This runs only when the loop ended with progress 9 and the flag still set. It marks the
         // result as success and stops the motor.
-        AbortorEndSelftuning(false, settingstatus);
+        if (_threadFlag)
+            AbortorEndSelftuning(false, settingstatus);
     }
 
     //获取状态
@@ -401,9 +405,7 @@ public class RegulateViewModel : BaseViewModel
         // reported as tuning done externally. Any other stop takes its message from the error
         // code.
         _tuneresult = values[0] == 0 && values[1] > -1 ? LangTr("外部进行整定操作") : TuningConfiguration.GetErrorState(currentaxis, values[1]);
-        // Failure is finished here, so Judge calls AbortorEndSelftuning a second time with status
-        // false. The failure text has already been set and is overwritten only when _tuneresult is
-        // assigned again.
+        // Failure is finished here; with the flag cleared, Judge does not report success after it.
         AbortorEndSelftuning(true, settingstatus);
         return values[0];
     }
@@ -427,8 +429,9 @@ public class RegulateViewModel : BaseViewModel
         LogHelper.Info("判断整定模式与使能状态\n");
         byte currentaxis = (byte)ProjectManager.Instance.CurrentProject.CurrentAxis;
         if (TuningConfiguration.ReadStatus(currentaxis)) return ErrorStatus(true);
-        // With motion commands, a failed enable attempt returns true so the caller continues. A
-        // successful enable reports an enable-state error and returns false.
+        // SetServoEnable returns false once the drive is enabled, so a successful enable returns
+        // true and the caller continues. A failed enable reports an enable-state error and returns
+        // false.
         if (state) return !TuningConfiguration.SetServoEnable(currentaxis) || ErrorStatus(false);
         int count = 0;
         short status = ProjectManager.Instance.CurrentProject.GetServoStatusWord(currentaxis);
@@ -477,7 +480,7 @@ public class RegulateViewModel : BaseViewModel
         _threadFlag = true;
         ProphaseSetting();
         byte currentaxis = (byte)ProjectManager.Instance.CurrentProject.CurrentAxis;
-        if (!ProjectManager.Instance.CurrentProject.IsAllowCommandSetting(currentaxis)) { _threadFlag = false; return; }
+        if (!ProjectManager.Instance.CurrentProject.IsAllowCommandSetting(currentaxis)) { _threadFlag = false; MonitorThread = false; StartBtnEnabled = true; return; }
         // 启动定时器
         _stateTimer.Start();
         short settingmode = Convert.ToInt16(SetModes[SetModeIndex].Value.ToString());
