@@ -26,6 +26,7 @@ namespace Servo.ViewModel.HarmoniousConfig
         ushort _returnSpeed = 500;
         ushort _returnAccSpeed = 100;
         private int _attstate;
+        private bool _returnSucceeded;
         private Limitbtn _btnstatus;
         private DispatcherTimer _timer1;
         bool _reverseChecked;
@@ -354,6 +355,7 @@ namespace Servo.ViewModel.HarmoniousConfig
             // Gear ratio is read before the return, because the manual path converts turns to
             // pulses with it.
             TuningConfiguration.gearRatio = TuningConfiguration.ReadGearRatio((byte)ProjectManager.Instance.CurrentProject.CurrentAxis);
+            _returnSucceeded = false;
             try
             {
                 if (!ScheduleConfigItems.IsManual)
@@ -365,9 +367,10 @@ namespace Servo.ViewModel.HarmoniousConfig
                     ManualConfiguration();
                     ScheduleConfigItems.IsManual = false;
                 }
-                // Reached even when JudgeCycle fails, because failure is reported without
+                // Advances only when JudgeCycle succeeds, because failure is reported without
                 // throwing.
-                JumpToNext?.Invoke(1);
+                if (_returnSucceeded)
+                    JumpToNext?.Invoke(1);
             }
             catch
             {
@@ -405,6 +408,7 @@ namespace Servo.ViewModel.HarmoniousConfig
                 CustomView.Message.Show(LanguageManager.Instance.GetResoucesString("成功回归安全位置！"));
                 ScheduleConfigItems.PN = ReverseLimit;
                 ScheduleConfigItems.PP = ForwardLimit;
+                _returnSucceeded = true;
             }
             else
             {
@@ -433,6 +437,7 @@ namespace Servo.ViewModel.HarmoniousConfig
                 // the direction.
                 ScheduleConfigItems.PN = ForwardChecked ? 0 : (int)(stroke / 0.05);
                 ScheduleConfigItems.PP = ForwardChecked ? (int)(stroke / 0.05) : 0;
+                _returnSucceeded = true;
             }
             else
             {
