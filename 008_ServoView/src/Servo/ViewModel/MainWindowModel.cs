@@ -288,17 +288,21 @@ public class MainWindowModel : BaseViewModel
 		{
 			return;
 		}
-		if (ProjectManager.Instance.CurrentProject == null)
+		bool createdHere = ProjectManager.Instance.CurrentProject == null;
+		if (createdHere)
 		{
 			ProjectManager.Instance.NewProject();
 		}
-		// A project is created before parsing, so a corrupt file leaves the project closed rather
-		// than half-loaded.
+		// A project is created before parsing when none is open, so a corrupt file closes that new
+		// project rather than leaving it half-loaded; a project that was already open stays open.
 		ServoDatas datas = new ServoDatas();
 		if (!datas.OpenFile(file))
 		{
 			CustomView.Message.Show(LanguageManager.Instance.GetResoucesString("文件被损坏，无法打开。"));
-			ProjectManager.Instance.CloseCurrent();
+			if (createdHere)
+			{
+				ProjectManager.Instance.CloseCurrent();
+			}
 			return;
 		}
 		// The parameters page is opened checked first; the saved center pages are then re-opened
@@ -350,18 +354,18 @@ public class MainWindowModel : BaseViewModel
 		{
 			return;
 		}
-		if (ProjectManager.Instance.CurrentProject == null)
-		{
-			ProjectManager.Instance.NewProject();
-		}
-		// The extension is matched by suffix, so "rsvm" must be tested before "svm"; otherwise
-		// every .rsvm file would also end with "svm" and load as the wrong type.
 		string lowerFile = file.ToLower();
 		if (lowerFile.EndsWith("spro"))
 		{
 			OpenSproFile(file);
 			return;
 		}
+		if (ProjectManager.Instance.CurrentProject == null)
+		{
+			ProjectManager.Instance.NewProject();
+		}
+		// The extension is matched by suffix, so "rsvm" must be tested before "svm"; otherwise
+		// every .rsvm file would also end with "svm" and load as the wrong type.
 		if (lowerFile.EndsWith("rsvm"))
 		{
 			RealTimeDataSave realTimeDataSave = new RealTimeDataSave();
