@@ -335,7 +335,7 @@ namespace Servo.ViewModel.MonitorConfig
                 {
                     // Alarm rows are matched by name and refresh State only; Message keeps the
                     // text from the first pass.
-                    sg.UpdateValue(fg.Name);
+                    sg.UpdateValue(fg.State);
                 }
             }
         }
@@ -463,6 +463,7 @@ namespace Servo.ViewModel.MonitorConfig
         public void DisposeData()
         {
             ServoEvents.ParamsLoaded -= ParamsLoaded;
+            _timer.Tick -= Timer_Tick;
             _timer.Stop();
         }
     }
