@@ -98,14 +98,14 @@ namespace Servo.ViewModel.MotorSelection
             FileInfo[] first = Array.FindAll(files, (FileInfo f) => { return !f.Name.Contains("on"); });
             FileInfo[] last = Array.FindAll(files, (FileInfo f) => { return f.Name.Contains("on"); });
 
-            // The loop runs over the normal pictures and indexes the "on" set with the same i, so
-            // each normal picture needs a matching "on" file in the same order.
+            // The loop runs over the normal pictures and indexes the "on" set with the same i; a
+            // normal picture without a matching "on" file uses itself as the selected picture.
             for (int i = 0; i < first.Length; i++)
             {
                 SelectedImages.Add(new PartInfo()
                 {
                     PicFilePath = MotorUtility.GetBrush(first[i].FullName),
-                    PicSelectedFilePath = MotorUtility.GetBrush(last[i].FullName)
+                    PicSelectedFilePath = MotorUtility.GetBrush(i < last.Length ? last[i].FullName : first[i].FullName)
                 });
             }
             // Setting the index to -1 runs ChoosePic, which returns at once, so no part stays
