@@ -912,9 +912,8 @@ namespace Servo.ViewModel.MotorSelection
         /// </summary>
         private void MoveUp()
         {
-            // Row 0 cannot move up; the upper bound allows RowIndex up to Count, which Move would
-            // reject.
-            if (RowIndex < 1 || RowIndex > MotionInfos.Count)
+            // Row 0 cannot move up, and RowIndex must point at an existing row.
+            if (RowIndex < 1 || RowIndex > MotionInfos.Count - 1)
             {
                 return;
             }
@@ -1077,8 +1076,8 @@ namespace Servo.ViewModel.MotorSelection
             // to the first unit.
             IntervalItem = Times.FirstOrDefault(x => x.Name == MotorProject.CurProject.IntervalItem.Name) ?? Times.First();
             SpeedRevoItem = SpeedRevolutions.FirstOrDefault(x => x.Name == MotorProject.CurProject.SpeedRevoItem.Name) ?? SpeedRevolutions.First();
-            SpeedItem = Speeds.FirstOrDefault(x => x.Name == MotorProject.CurProject.SpeedItem.Name) ?? Speeds.First();
-            LenDistanceItem = LengthDistances.FirstOrDefault(x => x.Name == MotorProject.CurProject.LenDistanceItem.Name) ?? LengthDistances.First();
+            SpeedItem = (MotorProject.CurProject.IsLinearMotion ? Speeds : SpeedRevolutions).FirstOrDefault(x => x.Name == MotorProject.CurProject.SpeedItem.Name);
+            LenDistanceItem = (MotorProject.CurProject.IsLinearMotion ? LengthDistances : AmountRotations).FirstOrDefault(x => x.Name == MotorProject.CurProject.LenDistanceItem.Name);
             AccelerateItem = Times.FirstOrDefault(x => x.Name == MotorProject.CurProject.AccelerateItem.Name) ?? Times.First();
             ModerateItem = Times.FirstOrDefault(x => x.Name == MotorProject.CurProject.ModerateItem.Name) ?? Times.First();
             // This lookup has no fallback; a null result goes through the setter, which
@@ -1115,6 +1114,7 @@ namespace Servo.ViewModel.MotorSelection
             // An empty table converts trivially, so the mode switch always succeeds.
             if (MotionInfos.Count == 0)
             {
+                _dic[1] = new List<MotionInfo>();
                 return true;
             }
 
@@ -1245,6 +1245,7 @@ namespace Servo.ViewModel.MotorSelection
         {
             if (MotionInfos.Count == 0)
             {
+                _dic[0] = new List<MotionInfo>();
                 return true;
             }
 
