@@ -3,6 +3,7 @@ using MotorSelection;
 using MotorSelection.Definition.Class;
 using MotorSelection.Definition.Enum;
 using ScottPlot;
+using Servo.BaseTool;
 using Servo.BaseTool.Tools;
 using ServoView.View.Controls;
 using System;
@@ -24,7 +25,7 @@ namespace Servo.ViewModel.MotorSelection
         private JudgementResult _result;
         private double _maxTorque;
         private Chart[] _charts;
-        private Func<string, string> trans;
+        private Func<string, string> trans = LanguageManager.Instance.GetResoucesString;
 
         public ObservableCollection<MotorInfoDisplay> MotorInfoDisplays { get; set; } = new ObservableCollection<MotorInfoDisplay>();
         public ObservableCollection<MotorInfoDisplay> MotorDetails { get; set; } = new ObservableCollection<MotorInfoDisplay>();
