@@ -127,9 +127,10 @@ namespace Servo.ViewModel.MotorSelection
             saveFileDialog.FileName = $"MotorConfig_{DateTime.Now:yyyyMMddhhmmss}";
             if (saveFileDialog.ShowDialog() != true) { return; }
             var filePath = saveFileDialog.FileName;
-            // Any existing file is deleted before the view state is copied and written, so a
-            // failure in WriteXml leaves no file at that path.
-            if (System.IO.File.Exists(filePath)) { System.IO.File.Delete(filePath); }
+            // The XML is written to a temporary file first, and any existing file at that path is
+            // only replaced once the write has finished.
+            var tempPath = filePath + ".tmp";
+            if (System.IO.File.Exists(tempPath)) { System.IO.File.Delete(tempPath); }
             // Copies the current state of every view model into CurProject, because edits are held
             // in the views until a save happens.
             MSelection.SetPartInfos();
@@ -144,9 +145,10 @@ namespace Servo.ViewModel.MotorSelection
             MotorProject.CurProject.AccelerateItem =Motion.AccelerateItem;
             MotorProject.CurProject.ModerateItem = Motion.ModerateItem;
             MotorProject.CurProject.AccelerationItem = Motion.AccelerationItem;
-            XmlHelper.WriteXml(MotorProject.CurProject, filePath);
-            // The change flag is cleared and success is reported without checking the result of
-            // WriteXml.
+            // A failed write leaves the existing file untouched and the change flag set.
+            if (!XmlHelper.WriteXml(MotorProject.CurProject, tempPath)) { return; }
+            if (System.IO.File.Exists(filePath)) { System.IO.File.Replace(tempPath, filePath, null); }
+            else { System.IO.File.Move(tempPath, filePath); }
             MotorProject.IsChange = false;
             MotorUtility.ShowInfoMsg(LanguageManager.Instance.GetResoucesString("文件保存成功。"));
         }
