@@ -221,6 +221,9 @@ namespace Servo.ViewModel.MotorSelection
         public void RefreshForm()
         {
             _levelSets = MotorProject.CurProject.LevelSets;
+            LevelSets.Clear();
+            _levelSets.ForEach(x => LevelSets.Add(x));
+            RaisePropertyChanged("LevelSets");
             var m = MotorProject.CurProject.MotorSearchInfo;
             // Restores the saved search; a saved value missing from its list yields a default
             // item, and each assignment refilters through ComboChanged.
