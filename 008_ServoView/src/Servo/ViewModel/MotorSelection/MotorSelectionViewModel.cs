@@ -175,11 +175,12 @@ namespace Servo.ViewModel.MotorSelection
             {
                 PartInfo p = sel.SelectedInfo.DeepClone();
                 ChangeName(p);
-                // New parts go just before the add placeholder, and selection moves to the new
-                // part.
-                SelectedImages.Insert(SelectedImages.Count - 1, p);
+                // New parts go right after the selected part, or just before the add placeholder
+                // when no real part is selected, and selection moves to the new part.
+                int index = _selImageIndex == -1 || _selImageIndex >= SelectedImages.Count - 1 ? SelectedImages.Count - 2 : _selImageIndex;
+                SelectedImages.Insert(index + 1, p);
                 RaisePropertyChanged("SelectedImages");
-                _selImageIndex = SelectedImages.Count - 2;
+                _selImageIndex = index + 1;
                 RaisePropertyChanged("SelectedImageIndex");
                 ChoosePic();
                 MotorProject.IsChange = true;
@@ -261,6 +262,17 @@ namespace Servo.ViewModel.MotorSelection
             if (_copyedPart == null)
             {
                 CustomView.Message.Show(LanguageManager.Instance.GetResoucesString("当前无可插入的部件"));
+                return;
+            }
+
+            if (SelectedImages.Count == 21)//最多连结20个部件
+            {
+                MotorUtility.ShowInfoMsg(LanguageManager.Instance.GetResoucesString("部件连结已达到最大20个部件，无法添加"));
+                return;
+            }
+
+            if (SelectedImageIndex < 0 || SelectedImageIndex >= SelectedImages.Count - 1)
+            {
                 return;
             }
 
