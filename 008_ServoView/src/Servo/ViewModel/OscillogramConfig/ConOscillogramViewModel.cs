@@ -308,6 +308,7 @@ namespace Servo.ViewModel.OscillogramConfig
             if (LineConfigs.Count > 0)
             {
                 SetChannel();
+                InitEvents();
                 return;
             }
 
@@ -365,7 +366,13 @@ namespace Servo.ViewModel.OscillogramConfig
             while (StartMonitor)
             {
                 ReadCacheData();
-                Thread.Sleep(1);
+                try
+                {
+                    Thread.Sleep(1);
+                }
+                catch (ThreadInterruptedException)
+                {
+                }
             }
         }
 
