@@ -363,7 +363,9 @@ namespace Servo.ViewModel.ParamConfig
                 if (ProjectManager.Instance.CurrentProject?.IsDDR ?? false)
                 {
                     EncoderRealItem.Items.Add(new ItemStruct(LanguageManager.Instance.GetResoucesString("多摩川17位编码器"), 4));
+                    EncoderRealItem.Items.Add(new ItemStruct(LanguageManager.Instance.GetResoucesString("PELTARO 19位编码器"), 8));
                     EncoderRealItem.Items.Add(new ItemStruct(LanguageManager.Instance.GetResoucesString("多摩川23位编码器"), 9));
+                    EncoderRealItem.Items.Add(new ItemStruct(LanguageManager.Instance.GetResoucesString("PELTARO 23位编码器"), 10));
                 }
 
                 items.Add(EncoderRealItem);
@@ -545,13 +547,12 @@ namespace Servo.ViewModel.ParamConfig
             // parameters.
             List<RealParaItem?> items = ParametersPage3.Select(x => x.RealPara).ToList();
             List<double> list = items.Select(x => x.GetNumicValue()).ToList();
-            // With three or fewer rows no check runs and the write below still indexes items[3] to
-            // items[5].
-            if(list.Count > 3)
+            // With four or fewer rows no check runs; the write below needs the five PA rows.
+            if(list.Count > 4)
             {
                 // Indexes follow the PA-58, PA-59, PA-60, PA-61, PA-62 row order built by
                 // UpdatePage3 or ReadAllPage3; they must hold PA-58 < PA-59 < PA-61 and PA-60 >
-                // PA-62. With fewer than five rows, list[4] throws.
+                // PA-62.
                 if(list[3] <= list[1] || list[1] <= list[0] || list[2] <= list[4])
                 {
                     CustomView.Message.Show(LanguageManager.Instance.GetResoucesString("参数设置不合理，请重新输入"));
@@ -561,6 +562,11 @@ namespace Servo.ViewModel.ParamConfig
             if (ProjectManager.Instance.CurrentProject?.IsRunning != true)
             {
                 return true;
+            }
+            if (items.Count < 5)
+            {
+                CustomView.Message.Show(LanguageManager.Instance.GetResoucesString("参数设置不合理，请重新输入"));
+                return false;
             }
 
             // Reads five consecutive registers from address 2618; indexes 1, 2 and 4 are used, so
@@ -584,7 +590,8 @@ namespace Servo.ViewModel.ParamConfig
             ProjectManager.Instance.CurrentProject.WriteSingle(items[2]);
             ProjectManager.Instance.CurrentProject.WriteSingle(items[4]);
 
-            ProjectManager.Instance.CurrentProject.WriteSingle(items[5]); //smooth factor 
+            if (items.Count > 5)
+                ProjectManager.Instance.CurrentProject.WriteSingle(items[5]); //smooth factor 
             return true;
         }
 
