@@ -113,7 +113,7 @@ namespace ServoView.View
                             return false;
                         if (win.Children.FirstOrDefault() is not BaseLayoutDoc content)
                             return false;
-                        if (items.Contains(content.Group))
+                        if (!items.Contains(content.Group))
                             return false;
                         content.Content = ctrl;
                         return true;
@@ -153,6 +153,12 @@ namespace ServoView.View
                         return false;
                     if (content.Group != ctrl.Group)
                         return false;
+                    // The page it replaces is released, and the new page's events are started.
+                    if (content.Content is BaseUserCtrl old && old != ctrl)
+                    {
+                        old.DisposeDatas();
+                        ctrl.InitEvents();
+                    }
                     content.Content = ctrl;
                     return true;
                 }) != null)
