@@ -16,23 +16,33 @@ namespace ServoView.View.Controls
         {
             get 
             {
-                if(string.IsNullOrEmpty(txtBox.Text))
+                string text = (string)GetValue(InputTextProperty);
+                if(string.IsNullOrEmpty(text))
                 {
                     return string.Empty;
                 }
-                return txtBox.Text;
+                return text;
             }
             // Keeps the text box and the dependency property in step.
             set
             {
-                txtBox.Text = value;
                 SetValue(InputTextProperty, value);
             }
         }
 
         // Using a DependencyProperty as the backing store for InputText.  This enables animation, styling, binding, etc...
         public static readonly DependencyProperty InputTextProperty =
-            DependencyProperty.Register("InputText", typeof(string), typeof(TextboxWithNo), new PropertyMetadata(""));
+            DependencyProperty.Register("InputText", typeof(string), typeof(TextboxWithNo), new PropertyMetadata("", OnInputTextChanged));
+
+        private static void OnInputTextChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            TextboxWithNo ctrl = (TextboxWithNo)d;
+            string text = (string)e.NewValue ?? string.Empty;
+            if (ctrl.txtBox != null && ctrl.txtBox.Text != text)
+            {
+                ctrl.txtBox.Text = text;
+            }
+        }
         public TextboxWithNo()
         {
             InitializeComponent();
