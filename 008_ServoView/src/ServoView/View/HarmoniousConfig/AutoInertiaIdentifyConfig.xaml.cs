@@ -76,6 +76,8 @@ namespace ServoView.View.HarmoniousConfig
 
         public override void DisposeDatas()
         {
+            LanguageManager.Instance.LanguageChanged -= Instance_LanguageChanged;
+            ServoEvents.CenterSizeChanged -= Dock_SizeChanged;
             DisposeEvents();
         }
     }
