@@ -27,10 +27,22 @@ namespace ServoView.View.HarmoniousConfig
             ServoEvents.CenterSizeChanged += Dock_SizeChanged;
             // The first sizing waits until Loaded, when the dock's RenderSize is available.
             Loaded += AutoRegulate_Loaded;
+            Unloaded += AutoRegulate_Unloaded;
+        }
+
+        private void AutoRegulate_Unloaded(object sender, RoutedEventArgs e)
+        {
+            LanguageManager.Instance.LanguageChanged -= Instance_LanguageChanged;
+            ServoEvents.CenterSizeChanged -= Dock_SizeChanged;
         }
 
         private void AutoRegulate_Loaded(object sender, RoutedEventArgs e)
         {
+            LanguageManager.Instance.LanguageChanged -= Instance_LanguageChanged;
+            LanguageManager.Instance.LanguageChanged += Instance_LanguageChanged;
+            ServoEvents.CenterSizeChanged -= Dock_SizeChanged;
+            ServoEvents.CenterSizeChanged += Dock_SizeChanged;
+            InitText();
             var size = ViewHelper.CenterDoc.RenderSize;
             Dock_SizeChanged(null, new SizeEventArgs(0, 0, size.Width, size.Height - 35));
         }
