@@ -77,6 +77,7 @@ namespace ServoView.View.HarmoniousConfig
         public override void DisposeEvents()
         {
             ViewModel.HarmoniousConfig.ExpertModeViewModel.Instance.DisposeData();
+            ViewModel.MotionConfig.SpeedDottingViewModel.Instance.Dispose();
             ViewModel.OscillogramConfig.ConOscSingleViewModel.Instance.CloseEvents();
         }
 
