@@ -85,7 +85,7 @@ namespace ServoView.View.HarmoniousConfig
             // SelectionChanged bubbles up from the ComboBoxes and the inner tab control, so only
             // the outer TabControl's own change is handled here; the ComboBox handlers also mark
             // their events handled to stop them reaching this point.
-            if (!(e.OriginalSource is TabControl))
+            if (!ReferenceEquals(e.OriginalSource, _tab))
                 return;
             int index = _tab.SelectedIndex;
             if (index == 1)
