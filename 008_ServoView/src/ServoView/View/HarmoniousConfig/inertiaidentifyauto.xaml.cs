@@ -16,17 +16,28 @@ namespace ServoView.View.HarmoniousConfig
         public InertiaIdentifyAuto()
         {
             InitializeComponent();
-            // Each control instance makes its own view model. It is released on Unloaded, so a
-            // reload after an unload reuses a disposed model unless the constructor runs again.
+            // Each control instance makes its own view model. It is released on Unloaded and
+            // initialised again when the control is loaded after an unload.
             Model = new InertiaIdentifyViewModel();
             Model.InitData();
             this.DataContext = Model;
+
+            bool released = false;
+            this.Loaded += (s, e) =>
+            {
+                if (released)
+                {
+                    Model.InitData();
+                    released = false;
+                }
+            };
 
             this.Unloaded += (s, e) =>
             {
                 // Unloaded can fire more than once over the view's lifetime, so DisposeData may be
                 // called repeatedly.
                 Model.DisposeData();
+                released = true;
             };
 
             gop1.IsEnabledChanged += (s, e) =>
