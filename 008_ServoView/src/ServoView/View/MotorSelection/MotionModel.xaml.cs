@@ -105,11 +105,13 @@ namespace ServoView.View.MotorSelection
                 Model.PasteCommand.Execute(this);
                 return;
             }
-            // Delete is checked with no modifier test, so it fires with any modifiers. e.Handled
-            // is not set, so the grid still receives the key.
-            if (e.Key == Key.Delete)
+            // Delete is checked with no modifier test, so it fires with any modifiers. Inside a
+            // cell's text box the key is left to the editor; otherwise e.Handled is set so the
+            // grid does not delete rows a second time.
+            if (e.Key == Key.Delete && !(e.OriginalSource is System.Windows.Controls.Primitives.TextBoxBase))
             {
                 Model.DelCommand.Execute(this);
+                e.Handled = true;
             }
         }
     }
