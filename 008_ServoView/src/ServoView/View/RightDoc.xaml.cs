@@ -91,7 +91,7 @@ namespace ServoView.View
 
                 // If a floating window already holds a page of the same group, the new control
                 // replaces that page's content inside the predicate, and no docked tab is made.
-                // The replaced control gets no DisposeEvents call, and the new one gets no
+                // The replaced control gets a DisposeEvents call, and the new one gets an
                 // InitEvents call.
                 if (ctrl.CanFloat &&
                    dockManager.Layout.FloatingWindows.FirstOrDefault(x =>
@@ -104,7 +104,12 @@ namespace ServoView.View
                                {
                                    if (doc2.Group == ctrl.Group)
                                    {
+                                       if (doc2.Content is BaseUserCtrl oldCtrl)
+                                       {
+                                           oldCtrl.DisposeEvents();
+                                       }
                                        doc2.Content = ctrl;
+                                       ctrl.InitEvents();
                                        return true;
                                    }
                                }
