@@ -18,8 +18,8 @@ namespace ServoView.View.SerialConnConfig
         public NetScanView()
         {
             InitializeComponent();
-            // If no Ethernet card is found, LoadNets shows a message and closes the window with
-            // SelectedNet null.
+            // If no Ethernet card is found, LoadNets shows a message and closes the window, once it
+            // has loaded, with SelectedNet null.
             LoadNets();
             InitText();
             LanguageManager.Instance.LanguageChanged += Instance_LanguageChanged;
@@ -47,7 +47,7 @@ namespace ServoView.View.SerialConnConfig
             if (_allNets == null || _allNets.Count == 0)
             {
                 Message.Show (LanguageManager.Instance.GetResoucesString ("获取网卡信息失败"));
-                btnCancel_Click(null, null);
+                Loaded += (s, args) => btnCancel_Click(null, null);
                 return; 
             }
             
