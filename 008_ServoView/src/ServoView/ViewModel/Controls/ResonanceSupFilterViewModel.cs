@@ -63,6 +63,7 @@ namespace ServoView.ViewModel.Controls
 
             if (_initReadDataFlag)
             {
+                _initReadDataFlag = false;
                 var servoParas = GetAllParams();
 
                 _listRes.ForEach(x =>
