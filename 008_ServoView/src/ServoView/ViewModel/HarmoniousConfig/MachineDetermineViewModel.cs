@@ -707,7 +707,7 @@ namespace ServoView.ViewModel.HarmoniousConfig
                         RaisePropertyChanged("BtnEnabled");
                         ServoEvents.ProcessChanged?.Invoke(null, new IntEventArgs(100));
                     }
-                }).ContinueWith(x => CloseEvent?.Invoke(null, new BoolEventArgs(isOk)));
+                }).ContinueWith(x => CloseEvent?.Invoke(null, new BoolEventArgs(isOk && x.Exception == null)));
             }
             catch (Exception ex)
             {
