@@ -563,9 +563,10 @@ namespace ServoView.ViewModel.HarmoniousConfig
                 Message.Show(LanguageManager.Instance.GetResoucesString("离线状态无法进行此操作。"));
                 return;
             }
-            // The fields are set directly, so the setters neither notify nor redraw. The redraw
-            // happens only after all four writes succeed. These values match the field
-            // initializers.
+            // The fields are set directly, so the setters neither notify nor redraw. Notification
+            // and redraw happen only after all four writes succeed; on failure the previous values
+            // are put back. These values match the field initializers.
+            double oldW0 = _poleZeroW0, oldW1 = _poleZeroW1, oldW2 = _poleZeroW2, oldW3 = _poleZeroW3;
             _poleZeroW0 = 100;
             _poleZeroW1 = 400;
             _poleZeroW2 = 1000;
@@ -584,10 +585,18 @@ namespace ServoView.ViewModel.HarmoniousConfig
                 ProjectManager.Instance.CurrentProject.WriteSingle(_slaveAdd, (ushort)PoleZeroAssignment.PE_50, value3);
                 ProjectManager.Instance.CurrentProject.WriteSingle(_slaveAdd, (ushort)PoleZeroAssignment.PE_51, value4);
                 Message.Show(LanguageManager.Instance.GetResoucesString("复位成功"));
+                RaisePropertyChanged(nameof(PoleZeroW0));
+                RaisePropertyChanged(nameof(PoleZeroW1));
+                RaisePropertyChanged(nameof(PoleZeroW2));
+                RaisePropertyChanged(nameof(PoleZeroW3));
                 InitPoleZeroDiagram();
             }
             catch (Exception e)
             {
+                _poleZeroW0 = oldW0;
+                _poleZeroW1 = oldW1;
+                _poleZeroW2 = oldW2;
+                _poleZeroW3 = oldW3;
                 Message.Show("复位失败：" + e.Message);
             }
         }
