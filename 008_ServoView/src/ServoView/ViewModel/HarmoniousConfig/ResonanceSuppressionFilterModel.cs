@@ -108,10 +108,18 @@ namespace ServoView.ViewModel.HarmoniousConfig
         }
 
         /// <summary>
-        /// Plain auto-property with no change notification, so setting it after binding does not
-        /// update the view.
+        /// Raises a change notification so that setting it after binding updates the view.
         /// </summary>
-        public bool OpenEnabled { get; set; } = false;
+        private bool _openEnabled = false;
+        public bool OpenEnabled
+        {
+            get { return _openEnabled; }
+            set
+            {
+                _openEnabled = value;
+                RaisePropertyChanged("OpenEnabled");
+            }
+        }
 
         public string OpenTxt
         {
@@ -384,7 +392,7 @@ namespace ServoView.ViewModel.HarmoniousConfig
         }
 
         /// <summary>
-        /// Only OpenEnabled is set, and it raises no change notification.
+        /// Only OpenEnabled is set, and it raises a change notification.
         /// </summary>
         public void SetEnable(bool enable)
         {
