@@ -464,6 +464,7 @@ namespace ServoView.ViewModel
                     ProjectManager.Instance.DisConnectCurrent();
                 }
                 IsExecute = true;
+                return;
             }
             else
             {
