@@ -590,7 +590,8 @@ namespace ServoView.ViewModel.MotionConfig
 
             // After jog stops the readout is set to zero, as no more polls come once the timer is
             // stopped.
-            var p = _parameters.Last();
+            var p = _parameters.LastOrDefault();
+            if (p == null) return;
             p.SetShowValue(new short[1]);
             p.UpdateShow();
             RaisePropertyChanged("Parameters");
