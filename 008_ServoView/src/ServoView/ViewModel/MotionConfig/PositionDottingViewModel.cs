@@ -233,11 +233,11 @@ namespace ServoView.ViewModel.MotionConfig
             }
             try
             {
-                SelectedIndexChanged();
                 // The current values are saved before any of the writes below, so Dispose can
                 // write them back on exit. The read result replaces the list, so it then holds the
                 // device values.
                 _saveParameter = ProjectManager.Instance.CurrentProject.ReadParams(_saveParameter);
+                SelectedIndexChanged();
                 // The mode registers are written before speed, ramp, distance and dwell, and those
                 // values are written again so the device matches the panel.
                 ProjectManager.Instance.CurrentProject.WriteSingle((ushort)0x0001, (short)0x0005);
@@ -320,7 +320,7 @@ namespace ServoView.ViewModel.MotionConfig
         /// </summary>
         private void _timer_Tick(object? sender, System.EventArgs e)
         {
-            if (ProjectManager.Instance.CurrentProject?.IsRunning != true)
+            if (ProjectManager.Instance.CurrentProject?.IsRunning != true || IsStop || IsRepet)
                 return;
             try
             {
