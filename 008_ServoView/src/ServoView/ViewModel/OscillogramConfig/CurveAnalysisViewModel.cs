@@ -473,9 +473,9 @@ namespace ServoView.ViewModel.OscillogramConfig
 
                             // 中间结束
                             datas.Add(new Coordinate(time * (i + 1), (int)ConfigItems[i * 3 + 1].Value + b));
-                            // Relative mode resets the offset after each segment. Absolute mode
+                            // Absolute mode resets the offset after each segment. Relative mode
                             // adds this segment's end amplitude to the offset for the next one.
-                            if (GenWay_0)
+                            if (!GenWay_0)
                             {
                                 b = 0;
                             }
@@ -502,7 +502,7 @@ namespace ServoView.ViewModel.OscillogramConfig
                             // 中间结束
                             datas.Add(new Coordinate(time * (i + 1), (int)ConfigItems[i * 4 + 1].Value + b));
 
-                            if (GenWay_0)
+                            if (!GenWay_0)
                             {
                                 b = 0;
                             }
