@@ -219,6 +219,8 @@ namespace ServoView.ViewModel.ParamConfig
         private void ExecCommand()
         {
             SetBtns(false);
+            try
+            {
             var itemBt = new List<CommandEntity>();
             string txt = Input.Trim();
 
@@ -285,7 +287,15 @@ namespace ServoView.ViewModel.ParamConfig
                 }
                 Result += LanguageManager.Instance.GetResoucesString("完成");
             }
-            SetBtns(true);
+            }
+            catch (Exception ex)
+            {
+                Result += ex.Message;
+            }
+            finally
+            {
+                SetBtns(true);
+            }
         }
     }
 
