@@ -55,8 +55,8 @@ namespace ServoView.ViewModel.ParamConfig
 
         void OK()
         {
-            // Items stays null when no project is open, and Count then throws.
-            if (Items.Count == 0)
+            // Items stays null when no project is open.
+            if (Items == null || Items.Count == 0)
             {
                 this.CloseEvent?.Invoke(this, new EventArgs());
                 return;
