@@ -78,6 +78,9 @@ namespace ServoView.ViewModel.ParamConfig
 
         private short _readFlag = 0;
 
+        private ServoParaVal _savedPa020;
+        private bool _pa020Saved;
+
         /// <summary>
         /// 辨识命令
         /// </summary>
@@ -115,6 +118,20 @@ namespace ServoView.ViewModel.ParamConfig
         private void CheckFlag()
         {
             _readFlag = ProjectManager.Instance.CurrentProject.ReadVals((ushort)7948, (ushort)1)[0];
+        }
+
+        private void RestorePa020()
+        {
+            if (!_pa020Saved) return;
+            _pa020Saved = false;
+            try
+            {
+                ProjectManager.Instance.CurrentProject?.WriteSingle(_savedPa020, true);
+            }
+            catch (Exception ex)
+            {
+                Message.Show(ex.Message);
+            }
         }
 
         public void InitData()
@@ -200,6 +217,7 @@ namespace ServoView.ViewModel.ParamConfig
             {
                 // Enable is cleared first, then both identification modes. The finally block makes
                 // sure the UI is unlocked even if a write throws.
+                if (ProjectManager.Instance.CurrentProject == null) return;
                 ProjectManager.Instance.CurrentProject.WriteSingle((ushort)8453, (short)0);
                 Thread.Sleep(100);
                 ProjectManager.Instance.CurrentProject.WriteSingle((ushort)8468, (short)0);
@@ -229,8 +247,20 @@ namespace ServoView.ViewModel.ParamConfig
                 {
                     IdentifyInternal();
                 }
+                catch (Exception ex)
+                {
+                    try
+                    {
+                        StopAll();
+                    }
+                    finally
+                    {
+                        Message.Show(ex.Message);
+                    }
+                }
                 finally
                 {
+                    RestorePa020();
                     Application.Current?.Dispatcher.Invoke(() =>
                     {
                         ShowWait = Visibility.Collapsed;
@@ -265,11 +295,14 @@ namespace ServoView.ViewModel.ParamConfig
             if (ContentEnabled) return;
 
             // The previous PA-02.0 value is saved so that it can be written back once
-            // identification finishes normally. It is then forced to 0 before the test starts.
+            // identification ends. It is then forced to 0 before the test starts.
             ServoParaVal paramVal = ProjectManager.Instance.CurrentProject.ReadParam(new ServoParaVal("PA-02.0"));//记录之前的值
+            _savedPa020 = paramVal;
+            _pa020Saved = true;
             ProjectManager.Instance.CurrentProject.WriteSingle(new ServoParaVal("PA-02.0", 0), false);
             Thread.Sleep(100);
             StartResistanceIdentify();
+            if (ContentEnabled) { StopAll(); return; }
             while (true)
             {
                 // StopAll, whether called from the stop command, from DisposeData or from an error
@@ -310,6 +343,7 @@ namespace ServoView.ViewModel.ParamConfig
             StopResistanceIdentify();
             if (ContentEnabled) return;
             StartInductanceIdentify();
+            if (ContentEnabled) { StopAll(); return; }
             while (true)
             {
                 if (ContentEnabled) return;
@@ -363,9 +397,10 @@ namespace ServoView.ViewModel.ParamConfig
                 else
                     Thread.Sleep(100);
             }
-            // This is reached only when neither loop was abandoned. A stop skips this restore, so
-            // PA-02.0 stays at 0 after an aborted run.
+            // This is reached only when neither loop was abandoned. After an aborted run, the
+            // finally block in Identify restores PA-02.0 instead.
             ProjectManager.Instance.CurrentProject.WriteSingle(paramVal, true);//恢复之前的值
+            _pa020Saved = false;
         }
     }
 
