@@ -150,6 +150,14 @@ namespace ServoView.ViewModel.ParamConfig
             Enabled = true;
             _toqureItems = ProjectManager.Instance.CurrentProject.GetParamsByName(_toqures,false);
             _speedItems = ProjectManager.Instance.CurrentProject.GetParamsByName(_speeds,false);
+            if (CheckToqure)
+            {
+                UpdateParams(0);
+            }
+            else if (CheckSpeed)
+            {
+                UpdateParams(1);
+            }
 
         }
 
