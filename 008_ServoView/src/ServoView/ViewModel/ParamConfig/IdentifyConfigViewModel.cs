@@ -102,7 +102,7 @@ namespace ServoView.ViewModel.ParamConfig
 			RaisePropertyChanged("EncoderTypes");
 			// Sets the field instead of the property so that rebuilding the list does not run
 			// ResetItems.
-			_item = EncoderTypes[curindex];
+			_item = curindex < EncoderTypes.Count ? EncoderTypes[curindex] : EncoderTypes[0];
 			RaisePropertyChanged("EncoderItem");
 		}
 		public void InitValues()
@@ -110,11 +110,12 @@ namespace ServoView.ViewModel.ParamConfig
 			if (ProjectManager.Instance.CurrentProject?.IsRunning != true) return;
 			var pa01 = ProjectManager.Instance.CurrentProject.ReadParam(new ServoParaVal("PA-01.0"));
 			ResetEncoderTypes();
-			// Indexes the list by PA-01.0's value, so this only lines up while values 0–3 sit at
-			// positions 0–3. DDR codes 8–10 are stored at positions 5–7.
-			if (pa01.Value >= 0 && pa01.Value < EncoderTypes.Count)
+			// Looks up the list entry whose value matches PA-01.0, so DDR codes 8–10 at positions
+			// 5–7 are found too.
+			var match = EncoderTypes.FirstOrDefault(x => (int)x.Value == pa01.Value);
+			if (match != null)
 			{
-				EncoderItem = EncoderTypes[pa01.Value];
+				EncoderItem = match;
 			}
 		}
 		private ItemStruct _item;
@@ -526,6 +527,7 @@ namespace ServoView.ViewModel.ParamConfig
 		public void InitData()
 		{
 			ServoEvents.PrjStatesChanged += CheckStopAll;
+			if (EncoderItem != null && (int)EncoderItem.Value == 2) _hallStateTimer.Start();
 		}
 		public void CheckType()
 		{
@@ -615,6 +617,7 @@ namespace ServoView.ViewModel.ParamConfig
 		public void DisposeData()
 		{
 			ServoEvents.PrjStatesChanged -= CheckStopAll;
+			_hallStateTimer.Stop();
 			StopAll();
 		}
 		/// <summary>
