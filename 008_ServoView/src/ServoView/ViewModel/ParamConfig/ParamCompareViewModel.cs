@@ -244,8 +244,8 @@ namespace ServoView.ViewModel.ParamConfig
             {
                 _axisList.Clear();
                 // The loop runs from j = 0 to the numeric value of ServoAxisType inclusive. If
-                // that value is 1, this gives "Axis-1" and "Axis-2". Position 0 in the selectors
-                // is still treated as "all axes" by StationNo and Comparative.
+                // that value is 1, this gives "Axis-1" and "Axis-2". Position n in the selectors
+                // selects AxisNum n in StationNo and Comparative.
                 for (int i = (int)ProjectManager.Instance.CurrentProject.ServoAxisType, j = 0; j <= i; j++)
                 {
                     _axisList.Add($"Axis-{j + 1}");
@@ -304,7 +304,7 @@ namespace ServoView.ViewModel.ParamConfig
                 DefaultExt = "xls",
                 ValidateNames = true,
                 RestoreDirectory = true,
-                FileName = ProjectManager.Instance.CurrentProject.GetSaveFileName(),
+                FileName = ProjectManager.Instance.CurrentProject?.GetSaveFileName() ?? string.Empty,
             };
 
             DataTable m_DBTable;
@@ -490,9 +490,8 @@ namespace ServoView.ViewModel.ParamConfig
                 return;
             }
 
-            // Axis index 0 means every axis. Index n selects items with AxisNum n-1, so "Axis-1"
-            // at index 1 matches AxisNum 0.
-            var targetList = index == 0 ? data.Group : data.Group.FindAll(item => item.AxisNum == index - 1);
+            // Index n selects items with AxisNum n, so "Axis-1" at index 0 matches AxisNum 0.
+            var targetList = data.Group.FindAll(item => item.AxisNum == index);
 
             tip = targetList.Count switch
             {
@@ -686,8 +685,8 @@ namespace ServoView.ViewModel.ParamConfig
             // Each side is filtered by its own axis selector, so different axes can be compared
             // against each other.
             var dataGroups = Comparison_Parameter(_mRawData.SevroSerial,
-                                            OriginAxisIndex == 0 ? _mRawData.Group : _mRawData.Group.FindAll(item => item.AxisNum == OriginAxisIndex - 1),
-                                            CompareAxisIndex == 0 ? _mComparaData.Group : _mComparaData.Group.FindAll(item => item.AxisNum == CompareAxisIndex - 1),
+                                            _mRawData.Group.FindAll(item => item.AxisNum == OriginAxisIndex),
+                                            _mComparaData.Group.FindAll(item => item.AxisNum == CompareAxisIndex),
                                             totaldata);
 
             ParamGroups.Clear();
