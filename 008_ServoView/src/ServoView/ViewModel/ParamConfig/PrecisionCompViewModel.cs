@@ -483,14 +483,14 @@ namespace ServoView.ViewModel.ParamConfig
             // This pause sits between the head write and the table write.
             System.Threading.Thread.Sleep(100);
 
-            // Entries below IndexShifting stay zero. Data is scaled by 100 and capped at 32767, so
-            // 1.234 becomes 123.
+            // Entries below IndexShifting stay zero. Data is scaled by 100 and kept within -32768 to
+            // 32767, so 1.234 becomes 123.
             var vals = new short[100];
             for (uint i = IndexShifting; i < Datas.Count + IndexShifting && i < vals.Length; i++)
             {
                 var t = (int)(i - IndexShifting);
                 var d = Datas[t].Data * scale;
-                vals[i] = d <= 32767 ? (short)d : (short)32767;
+                vals[i] = d <= 32767 ? (d >= -32768 ? (short)d : (short)(-32768)) : (short)32767;
             }
 
             project.WriteSingle(RealParaItem.SerialNumToModbusAddress("PA-78"), vals);
