@@ -146,6 +146,10 @@ namespace ServoView.ViewModel.ProjectViews
             {
                 SelectedVersion = VersionList.First();
             }
+            else
+            {
+                SelectedVersion = null;
+            }
         }
         private void OK(object win)
         {
