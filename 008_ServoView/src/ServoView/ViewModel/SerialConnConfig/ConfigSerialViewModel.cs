@@ -67,6 +67,10 @@ namespace ServoView.ViewModel.SerialConnConfig
                 Axis = ProjectManager.Instance.CurrentProject?.ServoAxisType.ToString() ?? ServoAxis.Axis_1.ToString();
                 StaNos.Clear();
                 cfg.StationNo.ForEach(x => { StaNos.Add(x); });
+                while (StaNos.Count < Enum.GetValues<ServoAxis>().Length)
+                {
+                    StaNos.Add(StaNos.Count + 1);
+                }
             }
             else
             {
