@@ -231,7 +231,7 @@ namespace ServoView.ViewModel.WizardViews
                 _check5 = value;
                 RaisePropertyChanged("Check5");
                 // The write happens only when the option is selected; clearing it writes nothing.
-                if (_showSelect && value)
+                if (_showSelect && value && (ProjectManager.Instance.CurrentProject?.IsRunning ?? false))
                 {
                     ProjectManager.Instance.CurrentProject.WriteSingle(new ServoParaVal("P0-09.2", 0), false);
                 }
@@ -245,7 +245,7 @@ namespace ServoView.ViewModel.WizardViews
             {
                 _check24 = value;
                 RaisePropertyChanged("Check24");
-                if (_showSelect && value)
+                if (_showSelect && value && (ProjectManager.Instance.CurrentProject?.IsRunning ?? false))
                 {
                     ProjectManager.Instance.CurrentProject.WriteSingle(new ServoParaVal("P0-09.2", 3), false);
                 }
