@@ -718,7 +718,7 @@ namespace Servo.AutomaticTuning
         /// </summary>
         private void InertiaIdentification()
         {
-            if(!ConfigurationLimit.ServoSelftuningCondition()) return;
+            if(!ConfigurationLimit.ServoSelftuningCondition()) { _isInertialMode = false; return; }
             // P2_01_0 keeps the value read here so UpdataP0_07 can write it back after
             // identification on older drives.
             ServoComm.Read(P2_01_0);  //写P0-07之前先读出并且保存P2-01.0的值
@@ -807,6 +807,7 @@ namespace Servo.AutomaticTuning
         {
             if (!ServoInformation.IsAllowOperating())return;
             ProphaseSetting();
+            if (startBtn.Enabled) return;
 
             ServoComm.Write(new ServoParaVal("P2-17",int.Parse(maxspeedtbx.Text)));
             //判断有错误就解锁有警告就进入整定
@@ -841,6 +842,7 @@ namespace Servo.AutomaticTuning
         {
             _threadFlag = true;
             ProphaseSetting();
+            if (startBtn.Enabled) return;
             //判断使能和控制模式条件 没有错误进入指令整定模式
             if (ServoInformation.VersionAfter365C())
             {
