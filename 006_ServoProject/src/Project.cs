@@ -227,7 +227,15 @@ public partial class Project : IDisposable
                 ConnManager.ReadWords(slaveAdd, 0x1212, sp);//直驱数读取 当值为0时 按之前的 否则按特殊驱动器读取
                 //根据驱动器型号-编号-序列号判断确定设备型号
                 var p = ServoProject.Serials.Find(item => (sp[0] == 0 ? item.SerialVal == data[1] : item.SpecialNum == sp[0]) && item.SerialType == servotype);
-
+                // A special number that no series of this type has leaves the drive unidentified.
+                if (p == null)
+                {
+                    DeviceInfo.Servoseries = data[1];
+                    DeviceInfo.Servotype = "";
+                    DeviceInfo.SerialNo = servotype;
+                    DeviceInfo.ZJNum = 0;
+                    return;
+                }
                 DeviceInfo.Servoseries = p.SerialVal;
                 //兼容HFH00部分驱动器返回02 1-FE(92)机型
                 if (p.SerialVal == 59 && modelVal == 1001501020)
