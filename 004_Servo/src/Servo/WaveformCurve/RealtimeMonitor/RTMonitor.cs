@@ -163,6 +163,8 @@ namespace Servo.WaveformCurve.RealtimeMonitor
         public static void GetChannelConfigVal(ComboBox c)
         {
             if (c.Text == Lang.Tr("不采样") || c.Text == "0" || c.Text == "0000" || c.Text == "") return;
+            // Text that is neither a channel name nor a 16-bit hex number is not sampled.
+            if (!SampleConfig.FindNameInCombox(c) && !short.TryParse(c.Text, System.Globalization.NumberStyles.HexNumber, null, out _)) return;
             RtSampleChannel.Add(SampleConfig.ChannelConfigVal(c));
         }
 
