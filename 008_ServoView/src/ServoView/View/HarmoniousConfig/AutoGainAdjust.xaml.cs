@@ -26,10 +26,10 @@ namespace ServoView.View.HarmoniousConfig
             // starts.
             model.InitData();
 
-            // Releases the model's data when the window closes.
+            // Releases the page and its model's data when the window closes.
             this.Closed += (s, e) =>
             {
-                model.DisposeData();
+                _config.DisposeDatas();
             };
         }
     }
