@@ -25,6 +25,13 @@ namespace ServoView.View.HarmoniousConfig
             InitText();
 
             LanguageManager.Instance.LanguageChanged += Instance_LanguageChanged;
+            Loaded += (s, e) =>
+            {
+                LanguageManager.Instance.LanguageChanged -= Instance_LanguageChanged;
+                LanguageManager.Instance.LanguageChanged += Instance_LanguageChanged;
+                InitText();
+            };
+            Unloaded += (s, e) => LanguageManager.Instance.LanguageChanged -= Instance_LanguageChanged;
         }
 
         private void Instance_LanguageChanged(object? sender, EventArgs e)
