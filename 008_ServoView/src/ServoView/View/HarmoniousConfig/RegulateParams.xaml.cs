@@ -24,6 +24,13 @@ namespace ServoView.View.HarmoniousConfig
             // call they are null.
             this.InitText();
             LanguageManager.Instance.LanguageChanged += Instance_LanguageChanged;
+            Loaded += (s, e) =>
+            {
+                LanguageManager.Instance.LanguageChanged -= Instance_LanguageChanged;
+                LanguageManager.Instance.LanguageChanged += Instance_LanguageChanged;
+                this.InitText();
+            };
+            Unloaded += (s, e) => LanguageManager.Instance.LanguageChanged -= Instance_LanguageChanged;
         }
         #endregion
 
