@@ -32,11 +32,21 @@ namespace ServoView.View.HarmoniousConfig
             LanguageManager.Instance.LanguageChanged += Instance_LanguageChanged;
             ServoEvents.CenterSizeChanged += Dock_SizeChanged;
             Loaded += RegulateSet_Loaded;
+            Unloaded += (s, e) =>
+            {
+                LanguageManager.Instance.LanguageChanged -= Instance_LanguageChanged;
+                ServoEvents.CenterSizeChanged -= Dock_SizeChanged;
+            };
         }
         #endregion
 
         private void RegulateSet_Loaded(object sender, RoutedEventArgs e)
         {
+            LanguageManager.Instance.LanguageChanged -= Instance_LanguageChanged;
+            LanguageManager.Instance.LanguageChanged += Instance_LanguageChanged;
+            ServoEvents.CenterSizeChanged -= Dock_SizeChanged;
+            ServoEvents.CenterSizeChanged += Dock_SizeChanged;
+            this.InitText();
             var baseSize = ViewHelper.CenterDoc.RenderSize;
             // Sizes the grid once from the centre document's current size, so it doesn't wait for
             // a resize event.
