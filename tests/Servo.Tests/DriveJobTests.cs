@@ -75,6 +75,9 @@ namespace ServoTests
         [Fact]
         public void ConnectReadsIdentityAndAllParametersThenDisconnects()
         {
+            // P0-34～P0-35 (encoder absolute position, binary halves): low word 0x8000, high word 1
+            StartTuningDrive("0x0022 = 0x8000", "0x0023 = 1");
+
             var shown = Job("connect");
 
             Assert.False(shown.ContainsKey("msg"), shown.ContainsKey("msg") ? shown["msg"] : "");
@@ -90,6 +93,9 @@ namespace ServoTests
             // library defaults the stand-in was seeded with, as the parameter form shows them
             Assert.Equal("2209", shown["P7-11"]);
             Assert.Equal("2-软件使能", shown["P0-03"]);
+            Assert.Equal("18000", shown["P0-34"]);
+            // the motor's P1-51 default, from the word at 0x1325
+            Assert.Equal("2", shown["P1-51"]);
             Assert.Equal("通信状态：离线|False", shown["after"]);
         }
 

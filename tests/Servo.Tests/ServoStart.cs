@@ -102,6 +102,8 @@ namespace ServoTests
                     Console.WriteLine("groups=" + string.Join("|", groups.Items.Cast<object>()));
                     Console.WriteLine("P7-11=" + row("P7-11").Cells[2].Value);
                     Console.WriteLine("P0-03=" + row("P0-03").Cells[2].Value);
+                    Console.WriteLine("P0-34=" + row("P0-34～P0-35").Cells[2].Value);
+                    Console.WriteLine("P1-51=" + ServoProject.BackgroundProject.AllParas.FindParam("P1-51").DefaultValue);
                     groups.SelectedIndex = groups.Items.Count - 1;
                     Console.WriteLine("lastgroup=" + string.Join("|", grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[0].Value + ":" + r.Cells[2].Value)));
                     Print(form);

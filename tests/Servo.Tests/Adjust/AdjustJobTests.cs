@@ -90,6 +90,19 @@ namespace ServoTests
         }
 
         [Fact]
+        public void OldGainAdjustInertiaIdentificationShowsTheIdentifiedInertia()
+        {
+            StartTuningDrive("0x1207 = 0x3600", "0x2107 = 1 -> 0x1F0E = 1", "0x2105 = 1 -> 0x1F00 = 4",
+                "0x2107 = 0x300 -> 0x1F1A = 5", "0x2107 = 0x300 -> 0x0007 = 321",
+                "0x2107 = 0xA00 -> 0x1F0E = 0", "0x2105 = 0 -> 0x1F00 = 0");
+
+            var shown = Job("oldinertia");
+
+            Assert.StartsWith("惯量辨识成功!", shown["msg"]);
+            Assert.Equal("321", shown["P0-07"]);
+        }
+
+        [Fact]
         public void OldGainAdjustBelow360AIdentifiesThenTunesAndReadsTunedGains()
         {
             // firmware 3600: F1-07 = 2 enters the adjusting mode; the run (0x300) identifies the

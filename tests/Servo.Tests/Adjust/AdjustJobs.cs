@@ -69,6 +69,18 @@ namespace ServoTests
                     Console.WriteLine("tuned=" + string.Join("|", new ushort[] { 0x020F, 0x0007, 0x0202, 0x2107 }.Select(a => Read(a).ToString("X"))));
                     Console.WriteLine("P1-00=" + ServoProject.BackgroundProject.PgroupInfo.Find(p => p.SerialNumber == "P1-00").Value);
                     break;
+                case "oldinertia":
+                    OnDialog<OldAutotuneForm>(dialog =>
+                    {
+                        // inertia identification (combo value 0) from 300, no travel limits
+                        Field<ComboBox>(dialog, "cmbInertiaModel").SelectedIndex = 0;
+                        Field<NumericUpDown>(dialog, "numerUDInertia").Value = 300;
+                        Click(dialog, "btnInertiaModel_Click");
+                        CloseAfter(dialog, 8000);
+                    });
+                    Click(form, "toolStripAutoTuring_Click");
+                    Console.WriteLine("P0-07=" + ServoProject.BackgroundProject.PgroupInfo.Find(p => p.SerialNumber == "P0-07").Value);
+                    break;
                 case "oldautotune":
                     OnDialog<OldAutotuneForm>(dialog =>
                     {
