@@ -12,6 +12,7 @@ using ServoView.ViewModel.HarmoniousConfig;
 using ServoView.ViewModel.OscillogramConfig;
 using ServoView.ViewModel.WizardViews;
 using Xunit;
+using static Servo.Libs.Tests.Wpf.JobsTests;
 
 namespace Servo.Libs.Tests.Wpf
 {
@@ -100,6 +101,28 @@ namespace Servo.Libs.Tests.Wpf
             Assert.ThrowsAny<Exception>(() => filter.WriteCommand.Execute(null));
             Assert.Equal(new short[] { 1200, 3, 10 }, p.ReadVals(0x024A, 3));
             Assert.Equal(1, p.ReadParam(new ServoParaVal("P2-69.1")).Value);
+        }
+
+        /// <summary>
+        /// Resonance suppression page (ResonanceSupFilterViewModel): once the drive is back online
+        /// its values are read once, not on every tick, so an edit made after that stays.
+        /// </summary>
+        [Fact]
+        public void ResonanceFilter_BackOnlineReadsOnceAndKeepsAnEdit()
+        {
+            var p = Connect();
+            var t = typeof(ServoView.ViewModel.Controls.ResonanceSupFilterViewModel);
+            var vm = Activator.CreateInstance(t, true);
+            var names = new[] { "P2-69.1", "P2-74", "P2-75", "P2-76" };
+            var filter = new ResonanceSuppressionFilterModel();
+            filter.InitForm(0, names[0], names[1], names[2], names[3], "2", p.ReadParams(names.Select(x => new ServoParaVal(x)).ToList()));
+            ((List<ResonanceSuppressionFilterModel>)t.GetField("_listRes", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(vm)).Add(filter);
+            // as an offline tick leaves it
+            t.GetField("_initReadDataFlag", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(vm, true);
+            Call(vm, "_timer_Tick", null, EventArgs.Empty);
+            filter.Freq = 1234;
+            Call(vm, "_timer_Tick", null, EventArgs.Empty);
+            Assert.Equal(1234, filter.Freq);
         }
 
         /// <summary>

@@ -31,6 +31,22 @@ namespace Servo.Libs.Tests.Wpf
         short Reg(int address) => ProjectManager.Instance.CurrentProject.ReadVals((ushort)address, 1)[0];
 
         /// <summary>
+        /// Auto-tune (RegulateViewModel.Judge): an error code from the drive (UF-25) while tuning
+        /// ends the tuning as failed, not as a success.
+        /// </summary>
+        [Fact]
+        public void AutoTune_ADriveErrorWhileTuningIsShownAsAFailure()
+        {
+            var p = Idle();
+            p.WriteSingle(0, 0x1F18, new short[] { 1, -3 });
+            var vm = new RegulateViewModel(i => true);
+            Call(vm, "Judge", false);
+            var result = (string)typeof(RegulateViewModel).GetField("_tuneresult", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(vm);
+            Assert.StartsWith(Servo.BaseTool.LanguageManager.Instance.Tr("自整定失败"), result);
+            p.WriteSingle(0, 0x1F18, new short[] { 0, 0 });
+        }
+
+        /// <summary>
         /// One-key auto gain and the auto-tune wizard's tuning pages (RegulateViewModel): the page
         /// shows the drive's rigidity and tuning mode; Confirm writes the chosen ones to the nibbles
         /// of P2-02, turns off P2-01.0 and goes to step 3; the positioning width goes to P5-00 and

@@ -102,6 +102,24 @@ namespace Servo.Libs.Tests.Wpf
         }
 
         /// <summary>
+        /// Position jog (PositionDottingViewModel): opening writes the page's distances; closing
+        /// puts back the two distances the drive had before.
+        /// </summary>
+        [Fact]
+        public void PositionJog_CloseRestoresTheDistancesTheDriveHad()
+        {
+            var p = Online();
+            p.WriteSingle(new ServoParaVal("P4-10～P4-11", 1234), true);
+            p.WriteSingle(new ServoParaVal("P4-17～P4-18", -4321), true);
+            var vm = PositionDottingViewModel.Instance;
+            vm.InitData();
+            Assert.NotEqual(1234, p.ReadParam(new ServoParaVal("P4-10～P4-11")).Value);
+            vm.Dispose();
+            Assert.Equal(1234, p.ReadParam(new ServoParaVal("P4-10～P4-11")).Value);
+            Assert.Equal(-4321, p.ReadParam(new ServoParaVal("P4-17～P4-18")).Value);
+        }
+
+        /// <summary>
         /// Developer login (DeveloperLoginViewModel.CheckPwd): a wrong password leaves the access
         /// level (the page stops at its WPF error box); the developer password sets the developer
         /// level, then the page stops at the left menu it refreshes, a WPF control not shown here.
