@@ -7,7 +7,7 @@ namespace Servo.ViewModel.HarmoniousConfig
     /// Inertia model that raises TabFinished with 0 when the travel step is done, and with 1 when
     /// inertia identification finishes.
     /// </summary>
-    public class InertiaIdentifyAutoViewModel123 : InertiaIdentifyViewModel
+    public class InertiaIdentifyAutoViewModel : InertiaIdentifyViewModel
     {
         public EventHandler<IntEventArgs> TabFinished;
 
