@@ -60,10 +60,9 @@ namespace Servo.ViewModel
             var item = Labels.FirstOrDefault(x => x.Index == lineIndex);
             if (item != null)
             {
-                var position = Labels.IndexOf(item);
-                UpdateLineColor(color, position);
+                UpdateLineColor(color, lineIndex);
 
-                UpdateLineText(text, position);
+                UpdateLineText(text, lineIndex);
                 return;
             }
 
@@ -98,9 +97,10 @@ namespace Servo.ViewModel
             RaisePropertyChanged("Labels");
         }
 
-        public void UpdateLineColor(System.Drawing.Color color, int index)
+        public void UpdateLineColor(System.Drawing.Color color, int lineIndex)
         {
-            // Here index is a position in Labels, checked against Count.
+            // The label is found by its curve index; index is its position in Labels.
+            int index = Labels.IndexOf(Labels.FirstOrDefault(x => x.Index == lineIndex));
             if (index < 0 || index >= Labels.Count)
             {
                 return;
@@ -134,8 +134,9 @@ namespace Servo.ViewModel
             Labels[index].UpdateChecked(isDisplay);
         }
 
-        public void UpdateLineText(string text, int index)
+        public void UpdateLineText(string text, int lineIndex)
         {
+            int index = Labels.IndexOf(Labels.FirstOrDefault(x => x.Index == lineIndex));
             if (index < 0 || index >= Labels.Count)
             {
                 return;

@@ -236,7 +236,7 @@ namespace ServoView.View.Controls
                 return;
             Lines[index].Color = color;
             if (updateLabel)
-                ViewModel.UpdateLineColor(color, ViewModel.Labels.IndexOf(ViewModel.Labels.FirstOrDefault(x => x.Index == index)));
+                ViewModel.UpdateLineColor(color, index);
         }
 
         public void UpdateLineText(int index, string text)
@@ -244,7 +244,7 @@ namespace ServoView.View.Controls
             if (index < 0 || index >= Lines.Count)
                 return;
             Lines[index].Label = text;
-            ViewModel.UpdateLineText(text, ViewModel.Labels.IndexOf(ViewModel.Labels.FirstOrDefault(x => x.Index == index)));
+            ViewModel.UpdateLineText(text, index);
         }
 
         private void Label_Changed(object sender, LblItem e)
