@@ -56,6 +56,23 @@ namespace ServoTests
         }
 
         [Fact]
+        public void QuickAdjustShowsAStoredTravelAboveThirtyTwoTurns()
+        {
+            var shown = Job("strokemax");
+
+            Assert.Equal("40", shown["turns"]);
+        }
+
+        [Fact]
+        public void TuningModeIsWrittenWhenTheDriveDoesNotReportServoOn()
+        {
+            var shown = Job("tuningmode");
+
+            // forward travel not smaller than reverse: 0x300
+            Assert.Equal("300", shown["mode"]);
+        }
+
+        [Fact]
         public void MechanicalPropertiesMeasureTheResonanceAndRoundTripItThroughSvp()
         {
             var shown = Job("mechanical");

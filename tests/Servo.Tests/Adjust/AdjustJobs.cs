@@ -69,6 +69,21 @@ namespace ServoTests
                     Console.WriteLine("tuned=" + string.Join("|", new ushort[] { 0x020F, 0x0007, 0x0202, 0x2107 }.Select(a => Read(a).ToString("X"))));
                     Console.WriteLine("P1-00=" + ServoProject.BackgroundProject.PgroupInfo.Find(p => p.SerialNumber == "P1-00").Value);
                     break;
+                case "strokemax":
+                    // a parameter library whose P2-15 allows 50 turns, and 40 turns stored on the drive
+                    ServoProject.BackgroundProject.AllParas.FindParam("P2-15").Max = 5000;
+                    ModbusComm.WriteWords(0x020F, new short[] { 4000 });
+                    Click(form, "toolStripQuickAdjusting_Click");
+                    Wait(300);
+                    var stroke = Field<StrokeConfigurationForm>(Field<InertiaIdentificationForm>(QuickAdjustingForm.Instance, "_inertiaIdentification"), "strokeConfiguration");
+                    Console.WriteLine("turns=" + Field<NumericUpDown>(stroke, "Circlenumeric").Value);
+                    QuickAdjustingForm.Instance.Close();
+                    break;
+                case "tuningmode":
+                    // the drive does not report servo-on (0x1F00 bit 2)
+                    typeof(AutotuneForm).Assembly.GetType("Servo.AutomaticTuning.ConfigurationLimit").GetMethod("SetSelftuningMode").Invoke(null, new object[] { 1, 0 });
+                    Console.WriteLine("mode=" + Read(0x2107).ToString("X"));
+                    break;
                 case "oldinertia":
                     OnDialog<OldAutotuneForm>(dialog =>
                     {

@@ -168,11 +168,11 @@ namespace Servo.AutomaticTuning
             // decimal(1, 0, 0, false, 2) is 0.01, so turns can be entered in hundredths, matching
             // the two decimal places above.
             Circlenumeric.Increment = new decimal(1, 0, 0, false, 2);
-            if (ServoProject.SerialPortState) Circlenumeric.Value = (decimal)ConfigurationLimit.GetInertiaTrip();
             int maxV = (int)ConfigurationLimit.GetMaxInterTrip();
             // The configured maximum is applied only when positive; otherwise the designer maximum
-            // of 32 turns stays.
+            // of 32 turns stays. It is set before Value, so a stored trip above 32 turns fits.
             if (maxV > 0) Circlenumeric.Maximum = maxV;
+            if (ServoProject.SerialPortState) Circlenumeric.Value = (decimal)ConfigurationLimit.GetInertiaTrip();
             SetEnter();
             trackBar1.Maximum = 100;
             trackBar1.Minimum = 0;

@@ -49,15 +49,14 @@ namespace Servo.QuickAdjusting
             0,
             0,
             131072});
-            // Value is set before Maximum is raised, so a stored trip above the current maximum
-            // makes the Value setter throw.
-            Circlenumeric.Value = (decimal)ConfigurationLimit.GetInertiaTrip();
             var maxInterTrip = ConfigurationLimit.GetMaxInterTrip();
-            // The designer maximum of 32 turns is kept unless the stored maximum is positive.
+            // The designer maximum of 32 turns is kept unless the stored maximum is positive. It
+            // is set before Value, so a stored trip above 32 turns fits.
             if (maxInterTrip>0)
             {
                 Circlenumeric.Maximum = maxInterTrip;
             }
+            Circlenumeric.Value = (decimal)ConfigurationLimit.GetInertiaTrip();
             trackBar1.Maximum = 100;
             trackBar1.Minimum = 0;
             trackBar1.Value = 50;
