@@ -592,9 +592,9 @@ namespace Servo.Project.Common
                 ProjectManager.Instance.CurrentProject.GetServoStatusWord(slaveAdd),
                 2, 1);
 
-            // Spins with no timeout or delay until the servo-on bit is set, so the call blocks if
-            // the drive never enables.
-            while (!isEnable)
+            // Waits up to 3 s for the servo-on bit, then writes the mode anyway.
+            var waited = System.Diagnostics.Stopwatch.StartNew();
+            while (!isEnable && waited.ElapsedMilliseconds < 3000)
             {
                 isEnable = WordsHelper.BitsRead(
                     ProjectManager.Instance.CurrentProject.GetServoStatusWord(slaveAdd),

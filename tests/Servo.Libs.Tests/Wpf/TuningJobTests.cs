@@ -94,6 +94,9 @@ namespace Servo.Libs.Tests.Wpf
             Assert.Equal(new short[] { 600 }, p.ReadVals(0x0211, 1));
 
             p.WriteSingle(axis, 0x1F00, (short)0);
+            // a drive that does not report servo-on does not hold the call for good
+            TuningConfiguration.SetSelftuningMode(axis, -20000, 20000, true);
+            Assert.Equal(new short[] { 0x200 }, p.ReadVals(0x2107, 1));
             p.WriteSingle(axis, 0x2105, (short)0);
             ProjectManager.Instance.DisConnectCurrent();
         }

@@ -589,8 +589,9 @@ namespace Servo.AutomaticTuning
         {
             var flag = ServoProject.ServoStatusWord();             //判断bit2是否为1，为1为使能正常，置0使能，置1失败退出，为0进入下一步
             bool result = ReadwriteOperation.BitsRead(flag, 2, 1);
-            // This waits with no time limit until the status word shows bit 2.
-            while (!result)
+            // This waits up to 3 s for the status word to show bit 2, then writes the mode anyway.
+            var waited = System.Diagnostics.Stopwatch.StartNew();
+            while (!result && waited.ElapsedMilliseconds < 3000)
             {
                 flag = ServoProject.ServoStatusWord();
                 result = ReadwriteOperation.BitsRead(flag, 2, 1);
