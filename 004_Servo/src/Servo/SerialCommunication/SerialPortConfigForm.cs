@@ -68,9 +68,9 @@ namespace Servo.SerialCommunication
 
         private void InitStopBits()
         {
-            // Values follow the StopBits enum, where None is 0, One 1, Two 2, and OnePointFive 3,
-            // so "1.5" maps to 3.
-            ItemStruct[] infoArray1 = new ItemStruct[] { new ItemStruct("0", 0), new ItemStruct("1", 1), new ItemStruct("2", 2), new ItemStruct("1.5", 3) };
+            // Values follow the StopBits enum, where One is 1, Two 2, and OnePointFive 3, so "1.5"
+            // maps to 3. None (0) is not offered: a serial port refuses it.
+            ItemStruct[] infoArray1 = new ItemStruct[] { new ItemStruct("1", 1), new ItemStruct("2", 2), new ItemStruct("1.5", 3) };
             Utility.InitCombox<ItemStruct>(this.combStopBits, infoArray1);
         }
 
