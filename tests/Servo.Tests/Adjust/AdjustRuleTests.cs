@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using Servo;
 using Servo.ServoAndMotorInfo;
@@ -43,6 +46,20 @@ namespace ServoTests
             {
                 ServoProject.SerialPortState = serial;
             }
+        }
+
+        [Fact]
+        public void FrequencyResponseOfADelayHasOneBinPerListedFrequencyAndTheDelaysPhase()
+        {
+            // 5000 samples, of which the first 4096 are transformed; a cosine of 256 periods per
+            // 4096 samples, and the same one sample later: -360 * 256 / 4096 = -22.5 degrees
+            Func<int, double[]> cosine = delay => Enumerable.Range(0, 5000).Select(i => Math.Cos(2 * Math.PI * 256 * (i - delay) / 4096)).ToArray();
+            var fft = typeof(MainForm).Assembly.GetType("Servo.MechanicalProperties.FFT");
+
+            var result = (List<List<double>>)fft.GetMethod("DataProcessing_FFT").Invoke(null, new object[] { cosine(0), cosine(1) });
+
+            Assert.Equal(((List<double>)fft.GetMethod("Frequency").Invoke(null, new object[] { 4096.0 })).Count, result[1].Count);
+            Assert.Equal(-22.5, result[1][256], 3);
         }
     }
 }
