@@ -40,5 +40,14 @@ namespace ServoTests
 
             Assert.Equal(new List<short> { 0x0601, 0x1203 }, ServoProject.SampleChannel);
         }
+
+        [Fact]
+        public void SampleCountIsCappedByTheBufferOverTheConfiguredChannels()
+        {
+            Servo.ServoAndMotorInfo.ServoInformation.SerMotInfo.Servoseries = 51;
+            // 0x8000 bytes over 4 channels of 4 bytes hold 2048 points
+            Assert.Equal("2048", SampleConfig.MaxTimesByChannel("5000", 4));
+            Assert.Equal("1000", SampleConfig.MaxTimesByChannel("1000", 4));
+        }
     }
 }

@@ -355,16 +355,16 @@ namespace Servo.WaveformCurve
         }
 
         /// <summary>
-        /// Caps the sample count so that count × active channels × 4 bytes fits the buffer. With 0
-        /// channels, num is capped at buffer/4; otherwise the ceiling itself is returned and num is
-        /// ignored, e.g. 0x8000 / (4 × 4) = 2048.
+        /// Caps the sample count so that count × the config's active channels × 4 bytes fits the
+        /// buffer. With 0 channels, num is capped at buffer/4; e.g. 4 channels cap it at
+        /// 0x8000 / (4 × 4) = 2048.
         /// </summary>
-        public static string MaxTimesByChannel(string num)
+        public static string MaxTimesByChannel(string num, int channels)
         {
             string ret = string.Empty;
             try
             {
-                int temp_b = GetSampleChannel() * 4;
+                int temp_b = channels * 4;
 
                 // && binds tighter than ||: either a typed drive with series ≤ 31, or series 50
                 // with ZJNum 19, counts as DS3-class.
@@ -373,7 +373,7 @@ namespace Servo.WaveformCurve
                 if (temp_b == 0)
                     ret = (Convert.ToInt32(num) > (bds3 ? DS3DS3E_MaxBuf / 4 : DS5AFT_MaxBuf / 4)) ? (bds3 ? (DS3DS3E_MaxBuf / 4).ToString() : (DS5AFT_MaxBuf / 4).ToString()) : num;
                 else
-                    ret = ((bds3 ? DS3DS3E_MaxBuf : DS5AFT_MaxBuf) / temp_b).ToString();
+                    ret = Math.Min(Convert.ToInt32(num), (bds3 ? DS3DS3E_MaxBuf : DS5AFT_MaxBuf) / temp_b).ToString();
             }
             catch
             {
@@ -467,7 +467,7 @@ namespace Servo.WaveformCurve
             }
             data.Add(new ServoParaVal("P8-16", config.SamplingMode));
             data.Add(new ServoParaVal("P8-17", Math.Max(1, ServoInformation.SerMotInfo.NaturalFrequency / int.Parse(config.SamplingFre))));
-            data.Add(new ServoParaVal("P8-18", Convert.ToInt32(MaxTimesByChannel(config.SamplingNum))));
+            data.Add(new ServoParaVal("P8-18", Convert.ToInt32(MaxTimesByChannel(config.SamplingNum, config.ChannelConfig.FindAll(c => c > 0).Count))));
             // P8-23 (ratio) is written only when VersionDs33220 returns false.
             if(ServoInformation.VersionDs33220()==false)
             {
