@@ -210,8 +210,11 @@ namespace Servo.BaseTool.Tools
 
             SZ1 = DataAlgorithm_FFT(SZ1, n);
             SZ2 = DataAlgorithm_FFT(SZ2, n);
+            // Only the n transformed points are kept, so the bins match the frequency list.
+            Array.Resize(ref SZ1, n);
+            Array.Resize(ref SZ2, n);
 
-            // After this both arrays hold lN/2 bins with absolute real and imaginary parts.
+            // After this both arrays hold n/2 bins.
             DataCorrection(ref SZ1);
             DataCorrection(ref SZ2);
 
@@ -347,8 +350,8 @@ namespace Servo.BaseTool.Tools
             double[] temporary_Imag = new double[NX];
             for (i = 0; i < NX; i++)
             {
-                temporary_Real[i] = Math.Abs(Dta_R[i]);
-                temporary_Imag[i] = Math.Abs(Dta_I[i]);
+                temporary_Real[i] = Dta_R[i];
+                temporary_Imag[i] = Dta_I[i];
             }
 
             int counter = NX / 2;
