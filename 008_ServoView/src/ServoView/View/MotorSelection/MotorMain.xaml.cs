@@ -77,8 +77,9 @@ namespace ServoView.View.MotorSelection
 
         /// <summary>
         /// Any tab other than the motion tab stays locked until the motion configuration passes its
-        /// check. The selection is forced back to index 1, and the project is not copied until the
-        /// check passes.
+        /// check. The motion rows are copied into the project first, so the check sees the current
+        /// edits; on a failed check the selection is forced back to index 1 and the rest is not
+        /// copied.
         /// </summary>
         private void TabControl_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
@@ -87,6 +88,10 @@ namespace ServoView.View.MotorSelection
             TabControl tbControl = (e?.OriginalSource as TabControl);
             if (tbControl == null)
                 return;
+            // ToList stores a separate list, so later edits to the view model collection do not
+            // reach the project until the next tab change.
+            global::MotorSelection.MotorProject.CurProject.MotionInfos = this.mm.Model.MotionInfos.ToList();
+            global::MotorSelection.MotorProject.CurProject.IsSpeedModel = this.mm.Model.IsSpeedModel;
             if (tbControl.SelectedIndex != 1 && !global::MotorSelection.MotorProject.CurProject.CheckMotionConfig())
             {
                 e.Handled = true;
@@ -96,10 +101,6 @@ namespace ServoView.View.MotorSelection
             // On each tab change the edits from all three tabs are copied into the current
             // project, so it matches the screens before the next tab reads from it.
             _model.MSelection.SetPartInfos();
-            // ToList stores a separate list, so later edits to the view model collection do not
-            // reach the project until the next tab change.
-            global::MotorSelection.MotorProject.CurProject.MotionInfos = this.mm.Model.MotionInfos.ToList();
-            global::MotorSelection.MotorProject.CurProject.IsSpeedModel = this.mm.Model.IsSpeedModel;
             global::MotorSelection.MotorProject.CurProject.MotorSearchInfo = this.mSel.Model.GetSearch();
             this.mm.Model.RefreshByInstitutional();
         }
