@@ -40,11 +40,27 @@ namespace ServoView.View.ParamConfig
         }
 
         /// <summary>
-        /// Reinitialises the view model of both the newly selected tab and the tab being left. Tab
-        /// content must be a FrameworkElement, or the cast throws.
+        /// Releases the view model of the tab being left, then initialises that of the newly
+        /// selected tab; in this order, as two tabs share one view model. Tab content must be a
+        /// FrameworkElement, or the cast throws.
         /// </summary>
         private void TabControl_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            if (e.RemovedItems.Count > 0)
+            {
+                if (e.RemovedItems[0] is TabItem tabItem)
+                {
+                    var context = ((FrameworkElement)(tabItem.Content)).DataContext;
+                    if (context is IdentifyConfigViewModel idConfig)
+                    {
+                        idConfig.DisposeData();
+                    }
+                    else if (context is InductanceIdentifyViewModel inditfyConfig)
+                    {
+                        inditfyConfig.DisposeData();
+                    }
+                }
+            }
             if (e.AddedItems.Count > 0)
             {
                 if (e.AddedItems[0] is TabItem tabItem)
@@ -59,21 +75,6 @@ namespace ServoView.View.ParamConfig
                         inditfyConfig.InitData();
                     }
 
-                }
-            }
-            if (e.RemovedItems.Count > 0)
-            {
-                if (e.RemovedItems[0] is TabItem tabItem)
-                {
-                    var context = ((FrameworkElement)(tabItem.Content)).DataContext;
-                    if (context is IdentifyConfigViewModel idConfig)
-                    {
-                        idConfig.InitData();
-                    }
-                    else if (context is InductanceIdentifyViewModel inditfyConfig)
-                    {
-                        inditfyConfig.InitData();
-                    }
                 }
             }
         }
