@@ -56,11 +56,32 @@ namespace Servo.Libs.Tests.Wpf
             p.WriteSingle(0x0001, (short)0);
             before?.Invoke(p);
             ProjectManager.Instance.CheckStates();
-            var states = ServoEvents.PrjStatesChanged;
             var vm = new DottingViewModel();
-            ServoEvents.PrjStatesChanged = states;
+            var states = ServoEvents.PrjStatesChanged;
             vm.InitData();
+            ServoEvents.PrjStatesChanged = states;
             return vm;
+        }
+
+        /// <summary>
+        /// The jog page hears drive state changes only while open: once it is closed, the drive
+        /// going into run writes nothing (its handler would clear the repeat start word P5-35).
+        /// </summary>
+        [Fact]
+        public void Jog_ClosedPageWritesNothingOnStateChanges()
+        {
+            var p = Online();
+            var p535 = Reg(0x0523);
+            p.WriteSingle(0x0000, (short)0);
+            var vm = new DottingViewModel();
+            vm.InitData();
+            vm.Dispose();
+            p.WriteSingle(0x0523, (short)0x0105);
+            p.WriteSingle(0x2105, (short)1);
+            ProjectManager.Instance.CheckStates();
+            Assert.Equal(0x0105, Reg(0x0523));
+            p.WriteSingle(0x2105, (short)0);
+            p.WriteSingle(0x0523, p535);
         }
 
         /// <summary>

@@ -305,13 +305,6 @@ namespace ServoView.ViewModel.MotionConfig
 
         public DottingViewModel()
         {
-            // Drive state changes come from other threads, so the refresh is marshalled onto the
-            // UI dispatcher.
-            ServoEvents.PrjStatesChanged += (X, v) =>
-            {
-                Application.Current?.Dispatcher.Invoke(new Action(qr));
-            };
-
             ComboItems.Clear();
             ComboItems.Add(LanguageManager.Instance.GetResoucesString("正转(CW)->反转(CCW)"));
             ComboItems.Add(LanguageManager.Instance.GetResoucesString("正转(CW)->正转(CW)"));
@@ -384,6 +377,7 @@ namespace ServoView.ViewModel.MotionConfig
 
         public void InitData()
         {
+            ServoEvents.PrjStatesChanged += StatesChanged;
             // Gantry mode is not supported here; the screen is disabled, but the rest of
             // initialisation still runs when the drive is online.
             if (ProjectManager.Instance.CurrentProject?.IsOpenGate ?? false)
@@ -439,6 +433,7 @@ namespace ServoView.ViewModel.MotionConfig
         public void Dispose()
         {
             ServoEvents.ParamsLoaded -= ReloadParams;
+            ServoEvents.PrjStatesChanged -= StatesChanged;
             IsStarted = false;
             // Nothing was snapshotted, so there is nothing to restore; only the timer is stopped.
             if (!_inited)
@@ -956,6 +951,13 @@ namespace ServoView.ViewModel.MotionConfig
         }
 
         private bool _isEnabled;
+
+        private void StatesChanged(object sender, EventArgs e)
+        {
+            // Drive state changes come from other threads, so the refresh is marshalled onto the
+            // UI dispatcher.
+            Application.Current?.Dispatcher.Invoke(new Action(qr));
+        }
 
         private void qr()
         {
