@@ -113,6 +113,18 @@ namespace Servo.Libs.Tests.Wpf
         }
 
         /// <summary>
+        /// Factory reset (ParamViewModel.ServoRestore) with the drive's link down: the restore
+        /// writes fail, and the restore says so, for Recover to show a failure, not a success.
+        /// </summary>
+        [Fact]
+        public void FactoryReset_LinkDownReportsFailure()
+        {
+            Online();
+            ProjectManager.Instance.DisConnectCurrent();
+            Assert.Equal(false, Call(ServoView.ViewModel.Controls.ParamViewModel.Instance, "ServoRestore"));
+        }
+
+        /// <summary>
         /// Fast write (FastWriteViewModel): a two-word parameter gets both words as ServoParaVal
         /// encodes them, a hex address its word; a line naming no parameter the parser knows, or neither WRITE nor SLEEP,
         /// is not sent.

@@ -447,9 +447,9 @@ namespace ServoView.ViewModel.Controls
             // Checking is off while the restore runs and the link is dropped and rebuilt, and it
             // is turned back on afterwards.
             ProjectManager.Instance.SetCheckState(false);
-            ServoRestore();
+            var restored = ServoRestore();
             ProjectManager.Instance.SetCheckState(true);
-            Message.Show(LanguageManager.Instance.GetResoucesString("恢复出厂设置成功！"));
+            Message.Show(LanguageManager.Instance.GetResoucesString(restored ? "恢复出厂设置成功！" : "恢复出厂设置失败！"));
 
             // Parameters are read again only after the restore, so the list shows the drive's
             // values after the reset.
@@ -460,7 +460,7 @@ namespace ServoView.ViewModel.Controls
             InternalInit(null, null);
         }
 
-        private void ServoRestore()
+        private bool ServoRestore()
         {
             var stationNo = ProjectManager.Instance.CurrentProject.GetParamInfo("P7-10").DefaultValue;
             var baudRate = ProjectManager.Instance.CurrentProject.GetParamInfo("P7-11.0～1").DefaultValue;
@@ -503,9 +503,10 @@ namespace ServoView.ViewModel.Controls
                     ModbusAddress = 0x70B
                 }
             };
+            var restored = false;
             try
             {
-                ProjectManager.Instance.CurrentProject.WriteInfos(updateItems);
+                restored = ProjectManager.Instance.CurrentProject.WriteInfos(updateItems);
 
                 #region 修改当前项目的配置
                 // The drive now talks at its default serial settings, so the port is closed, set
@@ -526,6 +527,10 @@ namespace ServoView.ViewModel.Controls
                     {
                         ProjectManager.Instance?.CurrentProject.GetDeviceInfo();
                     }
+                    else
+                    {
+                        restored = false;
+                    }
                     item.WriteXml();
                 }
                 #endregion
@@ -533,6 +538,7 @@ namespace ServoView.ViewModel.Controls
             catch (Exception ex)
             {
                 LogHelper.Error(ex.Message);
+                restored = false;
             }
             // The factory reset command goes out only after the port has been set up again,
             // because the reset itself needs a working link.
@@ -548,12 +554,14 @@ namespace ServoView.ViewModel.Controls
             catch (Exception ex)
             {
                 LogHelper.Error(ex.Message);
+                restored = false;
             }
             finally
             {
                 WordsHelper.IsCheckCrc = true;
                 ConstValue.RetryNum = 3;
             }
+            return restored;
         }
 
         private void Open()
