@@ -69,6 +69,22 @@ namespace Servo.Libs.Tests.Wpf
         }
 
         /// <summary>
+        /// A sample read that fails (the link is down) gives no data, not a buffer of zeros.
+        /// </summary>
+        [Fact]
+        public void SampleRead_FailedReadGivesNoData()
+        {
+            Connect();
+            ProjectManager.Instance.DisConnectCurrent();
+            var config = typeof(MechanicalProConfig).Assembly.GetType("ServoView.ViewModel.HarmoniousConfig.SampleConfig");
+            var bytes = config.GetField("SampMaxNumber");
+            var was = bytes.GetValue(null);
+            bytes.SetValue(null, 100);
+            Assert.Null(config.GetMethod("ReadData").Invoke(null, new object[] { null }));
+            bytes.SetValue(null, was);
+        }
+
+        /// <summary>
         /// InertiaSetViewModel.InertiaIdentification with travel set by hand (ScheduleConfig):
         /// the 006 tuning sequence up to the start command. The stand-in does not run the tuning
         /// itself, so the drive's answers (tuning mode entered, servo on) are put in its memory.

@@ -255,7 +255,8 @@ namespace ServoView.ViewModel.HarmoniousConfig
         /// <returns></returns>
         public static MemoryStream ReadData(Action<int> progressNotify)
         {
-            // Returns null when no byte count has been read, so callers must handle null.
+            // Returns null when no byte count has been read or the read fails, so callers must
+            // handle null.
             if (SampMaxNumber == 0)
             {
                 return null;
@@ -264,6 +265,10 @@ namespace ServoView.ViewModel.HarmoniousConfig
             // SampMaxNumber is a byte count, so half as many 16-bit registers are read. For
             // example, 8000 bytes means 4000 registers. An odd count drops its last byte.
             byte[] byteDataBuff = DataAlgorithm.ShortArrayToByteArray(ProjectManager.Instance.CurrentProject.ReadVals((ushort)0x4000, (ushort)(SampMaxNumber / 2), ref err));
+            if (err != ErrorCode.Success)
+            {
+                return null;
+            }
             MemoryStream memoryStream = new MemoryStream();
             memoryStream.Write(byteDataBuff, 0, byteDataBuff.Length);
             return memoryStream;
