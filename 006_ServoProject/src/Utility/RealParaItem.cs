@@ -258,6 +258,9 @@ namespace Servo.Project.Utility {
                             ProjectManager.Instance.CurrentProject?.UpdatePara(SerialNumber, _showValue);
                         }
                     }
+                } else {
+                    // Min and Max both 0 mean no limits: the value goes to the project unchecked.
+                    ProjectManager.Instance.CurrentProject?.UpdatePara(SerialNumber, _showValue);
                 }
             }
             OnPropertyChanged(nameof(ShowValue));

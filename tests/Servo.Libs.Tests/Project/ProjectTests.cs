@@ -135,6 +135,18 @@ namespace Servo.Libs.Tests.Projects
             Assert.Equal(0x070B, p.LoadParamBySerialNumber("P7-11").ModbusAddress);
         }
 
+        /// <summary>
+        /// A writable entry the library gives no limits (Min = Max = 0) passes a new value to the
+        /// project like any other entry.
+        /// </summary>
+        [Fact]
+        public void ParamEntryWithoutLimits_SetValueReachesTheProject()
+        {
+            var p = NewOffline();
+            new RealParaItem { SerialNumber = "P0-04" }.SetShowValue(new short[] { 17 });
+            Assert.Equal(new short[] { 17 }, Assert.Single(p.LoadModifiedParams()).ModifiedValue);
+        }
+
         [Fact]
         public void ProjectBundle_SaveAndOpen_KeepsTheValues()
         {
