@@ -125,6 +125,20 @@ namespace Servo.Libs.Tests.Wpf
         }
 
         /// <summary>
+        /// Fast write: a SLEEP line whose count is no number, or out of range, is not carried
+        /// out, and the lines after it are.
+        /// </summary>
+        [Fact]
+        public void FastWrite_SkipsABadSleepCount()
+        {
+            var p = _drive.Online();
+            var p101 = p.ReadVals(0x0101, 1);
+            new FastWriteViewModel { InputText = "SLEEP 1O\r\nSLEEP -1\r\nSLEEP 40000\r\nWRITE 0x0101 0x12" }.WriteDataCommand.Execute(null);
+            Assert.Equal(new short[] { 0x12 }, p.ReadVals(0x0101, 1));
+            p.WriteSingle(0x0101, p101);
+        }
+
+        /// <summary>
         /// Fast write (FastWriteViewModel): a two-word parameter gets both words as ServoParaVal
         /// encodes them, a hex address its word; a line naming no parameter the parser knows, or neither WRITE nor SLEEP,
         /// is not sent.

@@ -77,9 +77,10 @@ namespace Servo.ViewModel
                 {
                     model.Type = InputDataEnum.Sleep;
                     // For SLEEP the array length carries the count from the second token, e.g.
-                    // "SLEEP 100" gives an array of 100 zero elements; a non-numeric or negative
-                    // count throws here.
-                    model.Value = new short[Convert.ToInt16(cmds[1])];
+                    // "SLEEP 100" gives an array of 100 zero elements; a line whose count is not
+                    // a number from 0 to 32767 is not sent.
+                    if (!short.TryParse(cmds[1], out var count) || count < 0) continue;
+                    model.Value = new short[count];
                 }
                 else if (cmds[0].ToUpper().Equals("WRITE"))
                 {
