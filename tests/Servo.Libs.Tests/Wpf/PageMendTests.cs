@@ -139,6 +139,20 @@ namespace Servo.Libs.Tests.Wpf
         }
 
         /// <summary>
+        /// Fast write: a WRITE line whose value or hex address is mistyped is not sent, and the
+        /// lines after it are.
+        /// </summary>
+        [Fact]
+        public void FastWrite_SkipsAMistypedWriteLine()
+        {
+            var p = _drive.Online();
+            var p101 = p.ReadVals(0x0101, 1);
+            new FastWriteViewModel { InputText = "WRITE 0x0101 1O\r\nWRITE 0x0101 0xG\r\nWRITE 0xO101 7\r\nWRITE 0x0101 -0x5\r\nWRITE 0x0101 0x12" }.WriteDataCommand.Execute(null);
+            Assert.Equal(new short[] { 0x12 }, p.ReadVals(0x0101, 1));
+            p.WriteSingle(0x0101, p101);
+        }
+
+        /// <summary>
         /// Fast write (FastWriteViewModel): a two-word parameter gets both words as ServoParaVal
         /// encodes them, a hex address its word; a line naming no parameter the parser knows, or neither WRITE nor SLEEP,
         /// is not sent.

@@ -93,8 +93,10 @@ namespace Servo.ViewModel
                     string Value = cmds[2];
                     if (address.ToUpper().StartsWith("0X"))
                     {
-                        // A hex address is cut to 16 bits, so "0x12345" becomes 0x2345.
-                        model.Address = (ushort)Convert.ToInt32(address, 16);
+                        // A hex address is cut to 16 bits, so "0x12345" becomes 0x2345; a line whose
+                        // address is not hex is not sent.
+                        if (!int.TryParse(address[2..], System.Globalization.NumberStyles.AllowHexSpecifier, null, out var hexAddress)) continue;
+                        model.Address = (ushort)hexAddress;
                     }
                     else
                     {
@@ -105,9 +107,10 @@ namespace Servo.ViewModel
                     }
 
                     // The value is parsed as hex when it has a 0X prefix and as decimal otherwise;
-                    // bad text throws and ends the whole parse. A parameter of several words gets
-                    // them all, a two-word one in the drive's encoding for it.
-                    long value = Convert.ToInt64(Value, Value.ToUpper().StartsWith("0X") ? 16 : 10);
+                    // a line whose value is not a number is not sent. A parameter of several words
+                    // gets them all, a two-word one in the drive's encoding for it.
+                    var isHex = Value.ToUpper().StartsWith("0X");
+                    if (!long.TryParse(isHex ? Value[2..] : Value, isHex ? System.Globalization.NumberStyles.AllowHexSpecifier : System.Globalization.NumberStyles.AllowLeadingSign, System.Globalization.CultureInfo.InvariantCulture, out long value)) continue;
                     short[] shorts = new short[Math.Max(model.BitLength / 16, 1)];
                     WordsHelper.Long2Short(value, ref shorts);
                     model.Value = shorts.Length == 2 ? WordsHelper.WritePulseParas(address, (int)value) : shorts;
