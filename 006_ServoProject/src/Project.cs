@@ -473,9 +473,16 @@ public partial class Project : IDisposable
         // read, and the ParamsLoaded event is raised only after the lock is released.
         lock (_readParamsLock)
         {
-            Params.ReadGroupParams(ConnManager, CurrentAxis);
-            Params.AllParas[CurrentAxis].ResetTag();
-            ProjectManager.Instance.SetCheckState(true);
+            // Checking is turned back on even when the read throws.
+            try
+            {
+                Params.ReadGroupParams(ConnManager, CurrentAxis);
+                Params.AllParas[CurrentAxis].ResetTag();
+            }
+            finally
+            {
+                ProjectManager.Instance.SetCheckState(true);
+            }
             var sp = GetParamVal("P9-50.0");
             // The gate state follows parameter P9-50.0. Any value other than 1, or a missing
             // parameter, closes it. ServoEvents_ParamsChanged keeps it in sync after later writes.

@@ -3,7 +3,9 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Conn.Config;
+using Servo.BaseTool;
 using Servo.BaseTool.Enum;
 using Servo.BaseTool.Tools;
 using Servo.Project.Common;
@@ -190,6 +192,23 @@ namespace Servo.Libs.Tests.Projects
             Assert.Equal(ServoStatus.Idle, status);
             ProjectManager.Instance.CheckStates();
             Assert.True(ProjectManager.Instance.States.Current.IsBb);
+            ProjectManager.Instance.DisConnectCurrent();
+        }
+
+        /// <summary>
+        /// A full parameter read that throws (here a progress handler) still turns the status
+        /// checking, held off during the read, back on.
+        /// </summary>
+        [Fact]
+        public void ReadAllParams_AFailedReadTurnsCheckingBackOn()
+        {
+            var p = Connected();
+            p.InitCurrentParameter();
+            var progress = ServoEvents.ProcessChanged;
+            ServoEvents.ProcessChanged = (s, e) => throw new TimeoutException();
+            try { Assert.Throws<TimeoutException>(p.ReadAllParams); }
+            finally { ServoEvents.ProcessChanged = progress; }
+            Assert.True((bool)typeof(ProjectManager).GetField("_checkFlag", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null));
             ProjectManager.Instance.DisConnectCurrent();
         }
 
