@@ -125,29 +125,15 @@ namespace Servo.Libs.Tests.Wpf
         }
 
         /// <summary>
-        /// Fast write: a SLEEP line whose count is no number, or out of range, is not carried
-        /// out, and the lines after it are.
+        /// Fast write: a SLEEP line whose count is no number or out of range, and a WRITE line
+        /// whose value or hex address is mistyped, are not carried out, and the lines after them are.
         /// </summary>
         [Fact]
-        public void FastWrite_SkipsABadSleepCount()
+        public void FastWrite_SkipsLinesWithMistypedNumbers()
         {
             var p = _drive.Online();
             var p101 = p.ReadVals(0x0101, 1);
-            new FastWriteViewModel { InputText = "SLEEP 1O\r\nSLEEP -1\r\nSLEEP 40000\r\nWRITE 0x0101 0x12" }.WriteDataCommand.Execute(null);
-            Assert.Equal(new short[] { 0x12 }, p.ReadVals(0x0101, 1));
-            p.WriteSingle(0x0101, p101);
-        }
-
-        /// <summary>
-        /// Fast write: a WRITE line whose value or hex address is mistyped is not sent, and the
-        /// lines after it are.
-        /// </summary>
-        [Fact]
-        public void FastWrite_SkipsAMistypedWriteLine()
-        {
-            var p = _drive.Online();
-            var p101 = p.ReadVals(0x0101, 1);
-            new FastWriteViewModel { InputText = "WRITE 0x0101 1O\r\nWRITE 0x0101 0xG\r\nWRITE 0xO101 7\r\nWRITE 0x0101 -0x5\r\nWRITE 0x0101 0x12" }.WriteDataCommand.Execute(null);
+            new FastWriteViewModel { InputText = "SLEEP 1O\r\nSLEEP -1\r\nSLEEP 40000\r\nWRITE 0x0101 1O\r\nWRITE 0x0101 0xG\r\nWRITE 0xO101 7\r\nWRITE 0x0101 -0x5\r\nWRITE 0x0101 0x12" }.WriteDataCommand.Execute(null);
             Assert.Equal(new short[] { 0x12 }, p.ReadVals(0x0101, 1));
             p.WriteSingle(0x0101, p101);
         }
